@@ -1,0 +1,43 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Sorts creatures by their distance to their target
+/// the closest first
+/// </summary>
+public class sortCreaturesByDistanceToTarget : IComparer<CreatureBase>
+{
+
+
+
+	// Call this function for the default constructor.
+
+	public sortCreaturesByDistanceToTarget() { }
+
+	/// <summary>
+	/// Closest cached distance sorts first. Two creatures at the same home are ordered by
+	/// CreatureId instead, so the one with the lower id comes first even when distances differ.
+	/// </summary>
+	public int Compare (CreatureBase a, CreatureBase b)
+	{
+		if( a == b )  return 0;
+
+		//if both are at the same home, prefer the one with the lower id
+		if( a.IsAtHome && b.IsAtHome && a.Home == b.Home )
+		{
+			// Equal ids at the same home fall through to -1, which is not symmetric. Only distinct
+			// creatures are expected here.
+			if( a.CreatureId > b.CreatureId ) return 1;
+			return -1;
+		}
+
+		if( a.CachedDistanceToTarget > b.CachedDistanceToTarget ) return 1;
+		if( a.CachedDistanceToTarget < b.CachedDistanceToTarget ) return -1;
+
+		return 0;
+	}
+
+
+
+}
