@@ -338,7 +338,7 @@ public class Chapel : Obstacle
 
     protected override float getWorkTime()
     {
-        if(m_isChapel && m_PrayTime != -1f)
+        if(m_isChapel && m_PrayTime >= 0f)
         {
             return m_PrayTime;
         }

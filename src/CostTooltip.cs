@@ -419,7 +419,7 @@ public class CostTooltip : MonoBehaviour
 			// flag is set for those slots.
 			if (i == m_TntIdx && GameWorld.Instance.Demostand != null)
 			{
-				if (!GameWorld.Instance.Demostand.CheckStandTNTCount(values[m_TntIdx]))
+				if (!GameWorld.Instance.Demostand.CheckStandTNTCount(values[m_TntIdx], false))
 				{
 					behaviour.Label.color = new Color(1f, 0.2f, 0.2f);
 					m_MaxTnt = true;
@@ -432,7 +432,7 @@ public class CostTooltip : MonoBehaviour
 
 			if (i == m_OxygenIdx && GameWorld.Instance.DiverStand != null)
 			{
-				if (!GameWorld.Instance.DiverStand.CheckStandOxygenCount(values[m_OxygenIdx]))
+				if (!GameWorld.Instance.DiverStand.CheckStandOxygenCount(values[m_OxygenIdx], false))
 				{
 					behaviour.Label.color = new Color(1f, 0.2f, 0.2f);
 					m_MaxOxygen = true;

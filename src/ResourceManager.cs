@@ -114,7 +114,7 @@ public class ResourceManager : Singleton<ResourceManager>{
 
         // also save the creature resource costs (needed by the creature stock)
         int[] costs = new int[5] { 0, 0, 0, 0, 0 };
-        int[] specialCosts = new int[5] { 0, 0, 0, 0, 0 };
+        int[] specialCosts = new int[6] { 0, 0, 0, 0, 0, 0 };
         Worker[] GameWorkers = FindObjectsOfType<Worker>();
         foreach (Worker creature in GameWorkers)
         {
@@ -440,7 +440,7 @@ public class ResourceManager : Singleton<ResourceManager>{
 
         if (source != null)
         {
-            IngameMenu.Instance.SpawnResourceIndicators(source, amounts);
+            IngameMenu.Instance.SpawnResourceIndicators(source, amounts, null);
         }
         int amount = m_ProfileData.TrophyResourceCount;
         if (lastTrophyStatus < 100 && amount >= 100)
@@ -526,12 +526,12 @@ public class ResourceManager : Singleton<ResourceManager>{
         if (amountTnt > 0)
         {
             IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
-            GameWorld.Instance.Demostand.CollectTNT(amountTnt);
+            GameWorld.Instance.Demostand.CollectTNT(amountTnt, false);
         }
         if (amountOxygen > 0)
         {
             IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
-            GameWorld.Instance.DiverStand.CollectOxygen(amountOxygen);
+            GameWorld.Instance.DiverStand.CollectOxygen(amountOxygen, false);
         }
 
         // Notify EventManager

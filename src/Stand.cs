@@ -394,9 +394,9 @@ public class Stand : LevelingObstacle
 			{
 				m_CurrentResSpawnTime /= BonusMenu.Instance.GetModifier("fastStand");
 			}
-			// Clamps to zero and MaxTime; MaxTime is in milliseconds here while the remaining time
-			// is in seconds.
-			m_CurrentResSpawnTime = Math.Min(Math.Max(0, m_CurrentResSpawnTime), m_GeneratedResourceData.MaxTime);
+			// Clamps to zero and MaxTime; MaxTime is in milliseconds and is converted to seconds like
+			// the remaining time.
+			m_CurrentResSpawnTime = Math.Min(Math.Max(0, m_CurrentResSpawnTime), m_GeneratedResourceData.MaxTime / 1000.0f);
 
 			if (m_StandProgressBar != null)
 			{

@@ -436,7 +436,7 @@ public class Vandal : ObstacleCreature
     /// <summary>
     /// Cancels pending actions so that no destruction or wandering starts after the level ends.
     /// </summary>
-    private void OnLevelFinished()
+    protected override void OnLevelFinished()
     {
 		if (IsInvoking("DestroyAction"))
 		{
