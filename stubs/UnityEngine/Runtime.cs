@@ -11,7 +11,7 @@ namespace UnityEngine
 	internal static class Runtime
 	{
 		// Unity's Script Execution Order setting: lower runs first, unlisted scripts are 0.
-		static readonly Dictionary<string, int> s_ExecutionOrder = new Dictionary<string, int> { { "IngameMenu", -100 } };
+		static readonly Dictionary<string, int> s_ExecutionOrder = new Dictionary<string, int> { { "IngameMenu", -100 }, { "PauseMenu", -50 } };
 
 		internal static readonly List<GameObject> Objects = new List<GameObject>();
 		internal static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
@@ -608,10 +608,17 @@ namespace UnityEngine
 				else if (IsSerializableClass(ft) && depth < 7)
 				{
 					if (v == null)
-						f.SetValue(obj, v = Activator.CreateInstance(ft, true));
+						f.SetValue(obj, v = New(ft));
 					ApplyDefaults(v, depth + 1);
 				}
 			}
+		}
+
+		// Unity deserializes [Serializable] classes without calling a constructor when they have none.
+		static object New(Type t)
+		{
+			return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		internal static void Copy(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
@@ -669,7 +676,7 @@ namespace UnityEngine
 			}
 			if (!IsSerializableClass(t) || depth >= 7)
 				return false;
-			result = Activator.CreateInstance(t, true);
+			result = New(t);
 			Copy(v, result, map, depth + 1);
 			return true;
 		}
