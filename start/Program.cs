@@ -45,7 +45,8 @@ public static class Program
 		Console.WriteLine("run ended");
 	}
 
-	static void Run(string cmd, string arg)
+	// One command; the tests drive the game through it too.
+	public static void Run(string cmd, string arg)
 	{
 		switch (cmd)
 		{
@@ -89,7 +90,9 @@ public static class Program
 				Host.Run(Num(arg));
 				break;
 			case "show":
-				Show();
+				Console.WriteLine("scene: " + Application.loadedLevelName);
+				foreach (string l in Shown())
+					Console.WriteLine("  " + l);
 				break;
 			case "quit":
 				Application.Quit();
@@ -113,11 +116,10 @@ public static class Program
 		return p;
 	}
 
-	// The loaded scene and the texts drawn: active objects, enabled renderers, not faded out;
-	// grouped by root object, top to bottom, left to right.
-	static void Show()
+	// The texts drawn: active objects, enabled renderers, not faded out; grouped by root object,
+	// top to bottom, left to right.
+	public static List<string> Shown()
 	{
-		Console.WriteLine("scene: " + Application.loadedLevelName);
 		List<TextMesh> shown = new List<TextMesh>();
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
 		{
@@ -131,7 +133,6 @@ public static class Program
 			int c = string.CompareOrdinal(a.transform.root.name, b.transform.root.name);
 			return c != 0 ? c : p.y != q.y ? q.y.CompareTo(p.y) : p.x.CompareTo(q.x);
 		});
-		foreach (TextMesh t in shown)
-			Console.WriteLine("  " + t.transform.root.name + "/" + (t.name == "label" ? t.transform.parent.name : t.name) + ": " + t.text.Replace("\n", " / "));
+		return shown.ConvertAll(t => t.transform.root.name + "/" + (t.name == "label" ? t.transform.parent.name : t.name) + ": " + t.text.Replace("\n", " / "));
 	}
 }

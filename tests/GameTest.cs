@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one process-wide world: tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: a fresh world and an empty data folder for each test, the start program's
+/// scene builders registered, and the start program's commands to drive the game as a player.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+	protected readonly List<string> Log = new List<string>();
+	readonly Application.LogCallback m_Log;
+
+	protected GameTest()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+		Host.Reset();
+		Scenes.RegisterAll();
+		m_Log = (text, stack, type) => Log.Add(type == LogType.Log ? text : type + ": " + text);
+		Application.logMessageReceived += m_Log;
+	}
+
+	public void Dispose()
+	{
+		Application.logMessageReceived -= m_Log;
+		Host.Reset();
+		if (Directory.Exists(DataPath))
+			Directory.Delete(DataPath, true);
+	}
+
+	// Loads a scene directly (as LoadLevel does) and plays its first frames.
+	protected void Load(string scene, int frames = 3)
+	{
+		Application.LoadLevel(scene);
+		Host.Step(frames);
+	}
+
+	protected void Click(string name) { Program.Run("click", name); }
+	protected void Hover(string name) { Program.Run("hover", name); }
+	protected void Type(string text) { Program.Run("type", text); }
+	protected void Key(KeyCode key) { Program.Run("key", key.ToString()); }
+	protected void Wait(float seconds) { Host.Run(seconds); }
+
+	// The texts on screen, "root/object: text".
+	protected List<string> Shown() { return Program.Shown(); }
+	protected bool Shows(string text) { return Shown().Any(l => l.Contains(text)); }
+
+	protected static GameObject Find(string name) { return GameObject.Find(name); }
+
+	// No error or exception was logged.
+	protected void AssertNoErrors()
+	{
+		Assert.Empty(Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")));
+	}
+}
