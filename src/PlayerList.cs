@@ -251,7 +251,7 @@ private void OnDeleteConfirmed()
 	else
 	{
 		selectCurrentProfile(0);
-		Singleton<SaveManager>.Instance.CurrentPlayer = m_CurrentProfile.GetComponentInChildren<TextMesh>().text;
+		Singleton<SaveManager>.Instance.CurrentPlayer = Singleton<SaveManager>.Instance.LocalPlayerPrefs.PlayerName1;
 	}
 	updateButtons();
 }

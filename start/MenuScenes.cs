@@ -168,6 +168,7 @@ public static class Scenes
 	{
 		return Build.Prefab("settingsMenu", p =>
 		{
+			p.layer = Build.GuiLayer;
 			Build.Art(p, 900, 650);
 			Build.Text("settingsLabel", p, "", 0, 280);
 			Build.Text("AudioDisabledInfo", p, "", 0, -200);
@@ -233,7 +234,7 @@ public static class Scenes
 		LevelMenu.Region region = new LevelMenu.Region();
 		region.Button = Build.Button("regionA", root, -300, 0, 200, 200, null, true);
 		region.Minimap = Build.Art(Build.Obj("RegionA", root, -300, 0), 200, 200).gameObject;
-		region.Map = Build.Obj("mapA", root);
+		region.Map = Build.Obj("RegionA", root); // the same name as the minimap (LevelMenu.cs:767 uses Map.name)
 		region.Map.SetActive(false);
 		GameObject levels = Build.Obj("levels", region.Map);
 		int n = 0;
