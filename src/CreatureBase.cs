@@ -889,7 +889,8 @@ public class CreatureBase : StateBehaviour
 	{
 		CanBeDazed = false;
 		yield return new WaitForSeconds(seconds);
-		CanBeDazed = true;
+		// a creature held again meanwhile stays undazeable until that daze lets go
+		CanBeDazed = !Dazed;
 	}
 
 	/// <summary>

@@ -294,8 +294,8 @@ public class Crow : ObstacleCreature
 	protected override void FixedUpdate () 
 	{
 		base.FixedUpdate();
-		// Faces the move target once, on the first physics tick that has a controller.
-		if( !m_CorrectDir && m_CreatureData.CurrentController != null ) {
+		// Faces the move target once, on the first physics tick of a flight that has a controller.
+		if( !m_CorrectDir && m_data != null && m_CreatureData.CurrentController != null ) {
 			LookAt( m_data.End-Offset );
 			m_CorrectDir = true;
 		}

@@ -139,14 +139,14 @@ public class Field : MonoBehaviour
     {
         m_IsReachable = true;
 
-        // Reaching a field that holds a coin-frenzy worker frees that worker. Because the
-        // recursion below skips fields already reachable, each such field is reached only once per
-        // flood.
+        // Reaching a field that holds a coin-frenzy worker frees that worker, once: the field
+        // forgets it, since the field can be made reachable again later.
         if (m_CoinFrenzyWorkerNeedsUnlocking != null)
         {
             GameWorld.Instance.CoinFrenzyCollectedFriends++;
             Singleton<ResourceManager>.Instance.AddHumanResource(HumanResourceType.Worker, m_CoinFrenzyWorkerNeedsUnlocking);
             Singleton<ChainManager>.Instance.startNextChainedTask(m_CoinFrenzyWorkerNeedsUnlocking);
+            m_CoinFrenzyWorkerNeedsUnlocking = null;
         }
 
         // A blocking field becomes reachable itself but does not pass reachability on.

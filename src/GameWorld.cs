@@ -298,7 +298,7 @@ public class GameWorld : StateBehaviour {
 		
 		// check if we should enable the handling of the burglars
 		// the following things are need for the Trophy
-		if (FindObjectOfType<BurglarSpawner>() != null|| FindObjectOfType<BurglarSpawner>() != null) {
+		if (FindObjectOfType<BurglarSpawner>() != null|| FindObjectOfType<VandalSpawner>() != null) {
 			m_BurglarsPresent = true;
 			if(Singleton<LevelManager>.Instance.CurrentLevel.VandalsMaxCount == 0){
 				// A level with burglars but no vandal limit gets a limit of 3. This changes the

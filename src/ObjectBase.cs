@@ -67,12 +67,18 @@ public class ObjectBase : StateBehaviour
 		m_DynamicFields = GetComponent<DynamicFields>();
 		m_ControllingCreature = GetComponent<ObstacleCreature>();
 		readCreatureTypes();
+		// A creature's stand-in holds its field from the start; the creature may free it in its own
+		// Awake or at once when spawned (ObstacleCreatureFake.clearFieldLock).
+		if (m_ControllingCreature != null && ParentField != null)
+		{
+			ParentField.AssignObject(this);
+		}
 	}
 
 	protected virtual void Start()
 	{
 		Field field = ParentField;
-		if (field != null)
+		if (field != null && m_ControllingCreature == null)
 		{
 			field.AssignObject(this);
 		}
@@ -226,12 +232,12 @@ public class ObjectBase : StateBehaviour
 
 	/// <summary>
 	/// Switches to the living frame. An opened object on a reachable field lets reachability flow
-	/// on from there.
+	/// on from there. The creatures that did the work stay counted: a raft's cargo is made alive
+	/// while its action finishes, before those creatures are told (Raft.OnFakeActionFinished).
 	/// </summary>
 	public void makeAlive()
 	{
 		SetFrame(1);
-		resetCreatureCounters();
 
 		Field field = ParentField;
 		if (field != null && field.IsReachable)
@@ -475,6 +481,7 @@ public class ObjectBase : StateBehaviour
 		if (m_PaidCosts != null)
 		{
 			Singleton<ResourceManager>.Instance.SubtractAllResources(m_PaidCosts, m_PaidSpecialCosts, true, gameObject);
+			countComing(m_PaidSpecialCosts, -1);
 			m_PaidCosts = null;
 			m_PaidSpecialCosts = null;
 		}
@@ -673,8 +680,27 @@ public class ObjectBase : StateBehaviour
 		Singleton<ResourceManager>.Instance.SubtractAllResources(costs, specialCosts, false, gameObject);
 		m_PaidCosts = costs;
 		m_PaidSpecialCosts = specialCosts;
+		countComing(specialCosts, 1);
 
 		Singleton<ChainManager>.Instance.AddToChainList(this);
+	}
+
+	/// <summary>
+	/// TNT and oxygen an action will bring count against the stands' room from the click on,
+	/// until they are delivered (sign 1) or the action is undone (sign -1).
+	/// </summary>
+	private static void countComing(int[] specialCosts, int sign)
+	{
+		int tnt = specialCosts[(int)SpecialResourceType.Tnt];
+		int oxygen = specialCosts[(int)SpecialResourceType.Oxygen];
+		if (tnt > 0 && GameWorld.Instance.Demostand != null)
+		{
+			GameWorld.Instance.Demostand.IsComming += sign * tnt;
+		}
+		if (oxygen > 0 && GameWorld.Instance.DiverStand != null)
+		{
+			GameWorld.Instance.DiverStand.IsComming += sign * oxygen;
+		}
 	}
 
 	/// <summary>

@@ -195,20 +195,6 @@ public class Worker : CreatureBase
 		obj.GaveResource = true;
 		m_CarriedCosts = addGains(m_CarriedCosts, obj.getObjectCosts());
 		m_CarriedSpecialCosts = addGains(m_CarriedSpecialCosts, obj.getObjectSpecialCosts());
-
-		// TNT and oxygen on their way count against the stands' capacity
-		if (m_CarriedSpecialCosts != null && GameWorld.Instance != null)
-		{
-			int[] special = obj.getObjectSpecialCosts();
-			if (special[(int)SpecialResourceType.Tnt] > 0 && GameWorld.Instance.Demostand != null)
-			{
-				GameWorld.Instance.Demostand.IsComming += special[(int)SpecialResourceType.Tnt];
-			}
-			if (special[(int)SpecialResourceType.Oxygen] > 0 && GameWorld.Instance.DiverStand != null)
-			{
-				GameWorld.Instance.DiverStand.IsComming += special[(int)SpecialResourceType.Oxygen];
-			}
-		}
 	}
 
 	/// <summary>

@@ -67,7 +67,14 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type) { return Runtime.FindLive(type).ToArray(); }
+		// As in Unity, the array is of the type asked for, so callers may cast it (Vandal.cs:382).
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> all = Runtime.FindLive(type);
+			Object[] found = (Object[])Array.CreateInstance(type, all.Count);
+			all.CopyTo(found);
+			return found;
+		}
 	}
 
 	public sealed class GameObject : Object
