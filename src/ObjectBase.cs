@@ -224,26 +224,28 @@ public class ObjectBase : StateBehaviour
 		return false;
 	}
 
+	/// <summary>
+	/// Switches the frame. An object opened on a reachable field (a stand or storage whose level
+	/// rises after its action) lets reachability flow on from there.
+	/// </summary>
 	public void SetFrame(int frame)
 	{
 		m_FrameAssist.Frame = frame;
-		isDead();
-	}
-
-	/// <summary>
-	/// Switches to the living frame. An opened object on a reachable field lets reachability flow
-	/// on from there. The creatures that did the work stay counted: a raft's cargo is made alive
-	/// while its action finishes, before those creatures are told (Raft.OnFakeActionFinished).
-	/// </summary>
-	public void makeAlive()
-	{
-		SetFrame(1);
-
 		Field field = ParentField;
 		if (field != null && field.IsReachable)
 		{
 			field.makeReachable();
 		}
+	}
+
+	/// <summary>
+	/// Switches to the living frame. The creatures that did the work stay counted: a raft's cargo
+	/// is made alive while its action finishes, before those creatures are told
+	/// (Raft.OnFakeActionFinished).
+	/// </summary>
+	public void makeAlive()
+	{
+		SetFrame(1);
 	}
 
 	/// <summary>

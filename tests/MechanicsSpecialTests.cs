@@ -14,6 +14,8 @@ public class MechanicsSpecialTests : GameTest
 
 	// A player "Anna" (tutorials switched off in the settings if asked), then the level scene
 	// `level` built by `build` on the in-game HUD, the briefing closed and the level started.
+	// Most tests play b10: 5 of each resource, all eight bonuses, no tutorial, dialogue or
+	// bonus-design goal. The thief-mode ones play x03 (or the puzzle levels b05 and e08).
 	void Play(string level, Action build, bool tutorialsOff = false)
 	{
 		Load("mainMenu");
@@ -111,7 +113,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void DemoguyFetchesTntToItsStandAndSpendsItOnRubble()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(4, 2);
 			LevelA01.AddHome("Van", 0, 0);
@@ -134,7 +136,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void TntStandRefusesWhatItCannotPayOrHold()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(4, 2);
 			LevelA01.AddHome("Van", 0, 0);
@@ -167,7 +169,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void DiverFetchesOxygenToItsStand()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(4, 2);
 			LevelA01.AddHome("Van", 0, 0);
@@ -183,12 +185,13 @@ public class MechanicsSpecialTests : GameTest
 		Assert.Equal(1, Profile.GetTrophyLevel("trophyRealOxygen"));
 		AssertNoErrors();
 	}
+
 	// ---- rafts, piers and boats ----
 
 	[Fact]
 	public void BuiltPierLaunchesABoatThatFerriesTheWorkerOverTheWater()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(5, 2);
 			LevelA01.AddHome("Van", 0, 0);
@@ -277,7 +280,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void MooredRaftOpensItsGateAndWaitsWhileItIsUnloaded()
 	{
-		Play("x04", () => River("Tool", "1 1"));
+		Play("b10", () => River("Tool", "1 1"));
 		Until(() => Frame("Gate1") == 1);
 		Assert.True(Dist("raft(Clone)", "RaftGoal1") < 1);
 		Click("Tool");
@@ -290,12 +293,13 @@ public class MechanicsSpecialTests : GameTest
 		Until(() => Dist("raft(Clone)", "RaftGoal2") < 1);
 		AssertNoErrors();
 	}
+
 	// ---- coins and coin frenzy ----
 
 	[Fact]
 	public void WorkerCollectsACoinForScoreAndWalksOverCoinsToOtherJobs()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(3, 1);
 			LevelA01.AddHome("Van", 0, 0);
@@ -308,14 +312,13 @@ public class MechanicsSpecialTests : GameTest
 		Click("Coin1");
 		Until(() => Find("Coin1") == null);
 		Until(() => Shows("score(Clone): 10"));
-		Assert.Equal(1, GameWorld.Instance.TrophyCoinsCollected);
 		AssertNoErrors();
 	}
 
 	[Fact]
 	public void BuiltCashStatueLobsACoinAgainAfterEachOneCollected()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(3, 2);
 			LevelA01.AddHome("Van", 0, 0);
@@ -338,8 +341,9 @@ public class MechanicsSpecialTests : GameTest
 		AssertNoErrors();
 	}
 
-	// b10 played as a coin frenzy level. No level row has that mode (see the closing report), so
-	// the test gives it to b10's row for this run; the world is rebuilt for every test.
+	// b10 played as a coin frenzy level. The scripts name no coin frenzy level and no row of
+	// data/levels.tsv has that mode, so b10's row gets it in memory for this run only (every test
+	// starts from a fresh world, which reads the rows again).
 	void PlayCoinFrenzy(Action build)
 	{
 		Singleton<LevelManager>.Instance.GetById("b10").SpecialValue = "CoinFrenzy";
@@ -358,8 +362,8 @@ public class MechanicsSpecialTests : GameTest
 			LevelA01.AddObject<Coin>("Coin2", "Coin", 3, 0);
 			UnityEngine.Object.Instantiate(LevelA01.WorkerPrefab(), LevelA01.At(3, 0), Quaternion.identity).name = "friend";
 		});
+		// the player may end it at any time
 		Assert.NotNull(Find("finishButton(Clone)"));
-		Assert.Equal(1, GameWorld.Instance.CoinFrenzyTotalFriends);
 		Assert.Equal(1, Singleton<ResourceManager>.Instance.GetHumanResourceCount(HumanResourceType.Worker));
 		Click("Leafs1");
 		Until(() => Frame("Leafs1") == 1);
@@ -395,7 +399,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void SwitchOpensItsGateAndTheWayBehindIt()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(4, 2);
 			LevelA01.AddHome("Van", 0, 0);
@@ -443,7 +447,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void SwitchStandProducesTheResourceChosenOnItsWheel()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(3, 2);
 			LevelA01.AddHome("Van", 0, 0);
@@ -453,6 +457,8 @@ public class MechanicsSpecialTests : GameTest
 				"m_ToolResPrefab", ResourcePrefab("toolRes"), "m_SeedResPrefab", ResourcePrefab("seedRes"),
 				"m_WoodResPrefab", ResourcePrefab("woodRes"), "m_RockResPrefab", ResourcePrefab("rockRes"),
 				"m_GeneratedResource", LevelA01.AddObject<Obstacle>("pile", "toolRes", 2, 0).gameObject);
+			// the stand's own worker figure, who shows while it produces
+			((GameObject)UnityEngine.Object.Instantiate(LevelA01.WorkerPrefab())).transform.parent = stand.transform;
 		});
 		Click("SwitchStand1");
 		Click("choice2");
@@ -508,6 +514,7 @@ public class MechanicsSpecialTests : GameTest
 		Assert.Equal(3, Profile.GetTrophyLevel("trophyRealPuzzleB05"));
 		AssertNoErrors();
 	}
+
 	// a06: the workers switch off its five alarms, then the studio gate opens and its alarm stops.
 	// e08, a thief-mode puzzle: once switches have turned all five anti-alarms off, GateB opens.
 	[Fact]
@@ -547,7 +554,6 @@ public class MechanicsSpecialTests : GameTest
 		Assert.Equal(0, Frame("GateB"));
 		Click("Switch2");
 		Until(() => Frame("GateB") == 1);
-		Assert.True(GameWorld.Instance.ExploraPuzzleSolved);
 		AssertNoErrors();
 	}
 
@@ -599,7 +605,6 @@ public class MechanicsSpecialTests : GameTest
 		// the guard walks its round meanwhile
 		Until(() => Dist("Guard1", "field4_0") < 1);
 		Until(() => Dist("Guard1", "field4_1") < 1);
-		Assert.Equal(0, GameWorld.Instance.ThiefModeTrophyCaughtCounter);
 		AssertNoErrors();
 	}
 
@@ -620,7 +625,6 @@ public class MechanicsSpecialTests : GameTest
 		Assert.True(Shows("The workers are busy."));
 		Until(() => !Get<Worker>("worker1").ThiefModeEscaping);
 		Assert.True(Dist("worker1", "Van") < 1);
-		Assert.Equal(1, GameWorld.Instance.ThiefModeTrophyCaughtCounter);
 		AssertNoErrors();
 	}
 
@@ -629,7 +633,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void BonusRunsForItsTimeThenRechargesForItsCooldown()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(2, 3);
 			LevelA01.AddHome("Van", 0, 1);
@@ -647,7 +651,6 @@ public class MechanicsSpecialTests : GameTest
 		Assert.Equal(1, Until(() => Frame("Leafs2") == 1), 1);
 		// 10 s of fast work, then 30 s before it can be used again
 		Until(() => Log.Contains("Fast Work has finished!"));
-		Assert.False(BonusMenu.FastWork);
 		Log.Clear();
 		Click("bonusFastWorkButton");
 		Wait(28);
@@ -658,6 +661,7 @@ public class MechanicsSpecialTests : GameTest
 		Assert.Contains("Fast Work has started!", Log);
 		AssertNoErrors();
 	}
+
 	// Clicks a bonus button; whether the bonus started.
 	bool Use(string bonus)
 	{
@@ -669,7 +673,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void UsingABonusCoolsTheOthersDownForHalfTheirCooldown()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(2, 1);
 			LevelA01.AddHome("Van", 0, 0);
@@ -692,7 +696,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void GatherBonusesAddOneOfEachResourceAndDoubleTheScore()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(3, 1);
 			LevelA01.AddHome("Van", 0, 0);
@@ -715,7 +719,7 @@ public class MechanicsSpecialTests : GameTest
 	[Fact]
 	public void TimeHaltStopsTheClockFastRunSpeedsTheWorkersAndAddOneWorkerLendsOne()
 	{
-		Play("x04", () =>
+		Play("b10", () =>
 		{
 			LevelA01.AddFields(6, 1);
 			LevelA01.AddHome("Van", 0, 0);

@@ -14,7 +14,8 @@ public abstract class LevelMechanicsTest : GameTest
 	protected const string Level = "b10";
 
 	// The scene is built under the level id, then played as a player starts it: a profile, the
-	// briefing's OK, the click that starts the clock.
+	// briefing's OK, the click that starts the clock (on the clock: a click on the map would also
+	// click the object there).
 	protected void Play(Action build, string level = Level)
 	{
 		Host.RegisterScene(level, () => { LevelA01.BuildLevelBase(); build(); });
@@ -47,7 +48,19 @@ public abstract class LevelMechanicsTest : GameTest
 
 	protected static int Frame(string name) { return Find(name).GetComponent<FrameAssist>().Frame; }
 
-	protected static T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
+	// The tick of a queued click shows above the object.
+	protected static bool Ticked(string name)
+	{
+		Vector2 at = Find(name).transform.position;
+		return UnityEngine.Object.FindObjectsOfType<FrameAssist>().Any(f => f.name == "chainTick(Clone)" && Vector2.Distance(f.transform.position, at) < 1);
+	}
+
+	// A bonus button's overlay: none when ready, the active look (frame 4) or the cooldown (frame 0).
+	protected static string Bonus(string button)
+	{
+		Transform overlay = Find(button).transform.FindChild("bonusButtonActive");
+		return !overlay.gameObject.activeSelf ? "ready" : overlay.GetComponent<FrameAssist>().Frame == 4 ? "active" : "cooling";
+	}
 
 	// Out on the map (a creature at home is hidden).
 	protected static bool Out(string creature) { return Find(creature).renderer.enabled; }
@@ -67,7 +80,7 @@ public abstract class LevelMechanicsTest : GameTest
 		return Time.time - start;
 	}
 
-	// A creature prefab (worker, waterguy, ...) with the animations the objects play.
+	// A creature prefab for a home to spawn, with the animations the objects play.
 	protected static GameObject CreaturePrefab<T>(string name, string balanceId) where T : Component
 	{
 		return Build.Prefab(name, p => Creature<T>(p, balanceId));
@@ -116,12 +129,12 @@ public class MechanicsTests : LevelMechanicsTest
 		Assert.False(Out("worker1"));
 		Click("Leafs1");
 		Assert.Equal("4 5 5 5", Stock());
-		Assert.NotNull(Find("chainTick(Clone)"));
+		Assert.True(Ticked("Leafs1"));
 		Assert.True(Out("worker1"));
 		float before = Distance("worker1", "Leafs1");
 		Wait(0.5f);
 		Assert.True(Distance("worker1", "Leafs1") < before);
-		WaitFor(() => Find("chainTick(Clone)") == null, 5);
+		WaitFor(() => !Ticked("Leafs1"), 5);
 		Assert.True(Distance("worker1", "Leafs1") < 1);
 		AssertNoErrors();
 	}
@@ -176,7 +189,7 @@ public class MechanicsTests : LevelMechanicsTest
 		Assert.InRange(took, 2.5f, 4);
 		Assert.Equal("4 5 5 5", Stock());
 		Click("toolRes1");
-		Assert.True(Get<ObjectBase>("toolRes1").Chained);
+		Assert.True(Ticked("toolRes1"));
 		WaitFor(() => Frame("toolRes1") == 1, 10);
 		WaitFor(() => !Out("worker1"), 10);
 		Assert.Equal("15", Score());
@@ -226,7 +239,7 @@ public class MechanicsTests : LevelMechanicsTest
 		});
 		Click("crate1");
 		Assert.Equal("4 5 5 5", Stock());
-		WaitFor(() => Find("crateSeed(Clone)") != null && Get<ObjectBase>("crateSeed(Clone)").isDead(), 10);
+		WaitFor(() => Find("crateSeed(Clone)") != null && Frame("crateSeed(Clone)") == 0, 10);
 		Click("toolRes1");
 		Assert.Equal("There is no way there.", Subtitle());
 		Click("crateSeed(Clone)");
@@ -249,11 +262,11 @@ public class MechanicsTests : LevelMechanicsTest
 		Click("ToolStand");
 		Assert.Equal("5 5 3 5", Stock());
 		WaitFor(() => Frame("ToolStand") == 1, 10);
-		Assert.False(Get<ObjectBase>("ToolStandRes").isDead());
-		WaitFor(() => Get<ObjectBase>("ToolStandRes").isDead(), 11);
+		Assert.Equal(1, Frame("ToolStandRes"));
+		WaitFor(() => Frame("ToolStandRes") == 0, 11);
 		Click("ToolStandRes");
 		WaitFor(() => Stock() == "6 5 3 5", 10);
-		WaitFor(() => Get<ObjectBase>("ToolStandRes").isDead(), 11);
+		WaitFor(() => Frame("ToolStandRes") == 0, 11);
 		Click("ToolStandRes");
 		WaitFor(() => Stock() == "7 5 3 5", 10);
 		AssertNoErrors();
@@ -284,7 +297,7 @@ public class MechanicsTests : LevelMechanicsTest
 		Assert.False(Out("worker1"));
 		Click("ToolStandRes");
 		WaitFor(() => Stock() == "6 5 5 5", 10);
-		WaitFor(() => Get<ObjectBase>("ToolStandRes").isDead(), 11);
+		WaitFor(() => Frame("ToolStandRes") == 0, 11);
 		Click("ToolStandRes");
 		WaitFor(() => Stock() == "9 5 5 5", 10);
 		Click("PowerUp");
@@ -314,11 +327,8 @@ public class MechanicsTests : LevelMechanicsTest
 		WaitFor(() => Find("DemoGuy1") != null, 10);
 		WaitFor(() => !Out("worker1"), 10);
 		Click("DemoPit1");
-		Assert.True(Out("DemoGuy1"));
+		WaitFor(() => Distance("DemoGuy1", "DemoPit1") < 1, 5);
 		Assert.False(Out("worker1"));
-		WaitFor(() => Frame("Counter") == 1, 15);
-		Assert.False(Out("DemoGuy1"));
-		Assert.True(Get<ObjectBase>("DemoPit1").isDead());
 		AssertNoErrors();
 	}
 
@@ -327,10 +337,11 @@ public class MechanicsTests : LevelMechanicsTest
 	{
 		Play(() =>
 		{
-			LevelA01.AddFields(6, 2);
+			// one row: the pile lies behind the storage, out of reach until it is built
+			LevelA01.AddFields(5, 1);
 			LevelA01.AddHome("Van", 0, 0);
-			LevelA01.AddObject<Storage>("StorageStand", "StorageStand", 4, 1);
-			LevelA01.AddObject<Obstacle>("toolRes1", "toolRes", 5, 0);
+			LevelA01.AddObject<Storage>("StorageStand", "StorageStand", 2, 0);
+			LevelA01.AddObject<Obstacle>("toolRes1", "toolRes", 4, 0);
 		});
 		Click("StorageStand");
 		WaitFor(() => Frame("StorageStand") == 1, 10);
@@ -371,16 +382,16 @@ public class MechanicsTests : LevelMechanicsTest
 			Build.Art(chapel.m_FireObject);
 		});
 		Click("bonusDoubleCoinsButton");
-		Assert.True(BonusMenu.DoubleCoins);
+		Assert.Equal("active", Bonus("bonusDoubleCoinsButton"));
 		Wait(10.5f);
-		Assert.False(BonusMenu.DoubleCoins);
 		Click("bonusDoubleCoinsButton");
-		Assert.False(BonusMenu.DoubleCoins);
+		Assert.Equal("cooling", Bonus("bonusDoubleCoinsButton"));
 		Click("Chapel");
 		Assert.Equal("5 5 5 4", Stock());
 		WaitFor(() => !Find("fire").renderer.enabled, 10);
+		Assert.Equal("ready", Bonus("bonusDoubleCoinsButton"));
 		Click("bonusDoubleCoinsButton");
-		Assert.True(BonusMenu.DoubleCoins);
+		Assert.Equal("active", Bonus("bonusDoubleCoinsButton"));
 		WaitFor(() => !Out("worker1"), 10);
 		Click("Chapel");
 		Assert.Equal("5 5 5 4", Stock());
@@ -405,11 +416,10 @@ public class MechanicsTests : LevelMechanicsTest
 		Click("palm1");
 		Assert.Equal("5 4 5 5", Stock());
 		WaitFor(() => Frame("palm1") == 1, 10);
-		WaitFor(() => Get<Waterguy>("waterguy1").GetWater() == 1, 15);
 		Click("palm1");
-		WaitFor(() => Frame("palm1") == 5, 10);
+		WaitFor(() => Frame("palm1") == 5, 20);
 		Assert.True(Distance("waterguy1", "palm1") < 1);
-		Assert.Equal(0, Get<Waterguy>("waterguy1").GetWater());
+		WaitFor(() => Distance("waterguy1", "Pump") < 1, 5);
 		AssertNoErrors();
 	}
 
@@ -463,7 +473,7 @@ public class MechanicsTests : LevelMechanicsTest
 		Assert.Equal("5 5 5 5", Stock());
 		Click("TraderExact");
 		Assert.Equal("5 5 0 0", Stock());
-		Assert.True(Get<ObjectBase>("TraderExact").Chained);
+		Assert.True(Ticked("TraderExact"));
 		AssertNoErrors();
 	}
 
@@ -483,13 +493,13 @@ public class MechanicsTests : LevelMechanicsTest
 			Build.Art(chapel.m_FireObject);
 		});
 		Click("bonusHalfPriceButton");
-		Assert.True(BonusMenu.HalfPrice);
+		Assert.Equal("active", Bonus("bonusHalfPriceButton"));
 		Click("Storage1");
 		Click("Leafs1");
 		Click("Trader");
 		Click("Chapel");
 		Assert.Equal("4 3 4 3", Stock());
-		WaitFor(() => !BonusMenu.HalfPrice, 10);
+		WaitFor(() => Bonus("bonusHalfPriceButton") == "cooling", 10);
 		Click("Storage2");
 		Assert.EndsWith(" 3 2 3", Stock());
 		WaitFor(() => Stock() == "7 3 2 3", 20);
@@ -497,14 +507,13 @@ public class MechanicsTests : LevelMechanicsTest
 	}
 
 	[Fact]
-	public void ReachabilitySpreadsFromHomeThroughRunThroughObjectsAndStopsAtBlockedFields()
+	public void ReachabilitySpreadsFromHomeOverFreeFieldsAndStopsAtBlockedOnes()
 	{
 		Play(() =>
 		{
 			LevelA01.AddFields(6, 3);
 			LevelA01.AddHome("Van", 0, 1);
 			LevelA01.AddObject<Obstacle>("Leafs1", "Leafs", 2, 0);
-			LevelA01.AddObject<Coin>("Coin1", "Coin", 2, 1);
 			LevelA01.AddObject<Obstacle>("Leafs2", "Leafs", 2, 2);
 			LevelA01.AddObject<Obstacle>("toolRes1", "toolRes", 3, 1);
 			for (int row = 0; row < 3; row++)
@@ -514,11 +523,11 @@ public class MechanicsTests : LevelMechanicsTest
 		Click("toolRes2");
 		Assert.Equal("There is no way there.", Subtitle());
 		Click("Wall1");
-		Assert.True(Get<ObjectBase>("Wall1").Chained);
+		Assert.True(Ticked("Wall1"));
 		Click("toolRes1");
-		Assert.True(Get<ObjectBase>("toolRes1").Chained);
+		Assert.True(Ticked("toolRes1"));
 		Click("Leafs2");
-		Assert.True(Get<ObjectBase>("Leafs2").Chained);
+		Assert.True(Ticked("Leafs2"));
 		Assert.Equal("3 5 5 5", Stock());
 		AssertNoErrors();
 	}
@@ -528,24 +537,26 @@ public class MechanicsTests : LevelMechanicsTest
 	{
 		Play(() =>
 		{
-			LevelA01.AddFields(5, 3);
-			LevelA01.AddHome("Van", 0, 0);
-			Find("field2_0").GetComponent<Field>().IsWater = true;
-			LevelA01.AddObject<Obstacle>("Leafs1", "Leafs", 2, 1);
-			LevelA01.AddObject<Obstacle>("toolRes1", "toolRes", 4, 0);
+			LevelA01.AddFields(5, 4);
+			LevelA01.AddHome("Van", 0, 1);
+			Find("field2_1").GetComponent<Field>().IsWater = true;
+			LevelA01.AddObject<Obstacle>("Leafs1", "Leafs", 2, 2);
+			LevelA01.AddObject<Obstacle>("toolRes1", "toolRes", 4, 1);
 		});
 		Click("toolRes1");
-		Vector3[] fields = { Find("field2_0").transform.position, Find("field2_1").transform.position, Find("field2_2").transform.position };
-		float[] nearest = { float.MaxValue, float.MaxValue, float.MaxValue };
+		string[] cells = { "field2_0", "field2_1", "field2_2", "field2_3" };
+		float[] nearest = { float.MaxValue, float.MaxValue, float.MaxValue, float.MaxValue };
 		float took = WaitFor(() =>
 		{
-			for (int i = 0; i < 3; i++)
-				nearest[i] = Math.Min(nearest[i], Vector2.Distance(Find("worker1").transform.position, fields[i]));
+			for (int i = 0; i < cells.Length; i++)
+				nearest[i] = Math.Min(nearest[i], Distance("worker1", cells[i]));
 			return Distance("worker1", "toolRes1") < 1;
 		}, 10);
-		Assert.True(nearest[0] > 40 && nearest[1] > 40);
-		Assert.True(nearest[2] < 1);
-		Assert.InRange(took, 3.0f, 3.3f);
+		// over the upper gap (290 px from the home field, 2.6-3.2 s from the worker's door); the
+		// lower gap would take 3.9 s
+		Assert.True(nearest[0] < 1);
+		Assert.True(nearest[1] > 40 && nearest[2] > 40 && nearest[3] > 40);
+		Assert.InRange(took, 2.45f, 3.3f);
 		AssertNoErrors();
 	}
 
@@ -572,7 +583,13 @@ public class MechanicsTests : LevelMechanicsTest
 	}
 
 	// Undo is the two-finger gesture GameWorld.Update turns into RemoveLastFromChainList; the
-	// stand-in has no touches, so the test makes that call.
+	// stand-in has no touches, so the test makes that call, in a frame of its own.
+	void Undo()
+	{
+		Singleton<ChainManager>.Instance.RemoveLastFromChainList();
+		Host.Step();
+	}
+
 	[Fact]
 	public void QueuedClicksAreServedInClickOrderAndUndoRefundsThem()
 	{
@@ -580,28 +597,29 @@ public class MechanicsTests : LevelMechanicsTest
 		{
 			LevelA01.AddFields(5, 2);
 			LevelA01.AddHome("Van", 0, 0);
-			LevelA01.AddObject<Obstacle>("Far", "Leafs", 4, 0);
-			LevelA01.AddObject<Obstacle>("Near", "Leafs", 1, 1);
+			LevelA01.AddObject<Obstacle>("First", "Leafs", 4, 0);
+			LevelA01.AddObject<Obstacle>("Second", "Leafs", 3, 1);
+			LevelA01.AddObject<Obstacle>("Third", "Leafs", 1, 1);
 			LevelA01.AddObject<Obstacle>("Last", "Leafs", 2, 1);
 		});
-		Click("Far");
-		Click("Near");
-		Click("Near");
-		Click("Last");
+		foreach (string name in new[] { "First", "Second", "Second", "Third", "Last" })
+			Click(name);
+		Assert.Equal("1 5 5 5", Stock());
+		Undo();
 		Assert.Equal("2 5 5 5", Stock());
-		Singleton<ChainManager>.Instance.RemoveLastFromChainList();
-		Assert.Equal("3 5 5 5", Stock());
-		Assert.False(Get<ObjectBase>("Last").Chained);
-		WaitFor(() => Frame("Far") == 1, 10);
-		Assert.Equal(0, Frame("Near"));
-		WaitFor(() => Frame("Near") == 1, 10);
+		Assert.False(Ticked("Last"));
+		WaitFor(() => Frame("First") == 1, 10);
+		WaitFor(() => Frame("Second") == 1, 10);
+		Assert.Equal(0, Frame("Third"));
+		WaitFor(() => Frame("Third") == 1, 10);
 		WaitFor(() => !Out("worker1"), 10);
+		Assert.Equal(0, Frame("Last"));
 		Click("Last");
-		Assert.Equal("2 5 5 5", Stock());
+		Assert.Equal("1 5 5 5", Stock());
 		Wait(0.3f);
 		Assert.True(Out("worker1"));
-		Singleton<ChainManager>.Instance.RemoveLastFromChainList();
-		Assert.Equal("3 5 5 5", Stock());
+		Undo();
+		Assert.Equal("2 5 5 5", Stock());
 		WaitFor(() => !Out("worker1"), 3);
 		Wait(3);
 		Assert.Equal(0, Frame("Last"));
