@@ -62,7 +62,6 @@ namespace UnityEngine
 		public static void KeyDown(KeyCode key)
 		{
 			Input.s_Keys.Add(key);
-			Input.s_KeyDown[key] = Time.frameCount + 1;
 		}
 
 		public static void KeyUp(KeyCode key)
@@ -93,8 +92,6 @@ namespace UnityEngine
 				throw new InvalidOperationException("No camera sees layer " + go.layer + " of " + go.name);
 			return best.WorldToScreenPoint(centre);
 		}
-
-		public static void SendApplicationPause(bool paused) { Runtime.Broadcast("OnApplicationPause", paused); }
 
 		// For tests: destroys every object (OnDestroy runs; prefabs too unless asked not to),
 		// drops pending invokes, coroutines and loads, and resets time, input, Screen, Random and

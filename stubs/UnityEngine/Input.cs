@@ -22,7 +22,7 @@ namespace UnityEngine
 		internal static Vector3 s_MousePosition;
 		internal static readonly bool[] s_Buttons = new bool[3];
 		internal static readonly int[] s_ButtonDown = new int[3], s_ButtonUp = new int[3];
-		internal static readonly Dictionary<KeyCode, int> s_KeyDown = new Dictionary<KeyCode, int>(), s_KeyUp = new Dictionary<KeyCode, int>();
+		internal static readonly Dictionary<KeyCode, int> s_KeyUp = new Dictionary<KeyCode, int>();
 		internal static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
 		internal static string s_Typed = "";
 		internal static int s_TypedFrame = -1;
@@ -32,8 +32,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return s_ButtonDown[button] == Time.frameCount; }
 		public static bool GetMouseButtonUp(int button) { return s_ButtonUp[button] == Time.frameCount; }
 
-		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { int f; return s_KeyDown.TryGetValue(key, out f) && f == Time.frameCount; }
 		public static bool GetKeyUp(KeyCode key) { int f; return s_KeyUp.TryGetValue(key, out f) && f == Time.frameCount; }
 
 		// Characters typed this frame: '\b' for backspace, '\n' or '\r' for enter.
@@ -50,7 +48,6 @@ namespace UnityEngine
 				s_Buttons[i] = false;
 				s_ButtonDown[i] = s_ButtonUp[i] = 0;
 			}
-			s_KeyDown.Clear();
 			s_KeyUp.Clear();
 			s_Keys.Clear();
 			s_Typed = "";

@@ -54,8 +54,4 @@ namespace UnityEngine
 
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
 }

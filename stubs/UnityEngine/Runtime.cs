@@ -325,17 +325,16 @@ namespace UnityEngine
 				case WaitForSeconds _: return Time.time >= co.m_Until;
 				case Coroutine c: return c.m_Done;
 				case AsyncOperation op: return op.isDone;
-				case WaitForEndOfFrame _: return false;
 				default: return true;
 			}
 		}
 
-		static void CoroutinePass(bool endOfFrame)
+		static void CoroutinePass()
 		{
 			foreach (Coroutine co in s_Coroutines.ToArray())
 				if (co.m_Owner.m_Destroyed)
 					s_Coroutines.Remove(co);
-				else if (s_Coroutines.Contains(co) && (endOfFrame ? co.m_Wait is WaitForEndOfFrame : Ready(co)))
+				else if (s_Coroutines.Contains(co) && Ready(co))
 					Resume(co);
 		}
 
@@ -528,8 +527,7 @@ namespace UnityEngine
 			MousePass();
 			UpdatePass("Update");
 			InvokePass();
-			CoroutinePass(false);
-			CoroutinePass(true);
+			CoroutinePass();
 			while (s_DestroyQueue.Count > 0)
 			{
 				Object[] batch = s_DestroyQueue.ToArray();

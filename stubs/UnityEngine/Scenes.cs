@@ -43,7 +43,6 @@ namespace UnityEngine
 		// The engine licence check: this player is not a Pro licence.
 		public static bool HasProLicense() { return false; }
 
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool runInBackground { get; set; }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
