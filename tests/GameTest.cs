@@ -57,6 +57,6 @@ public abstract class GameTest : IDisposable
 	// No error or exception was logged.
 	protected void AssertNoErrors()
 	{
-		Assert.Empty(Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")));
+		Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
 	}
 }

@@ -157,6 +157,9 @@ public class MechanicsTests : LevelMechanicsTest
 		Click("Storage1");
 		Click("Storage2");
 		Assert.Equal("5 5 1 5", Stock());
+		Hover("Storage3");
+		Wait(0.5f);
+		Assert.Contains("costTooltip(Clone)/problem: Not enough resources.", Shown());
 		Click("Storage3");
 		Assert.Equal("Not enough wood.", Subtitle());
 		Click("toolRes1");
