@@ -114,19 +114,19 @@ public class Obstacle : ObjectBase
         base.Load(ctx);
 
         // When the saved value is true, this calls makeReachable on ParentField.
-        if (Convert.ToBoolean(ctx["reachable"]) && ParentField != null)
+        if (Convert.ToBoolean(ctx["reachable"]))
         {
             ParentField.makeReachable();
         }
 
-        // An object that is already finished restores its bonus button through initButton.
+        // An object that is still unfinished restores its bonus button through initButton.
         // addButton is used only when the work completes.
         if (!isDead() && m_DynamicFields != null && m_DynamicFields.HasField("addbonus"))
         {
             BonusMenu.Instance.initButton(m_DynamicFields.GetValue("addbonus"));
         }
 
-        // Finished objects re-run checkSpecialCases after loading.
+        // Objects still at frame 0 re-run checkSpecialCases after loading.
         if (!isDead())
         {
             checkSpecialCases();

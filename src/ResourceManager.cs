@@ -114,7 +114,7 @@ public class ResourceManager : Singleton<ResourceManager>{
 
         // also save the creature resource costs (needed by the creature stock)
         int[] costs = new int[5] { 0, 0, 0, 0, 0 };
-        int[] specialCosts = new int[6] { 0, 0, 0, 0, 0, 0 };
+        int[] specialCosts = new int[5] { 0, 0, 0, 0, 0 };
         Worker[] GameWorkers = FindObjectsOfType<Worker>();
         foreach (Worker creature in GameWorkers)
         {
