@@ -203,7 +203,7 @@ public class ObjectBase : StateBehaviour
 
 	/// <summary>
 	/// Set once the gains of this object were handed to an arrived worker, so a group takes them
-	/// only once. Cleared whenever the object becomes workable anew.
+	/// only once. Cleared with the creature counters, whenever the object is made workable anew.
 	/// </summary>
 	public bool GaveResource { get; set; }
 
@@ -255,7 +255,6 @@ public class ObjectBase : StateBehaviour
 	{
 		SetFrame(0);
 		resetCreatureCounters();
-		GaveResource = false;
 	}
 
 	/// <summary>
@@ -271,7 +270,6 @@ public class ObjectBase : StateBehaviour
 		if (!keepProgress)
 		{
 			resetCreatureCounters();
-			GaveResource = false;
 		}
 		if (resetToDead)
 		{
@@ -429,6 +427,7 @@ public class ObjectBase : StateBehaviour
 		m_CreaturesArrivedTable.Clear();
 		m_CreaturesSentTable.Clear();
 		m_CreaturesNeeded = getCreatureTypesList().Values.Sum();
+		GaveResource = false;
 	}
 
 	/// <summary>

@@ -183,6 +183,12 @@ public class MechanicsEnemiesTests : EnemyTest
 		Assert.True(Until(() => !Shown(burglar), 5));
 		Assert.True(Dead("toolRes1"));
 		Assert.True(Until(() => Score == 10, 10));
+
+		// the same burglar comes back: caught again, he pays again
+		Assert.True(Until(() => Get<ObjectBase>("toolRes1").IsBeingStolen, 30));
+		Click("burglar(Clone)");
+		Assert.True(Until(() => Profile.TrophyBurglarCount == 2, 20));
+		Assert.True(Until(() => Score == 20, 10));
 		AssertNoErrors();
 	}
 
