@@ -22,15 +22,12 @@ public static class Utils
 	}
 
 	/// <summary>
-	/// Shows or hides the object's own renderer, if it has one; children are left alone.
+	/// Shows or hides the object with what is under it: a frame's amount, say, is a TextMesh on a
+	/// child.
 	/// </summary>
 	public static void SetVisible(GameObject go, bool visible)
 	{
-		Renderer renderer = go.GetComponent<Renderer>();
-		if (renderer != null)
-		{
-			renderer.enabled = visible;
-		}
+		SetVisibleRecursively(go, visible);
 	}
 
 	/// <summary>

@@ -160,6 +160,8 @@ public class MechanicsTests : LevelMechanicsTest
 		Hover("Storage3");
 		Wait(0.5f);
 		Assert.Contains("costTooltip(Clone)/problem: Not enough resources.", Shown());
+		Assert.Contains("costTooltip(Clone)/tooltipResource(Clone): 2", Shown());
+		Assert.Contains("costTooltip(Clone)/tooltipResource(Clone): +20", Shown());
 		Click("Storage3");
 		Assert.Equal("Not enough wood.", Subtitle());
 		Click("toolRes1");
