@@ -583,7 +583,8 @@ public class ObjectBase : StateBehaviour
 		{
 			return;
 		}
-		if (!isDead() || Chained || areAnyCreaturesSent())
+		// A creature's stand-in without a balance row (the sailboat's) takes its click itself.
+		if (!isDead() || Chained || areAnyCreaturesSent() || m_LevelObject.Balance == null)
 		{
 			return;
 		}

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Turns the mouse into OnSortedMouseEnter / Exit / Down / Up / UpAsButton messages for the one
 /// front-most object under the pointer. GUI cameras are asked before the world camera; among the
-/// hits of a camera the highest raycast priority wins, then the renderer drawn in front.
+/// hits of a camera the highest raycast priority wins, then the shown renderer drawn in front: a
+/// hidden object (an opened crate) takes a click only where nothing shown is hit.
 /// </summary>
 public class SortedRaycastManager : Singleton<SortedRaycastManager>
 {
@@ -121,8 +122,8 @@ public class SortedRaycastManager : Singleton<SortedRaycastManager>
 			return priorityA > priorityB;
 		}
 
-		Renderer rendererA = a.gameObject.renderer;
-		Renderer rendererB = b.gameObject.renderer;
+		Renderer rendererA = ShownRenderer(a);
+		Renderer rendererB = ShownRenderer(b);
 		if (rendererA != null && rendererB != null)
 		{
 			if (rendererA.sortingLayerID != rendererB.sortingLayerID)
@@ -139,5 +140,11 @@ public class SortedRaycastManager : Singleton<SortedRaycastManager>
 			return rendererA != null;
 		}
 		return a.transform.position.z < b.transform.position.z;
+	}
+
+	private static Renderer ShownRenderer(Collider2D c)
+	{
+		Renderer renderer = c.gameObject.renderer;
+		return renderer != null && renderer.enabled ? renderer : null;
 	}
 }

@@ -214,6 +214,52 @@ public class MechanicsSpecialTests : GameTest
 		AssertNoErrors();
 	}
 
+	// The sailboat on the water of row 1, with its stand-in obstacle, wake, worker figure and a
+	// goal at column 4: the resource chosen on its wheel is fetched, unpacked on the shore and
+	// carried home by a worker.
+	[Fact]
+	public void SailboatFetchesTheResourceChosenOnItsWheel()
+	{
+		Play("b10", () =>
+		{
+			LevelA01.AddFields(5, 2);
+			LevelA01.AddHome("Van", 0, 0);
+			Water("field1_1", "field2_1", "field3_1", "field4_1");
+			GameObject boat = Build.Obj("Sailboat1", null, LevelA01.At(1, 1).x, LevelA01.At(1, 1).y);
+			Sprite s = Build.Sprite(48, 32);
+			boat.AddComponent<SpriteRenderer>().sprite = s;
+			Build.Set(boat.AddComponent<FrameAssist>(), "m_Frames", new[] { s, s });
+			boat.AddComponent<LevelObject>().BalanceID = "Sailboat";
+			boat.AddComponent<DynamicFields>();
+			boat.AddComponent<BoxCollider2D>();
+			boat.AddComponent<ObstacleCreatureFake>();
+			boat.AddComponent<Animator>();
+			AddCreature(boat, "worker");
+			foreach (string n in new[] { "NicoleWake", "NicoleKilwater" })
+				Build.Obj(n, boat).AddComponent<ParticleSystem>();
+			Build.Add<NicoleBoat>(boat, "m_SwitchTypes", "tool seed", "m_PreparingTime", 0f,
+				"m_NicoleFirstGoal", LevelA01.AddObject<ObjectBase>("SailGoal1", "Raft", 4, 1, 1).gameObject,
+				"m_GeneratedResource", LevelA01.AddObject<Obstacle>("pile", "toolRes", 1, 0, 1).gameObject,
+				"m_ToolResPrefab", ResourcePrefab("toolRes"), "m_SeedResPrefab", ResourcePrefab("seedRes"),
+				"m_WoodResPrefab", ResourcePrefab("woodRes"), "m_RockResPrefab", ResourcePrefab("rockRes"));
+			GameObject figure = Build.Obj("sailor", boat);
+			Build.Art(figure, 16, 24);
+			figure.AddComponent<Animator>();
+			Build.Add<NicoleWorker>(figure, "m_Direction", "sw");
+		});
+		Click("Sailboat1");
+		Click("choice2");
+		Until(() => Dist("Sailboat1", "SailGoal1") < 1);
+		Until(() => Dist("Sailboat1", "field1_1") < 1);
+		Func<GameObject> seeds = () => UnityEngine.Object.FindObjectsOfType<ObjectBase>().Select(o => o.gameObject)
+			.FirstOrDefault(o => o.name.StartsWith("seedResPile") && o.activeInHierarchy && o.GetComponent<ObjectBase>().isDead());
+		Until(() => seeds() != null, 5);
+		Click(seeds().name);
+		Until(() => Res(ResourceType.Seed) > 5);
+		Assert.False(Get<ObjectBase>("Sailboat1").Chained);
+		AssertNoErrors();
+	}
+
 	// A raft: its fake obstacle, a wake and one cargo child per kind (Tool, Wood, Rock, Seed and
 	// the CoinRaft of coin frenzy).
 	static GameObject RaftPrefab()

@@ -229,7 +229,8 @@ public class MechanicsTests : LevelMechanicsTest
 			Crate crate = LevelA01.AddObject<Crate>("crate1", "Crate", 2, 0);
 			crate.gameObject.AddComponent<Animator>();
 			Build.Set(crate.m_CrateIcon.AddComponent<FrameAssist>(), "m_Frames", new[] { Build.Sprite(), Build.Sprite(), Build.Sprite(), Build.Sprite() });
-			crate.m_SwitchTypeOffset = new Vector2(0, -30);
+			// the seeds appear where the crate stood
+			crate.m_SwitchTypeOffset = Vector2.zero;
 			crate.m_SwitchType = Build.Prefab("crateSeed", p =>
 			{
 				Sprite s = Build.Sprite(32, 32);
@@ -244,7 +245,7 @@ public class MechanicsTests : LevelMechanicsTest
 		});
 		Click("crate1");
 		Assert.Equal("4 5 5 5", Stock());
-		WaitFor(() => Find("crateSeed(Clone)") != null && Frame("crateSeed(Clone)") == 0, 10);
+		WaitFor(() => Find("crateSeed(Clone)") != null && Frame("crateSeed(Clone)") == 0 && !Find("crate1").renderer.enabled, 10);
 		Click("toolRes1");
 		Assert.Equal("There is no way there.", Subtitle());
 		Click("crateSeed(Clone)");
