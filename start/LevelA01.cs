@@ -91,7 +91,7 @@ public static class LevelA01
 
 	public static GameObject TrophyPrefab()
 	{
-		return P("ingameTrophy", Gui, "IngameTrophy", "trophyIcon[S,F];trophyDescTitle[T];trophyDescWhatFor[T]",
+		return P("ingameTrophy", Gui, "S,IngameTrophy", "trophyIcon[S,F];trophyDescTitle[T];trophyDescWhatFor[T]",
 			"m_FadeTime", 0.3f, "m_TrophyVisibleTime", 2f, "m_TitleLength", 300f, "m_WhatForLength", 300f);
 	}
 

@@ -278,7 +278,13 @@ public partial class MenuTests : MenuTest
 		MainMenuWith("Anna");
 		Profile.VillaMoneyAmount = 1000;
 		SaveAndLoad("levelMenu");
+		// e10 just won: the villa tells that it is not ready yet
+		VillaGui.m_StartDialog = true;
 		Click("levelVillaButton");
+		Wait(1);
+		Assert.True(Shows("The villa is not ready yet."));
+		Click("dialogueMenu");
+		Wait(1);
 		Assert.True(Shows("Money: 1000"));
 		Assert.True(Shows("Wedding readiness: 0%"));
 		Click("villaStoreButton");
@@ -287,7 +293,8 @@ public partial class MenuTests : MenuTest
 		Click("choice1");
 		Click("villaIconBuy");
 		Assert.True(Shows("Money: 200"));
-		Assert.True(Shows("Wedding readiness: 6%"));
+		// one of the 13 upgrades the player buys for the wedding
+		Assert.True(Shows("Wedding readiness: 7%"));
 		Restart("villaMenu");
 		Assert.True(Shows("Money: 200"));
 		Assert.True(Profile.HasUpgrade("villauphousebase1"));
