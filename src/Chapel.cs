@@ -63,10 +63,12 @@ public class Chapel : Obstacle
 
     public override void Load(StateContext ctx)
     {
-        // Only switches when not already an altar, so loading twice does not re-run switchSubType.
+        // Only switches when not already an altar, so loading twice does not re-run switchSubType;
+        // the altar gets its first offering as in Start.
         if (!m_isChapel && Convert.ToBoolean(ctx["isChapel"]))
         {
             switchToChapel();
+            generatePrayValues();
         }
         base.Load(ctx);
     }

@@ -173,7 +173,9 @@ public class Crate : Obstacle
 
         if(Convert.ToBoolean(ctx["m_resource"]))
         {
+            // Workable again, as the opening left it.
             CreateResource();
+            m_Resource.makeDead();
         }
 
         if (m_isOpened)

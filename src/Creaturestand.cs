@@ -157,11 +157,15 @@ public class Creaturestand : LevelingObstacle
 	{
 		base.RegisterWaterTank( tank );
 
-		// This throws if no inhabitant has been spawned yet, because the list is created lazily.
-		foreach( Worker worker in m_inhabitants )
+		// The list is created lazily: before the first inhabitant there is no one to tell, and
+		// SpawnCreature gives the tank to each new one.
+		if( m_inhabitants != null )
 		{
-			if( m_RegisteredWaterTank != null )
-				worker.RegisterWaterTank( tank );
+			foreach( Worker worker in m_inhabitants )
+			{
+				if( m_RegisteredWaterTank != null )
+					worker.RegisterWaterTank( tank );
+			}
 		}
 	}
 
@@ -215,8 +219,7 @@ public class Creaturestand : LevelingObstacle
 		creature.CancelInvoke();	//this can happen of course
 
 		Singleton<ResourceManager>.Instance.SubtractHumanResources( creature );
-		// This destroys the CreatureBase component, not its GameObject.
-		Destroy( creature );
+		Destroy( creature.gameObject );
 	}
 
 	public override bool CanWorkerLeavePowerUpStand( PowerUpStand powerUpStand )

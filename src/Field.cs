@@ -156,7 +156,7 @@ public class Field : MonoBehaviour
             {
                 // A pier cannot be entered from water, so reachability does not flow from water
                 // onto a pier.
-                if (field.IsPierField && prevField != null && prevField.IsWater)
+                if (field.IsPierField && IsWater)
                 {
                     continue;
                 }
@@ -291,8 +291,8 @@ public class Field : MonoBehaviour
         Vector3 sourcePoint = obj.transform.position;
 
         // Boats snap only to water fields and boat shacks only to land. The starting candidate is
-        // the first field whatever its type, so it can win if no field of the right type is
-        // closer.
+        // the first field whatever its type, with no distance, so any field of the right type
+        // wins over it; it stays only if there is none.
         bool isBoatDistCheck = obj.ObjectLevelObject.BalanceID == "Boat";
         bool isBoatShackDistCheck = obj.ObjectLevelObject.BalanceID == "BoatshackA";
 
@@ -301,7 +301,7 @@ public class Field : MonoBehaviour
         if (neighbors != null && neighbors.Any())
         {
             Field nearest = neighbors.First();
-            float nearestDist = Vector2.Distance(sourcePoint, nearest.transform.position);
+            float nearestDist = float.MaxValue;
             foreach (Field field in neighbors)
             {
                 if (isBoatDistCheck && !field.IsWater)

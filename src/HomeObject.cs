@@ -146,8 +146,7 @@ public class HomeObject : MonoBehaviour
             if (creature.IsAtHome)
             {
                 Utils.SetVisible(head, true);
-                head.transform.localPosition = new Vector3(m_XHeadOffset + curSpace, m_YHeadOffset,
-                                                           transform.position.z);
+                head.transform.localPosition = new Vector3(m_XHeadOffset + curSpace, m_YHeadOffset, 0f);
                 head.transform.localScale = Vector3.one;
 
                 curSpace += m_XHeadSpace;

@@ -39,8 +39,10 @@ public class LevelMovingSprite : MonoBehaviour
         {
             m_CurRotGoal = UnityEngine.Random.Range(m_RotationLimit.x, m_RotationLimit.y);
             // Speed in degrees per second: e.g. going from 0 to 10 degrees over 500 ms gives 10 /
-            // 500 * 1000 = 20.
-            m_CurRotSpeed = (m_CurRotGoal - fRotation) / UnityEngine.Random.Range(m_RotationLimit.z, m_RotationLimit.w) * 1000.0f;
+            // 500 * 1000 = 20. Without a duration (no DynamicFields, or zero durations) the sprite
+            // does not move.
+            float duration = UnityEngine.Random.Range(m_RotationLimit.z, m_RotationLimit.w);
+            m_CurRotSpeed = duration > 0 ? (m_CurRotGoal - fRotation) / duration * 1000.0f : 0;
             m_CurRotGoalDir = m_CurRotGoal > fRotation ? 1 : -1;
             m_CurGoal = true;
         }

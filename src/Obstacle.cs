@@ -113,8 +113,9 @@ public class Obstacle : ObjectBase
 
         base.Load(ctx);
 
-        // When the saved value is true, this calls makeReachable on ParentField.
-        if (Convert.ToBoolean(ctx["reachable"]))
+        // When the saved value is true, this calls makeReachable on ParentField; an obstacle
+        // without a field (saved as true) has nothing to make reachable.
+        if (Convert.ToBoolean(ctx["reachable"]) && ParentField != null)
         {
             ParentField.makeReachable();
         }
@@ -334,8 +335,8 @@ public class Obstacle : ObjectBase
                 m_FadeObject.UpdateTime(m_CurrentActionTime);
             }
 
-            // The start time is not reset here, so another toggle subtracts the elapsed time again
-            // from the already rescaled remaining time.
+            // The rescaled time runs from now, so another toggle subtracts only the time since.
+            m_ActionStartTime = now;
             Invoke("OnActionFinish", m_CurrentActionTime);
         }
     }
@@ -1008,7 +1009,8 @@ public class Obstacle : ObjectBase
 
     /// <summary>
     /// Finishes the object at once without workers. Score is added here, including ScoreExtra, only
-    /// for unfinished objects and only when the total is non-zero.
+    /// for unfinished objects and only when the total is non-zero. Work already under way is
+    /// finished by this call, so its pending finish is cancelled.
     /// </summary>
     public virtual void OnFixAllButtonPressed()
     {
@@ -1022,6 +1024,7 @@ public class Obstacle : ObjectBase
                 GameWorld.Instance.addToScore(balanceScore);
             }
 
+            CancelInvoke("OnActionFinish");
             OnActionFinish();
         }
     }

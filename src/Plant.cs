@@ -406,7 +406,8 @@ public class Plant : Obstacle
 				m_ScoreCollected = true;
 			}
 			// May finish twice: once to grow and, for a palm whose water is then marked as fully
-			// supplied, once more to water it.
+			// supplied, once more to water it. Work under way is finished here, not by its timer.
+			CancelInvoke("OnActionFinish");
 			OnActionFinish(); // 2 Actions for plants!
 
 			// in case of palm tree

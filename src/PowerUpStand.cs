@@ -151,6 +151,7 @@ public class PowerUpStand : Obstacle
 	public void LetWorkerGo()
 	{
 		if (m_ArrivedWorker != null) {
+			DeactivateBoost();
 			OnActionFinish();
 		}
 	}

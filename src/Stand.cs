@@ -154,6 +154,7 @@ public class Stand : LevelingObstacle
 
 	override protected void setLevel(int level, bool init)
 	{
+		int previousLevel = m_level;
 		base.setLevel(level, init);
 		if (init)
 			m_GenResObject.SetFrame(1);
@@ -193,9 +194,15 @@ public class Stand : LevelingObstacle
 			Utils.SetVisible(m_UpgradeIcon, false);
 		}
 		
-		// Each time level 4 is reached the counter rises; the trophy fires when every counted
-		// stand has reached it, and damage then re-levelling counts again.
-		if (level == 4)
+		// The counter holds the wood, seed, tool and rock stands (those TrophyStandCount counts)
+		// now at level 4: it rises when one reaches it and falls when one is damaged below it; the
+		// trophy fires when every counted stand is there.
+		bool counted = m_StandType >= StandType.WoodStand && m_StandType <= StandType.RockStand;
+		if (counted && previousLevel == 4 && level != 4)
+		{
+			GameWorld.Instance.TrophyStandLevelFourCount--;
+		}
+		if (counted && level == 4 && previousLevel != 4)
 		{
 			GameWorld.Instance.TrophyStandLevelFourCount++;
 			if (GameWorld.Instance.TrophyStandCount > 0 && GameWorld.Instance.TrophyStandLevelFourCount == GameWorld.Instance.TrophyStandCount)
@@ -359,7 +366,9 @@ public class Stand : LevelingObstacle
 
 	protected virtual void UpdateAnimationSpeed()
 	{
-		// Throws if no stand worker is connected.
+		// A stand without a connected worker has no animation to pace.
+		if (m_StandWorker == null)
+			return;
 		Animator animator = m_StandWorker.GetComponent<Animator>();
 
 		if(m_TankSlowdown)
@@ -397,6 +406,8 @@ public class Stand : LevelingObstacle
 			// Clamps to zero and MaxTime; MaxTime is in milliseconds and is converted to seconds like
 			// the remaining time.
 			m_CurrentResSpawnTime = Math.Min(Math.Max(0, m_CurrentResSpawnTime), m_GeneratedResourceData.MaxTime / 1000.0f);
+			// The rescaled time runs from now, so another toggle subtracts only the time since.
+			m_ResSpawnStartTime = now;
 
 			if (m_StandProgressBar != null)
 			{

@@ -573,6 +573,8 @@ public class StandSwitch : Stand
 			{
 				GameWorld.Instance.addToScore(payout);
 			}
+			// Work under way is finished here, not by its timer.
+			CancelInvoke("OnActionFinish");
 			OnActionFinish();
 		}
 	}

@@ -85,6 +85,8 @@ public class TheRockObstacleFake : Obstacle
 			}
 
 			m_CurrentActionTime = (float)System.Math.Min(System.Math.Max(0.0f, m_CurrentActionTime), Convert.ToSingle(getWorkTime()) / 1000.0f);
+			// The rescaled time runs from now, so another toggle subtracts only the time since.
+			m_ActionStartTime = currentTime;
 
 			if (m_ProgressBar != null)
 			{

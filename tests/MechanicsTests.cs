@@ -631,4 +631,125 @@ public class MechanicsTests : LevelMechanicsTest
 		Assert.Equal(0, Frame("Last"));
 		AssertNoErrors();
 	}
+
+	[Fact]
+	public void StandWithoutAStandWorkerStillProducesAgain()
+	{
+		Play(() =>
+		{
+			LevelA01.AddFields(3, 2);
+			LevelA01.AddHome("Van", 0, 0);
+			Stand stand = LevelA01.AddObject<Stand>("ToolStand", "ToolStand", 1, 1, 1);
+			stand.m_GeneratedResource = LevelA01.AddObject<Obstacle>("ToolStandRes", "toolResStandOne", 2, 1, 1).gameObject;
+		});
+		Click("ToolStandRes");
+		WaitFor(() => Stock() == "6 5 5 5", 10);
+		WaitFor(() => Frame("ToolStandRes") == 0, 11);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void WaterTankOfAnUnbuiltStandServesTheCreatureItGetsLater()
+	{
+		Play(() =>
+		{
+			LevelA01.AddFields(4, 2);
+			LevelA01.AddHome("Van", 0, 0);
+			Demostand stand = LevelA01.AddObject<Demostand>("DemoStand", "DemoStand", 2, 1);
+			stand.gameObject.AddComponent<HomeObject>();
+			stand.m_spawnPrefab = CreaturePrefab<Demoguy>("demoguy", "worker");
+			Build.Set(Build.Obj("Counter", stand).AddComponent<FrameAssist>(), "m_Frames", Enumerable.Range(0, 6).Select(i => Build.Sprite()).ToArray());
+			WaterTank tank = LevelA01.AddObject<WaterTank>("WaterTank", "WaterTank", 1, 1, 0, "initwater", "8", "refill", "8", "maxactions", "8");
+			Build.Set(Build.Obj("Tank", tank).AddComponent<FrameAssist>(), "m_Frames", Enumerable.Range(0, 9).Select(i => Build.Sprite()).ToArray());
+			tank.m_EffectPrefab = Build.Prefab("smoke", p => p.AddComponent<ParticleSystem>());
+			tank.m_ConnectTo = stand;
+			LevelA01.AddObject<Obstacle>("DemoPit1", "DemoPit", 3, 0);
+		});
+		Click("DemoStand");
+		WaitFor(() => Find("DemoGuy1") != null && !Out("worker1"), 15);
+		Click("DemoPit1");
+		WaitFor(() => Frame("Tank") == 7, 10);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void PierIsReachedFromLandButNotFromWater()
+	{
+		Play(() =>
+		{
+			// one row: pier, water, land, home, water, land, pier
+			LevelA01.AddFields(7, 1);
+			LevelA01.AddHome("Van", 3, 0);
+			Find("field1_0").GetComponent<Field>().IsWater = true;
+			Find("field4_0").GetComponent<Field>().IsWater = true;
+			LevelA01.AddObject<Pier>("PierOffWater", "Pier", 0, 0);
+			LevelA01.AddObject<Pier>("PierOffLand", "Pier", 6, 0);
+		});
+		Click("PierOffWater");
+		Assert.Equal("There is no way there.", Subtitle());
+		Click("PierOffLand");
+		Assert.True(Ticked("PierOffLand"));
+		Assert.Equal("5 5 3 5", Stock());
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void AllStandsTrophyWaitsForEveryResourceStandAtLevelFour()
+	{
+		Play(() =>
+		{
+			LevelA01.AddFields(4, 2);
+			LevelA01.AddHome("Van", 0, 0);
+			AddStand("ToolStand", 1, 1, 2, 1, 3);
+			// a general stand at level four does not count
+			StandGeneral general = LevelA01.AddObject<StandGeneral>("GeneralStand", "GeneralStand", 3, 1, 4);
+			general.m_GeneratedResource = Build.Obj("GeneralStandRes", null, LevelA01.At(3, 0).x, LevelA01.At(3, 0).y);
+			general.m_ToolResPrefab = general.m_SeedResPrefab = general.m_WoodResPrefab = general.m_RockResPrefab = Build.Prefab("generalRes", p =>
+			{
+				Sprite s = Build.Sprite(32, 32);
+				p.AddComponent<SpriteRenderer>().sprite = s;
+				Build.Set(p.AddComponent<FrameAssist>(), "m_Frames", new[] { s, s });
+				p.AddComponent<LevelObject>().BalanceID = "toolResStandOne";
+				p.AddComponent<BoxCollider2D>();
+				p.AddComponent<Obstacle>();
+			});
+		});
+		Wait(1);
+		Assert.Equal(0, SaveManager.Instance.ProfileData.GetTrophyLevel("trophyRealAllStandsLevel4"));
+		Click("ToolStand");
+		WaitFor(() => Frame("ToolStand") == 4, 10);
+		Assert.Equal(3, SaveManager.Instance.ProfileData.GetTrophyLevel("trophyRealAllStandsLevel4"));
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void SwayingSpriteWithoutLimitsStaysUpright()
+	{
+		Play(() =>
+		{
+			LevelA01.AddFields(2, 1);
+			LevelA01.AddHome("Van", 0, 0);
+			Build.Art(Build.Obj("flag", null, LevelA01.At(1, 0).x, LevelA01.At(1, 0).y)).gameObject.AddComponent<LevelMovingSprite>();
+		});
+		Wait(1);
+		Assert.Equal(1f, Find("flag").transform.rotation.w);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void AltarOfferingWithoutAPrayTimeTakesTheAltarsWorkTime()
+	{
+		Play(() =>
+		{
+			LevelA01.AddFields(3, 1);
+			LevelA01.AddHome("Van", 0, 0);
+			Chapel chapel = LevelA01.AddObject<Chapel>("Chapel", "Chapel", 2, 0, 1, "praycosts", "rock 1 2", "praysum", "1 2");
+			chapel.m_FireObject = Build.Obj("fire", chapel);
+			Build.Art(chapel.m_FireObject);
+		});
+		Click("Chapel");
+		WaitFor(() => Distance("worker1", "Chapel") < 1, 5);
+		Assert.InRange(WaitFor(() => !Find("fire").renderer.enabled, 5), 1.9f, 2.1f);
+		AssertNoErrors();
+	}
 }
