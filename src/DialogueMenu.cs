@@ -321,9 +321,9 @@ public class DialogueMenu : MonoBehaviour
         
         Sprite spriteNeeded = Resources.Load<Sprite>("game/menu/dialogueMenu/images/Dial" + character);
         
-        // The sprite shown before this line becomes current, so it is released only when the next
-        // line replaces it; a portrait shown now is never the one unloaded.
-        m_CurrentSprite = m_SpriteToUnload;
+        // The sprite shown now becomes current, so it is released only when a later line replaces
+        // it; a portrait shown now is never the one unloaded.
+        m_CurrentSprite = spriteNeeded;
         // When the outgoing sprite is the one needed again, clearing the pending unload keeps its
         // texture alive while it is on screen.
         if(m_SpriteToUnload == spriteNeeded)
@@ -363,7 +363,11 @@ public class DialogueMenu : MonoBehaviour
                 m_prevSpecialEvent = m_prevSpecialEvent.Replace("_Wait", string.Empty);
                 BlendSideDialogueFields(true, 0f, BLEND_TIME);
                 BlendSideDialogueFields(false, 0f, BLEND_TIME);
+                // Blocks clicks during the fade, so a click cannot stop this coroutine and skip the
+                // event already cleared above.
+                m_fadeSameSideSkipped = true;
                 yield return StartCoroutine(WaitForRealSeconds(BLEND_TIME));
+                m_fadeSameSideSkipped = false;
                 PerformSpecialEvent();
             }
             else
@@ -586,7 +590,7 @@ public class DialogueMenu : MonoBehaviour
             break;
             case "e09diamond":
             FrameAssist e09Cabinet = GameObject.Find("e09Cabinet").GetComponent<FrameAssist>();
-			GameObject boomObject = Instantiate(BoomFlower) as GameObject;
+			GameObject boomObject = Instantiate(BoomDiamond) as GameObject;
 			ParticleSystem boomDiamond = boomObject.GetComponent<ParticleSystem>();
 			boomDiamond.transform.position = e09Cabinet.transform.position;
 			// Cabinet frame changes half a second after the burst; a click before then runs
@@ -732,7 +736,7 @@ public class DialogueMenu : MonoBehaviour
   		// frame 0, so a diamond already destroyed in the dialogue is not blown up twice.
   		if (m_skipped && e09Cabinet.Frame == 0)
   		{
-   			GameObject boomObject = Instantiate(BoomFlower) as GameObject;
+   			GameObject boomObject = Instantiate(BoomDiamond) as GameObject;
   			ParticleSystem boomDiamond = boomObject.GetComponent<ParticleSystem>();
   			boomDiamond.transform.position = e09Cabinet.transform.position;
   			yield return new WaitForSeconds(0.5f);
@@ -842,7 +846,8 @@ public class DialogueMenu : MonoBehaviour
 
     public void OnSortedMouseUp()
     {
-        // Clicks count only while a line is shown and no same-side crossfade is running.
+        // Clicks count only while a line is shown and no same-side crossfade or fade before a
+        // special event is running.
         if (!(m_canClick && !m_fadeSameSideSkipped))
         {
             return;

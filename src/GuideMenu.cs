@@ -140,9 +140,10 @@ public class GuideMenu : MonoBehaviour
     public void show( string id )
     {
         // m_LevelId is set after showComponents but before setupPage builds the page ids. The
-        // current page number is not reset here, so reopening the overlay resumes on the last page
-        // viewed.
+        // current page number is reset only for another id, so reopening the overlay for the same
+        // id resumes on the last page viewed, and another id starts on its page 1.
         showComponents(true);
+        if(id != m_LevelId) m_CurrentPageNumber = 1;
         m_LevelId = id;
         setupPage();
         // This must come after showComponents, which clears the same flag to false.

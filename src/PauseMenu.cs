@@ -114,9 +114,9 @@ private void Awake()
 
 private void Update()
 {
-	// Escape does nothing while settings are open; the settings menu re-enables this one through
-	// OnSettingsChanged.
-	if(!Input.GetKeyUp(KeyCode.Escape) || m_SettingsMenu.Visible) return;
+	// Escape does nothing while this menu is hidden or settings are open; the settings menu
+	// re-enables this one through OnSettingsChanged.
+	if(!Input.GetKeyUp(KeyCode.Escape) || !m_Visible || m_SettingsMenu.Visible) return;
 
     SummaryMenu summary = FindObjectOfType<SummaryMenu>();
     if (summary.renderer.enabled)

@@ -263,6 +263,8 @@ private void OnDeleteConfirmed()
 
 private void OnSelectButtonClicked()
 {
+	if(m_CurrentProfile == null) return;
+	
 	hide();
 	
 	Singleton<SaveManager>.Instance.CurrentPlayer = m_CurrentProfile.GetComponentInChildren<TextMesh>().text;

@@ -95,11 +95,11 @@ public static class SaveBackupUtils {
         uint lastNumber = playerPrefsFilenameWithoutNumber.GetFileNumber(SaveManager.MAIN_FILENAME, ".dat") + 1;
         string playerPrefsFilename = savesDir + SaveManager.MAIN_FILENAME + "_" + lastNumber + ".dat";
         
-        Stream stream = File.Open(playerPrefsFilename, FileMode.Create);
-        BinaryFormatter bf1 = new BinaryFormatter();
-        bf1.Binder = new VersionDeserializationBinder();
-        bf1.Serialize(stream, Singleton<SaveManager>.Instance.LocalPlayerPrefs);
-        stream.Close();
+        using (Stream stream = File.Open(playerPrefsFilename, FileMode.Create)) {
+            BinaryFormatter bf1 = new BinaryFormatter();
+            bf1.Binder = new VersionDeserializationBinder();
+            bf1.Serialize(stream, Singleton<SaveManager>.Instance.LocalPlayerPrefs);
+        }
     }
     
     public static void LoadProfileWithBackup() {
@@ -173,11 +173,11 @@ public static class SaveBackupUtils {
         string saveFilename = savesDir + 
             Singleton<SaveManager>.Instance.LocalPlayerPrefs.CurrentPlayer + "_" + lastNumber + ".sav";
         
-        Stream stream = File.Open(saveFilename, FileMode.Create);
-        BinaryFormatter bf = new BinaryFormatter();
-        bf.Binder = new VersionDeserializationBinder();
-        bf.Serialize(stream, Singleton<SaveManager>.Instance.ProfileData);
-        stream.Close();
+        using (Stream stream = File.Open(saveFilename, FileMode.Create)) {
+            BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new VersionDeserializationBinder();
+            bf.Serialize(stream, Singleton<SaveManager>.Instance.ProfileData);
+        }
     }
     
     /// <summary>
@@ -204,6 +204,6 @@ public static class SaveBackupUtils {
         if (filenameToParse.Length == 1) {
             return filename.Replace(extension, string.Empty) == name;
         }
-        return filenameToParse[0] == name;
+        return filename.Substring(0, filename.LastIndexOf('_')) == name;
     }
 }

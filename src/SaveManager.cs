@@ -520,9 +520,7 @@ public class SaveManager : Singleton<SaveManager>
 			// frame only.
 			if (m_screenHight != Screen.height || m_screenWidth != Screen.width)
 			{
-				// Calling the coroutine directly only creates the iterator and runs none of its
-				// body; resizing happens only through StartCoroutine.
-				this.ChangeToWindowed();
+				StartCoroutine(this.ChangeToWindowed());
 			}
 		}
 	}

@@ -258,7 +258,7 @@ public class SettingsMenu : MonoBehaviour{
 		return new Resolution(){width = width, height = height};
 	}
 
-	//sorts resolution from low to high (there may still be duplicates)
+	//sorts resolution from low to high, each size once (a display lists a size at each refresh rate)
 	private void SetResolution()
 	{
 		Resolution[] list = Screen.resolutions;
@@ -305,7 +305,7 @@ public class SettingsMenu : MonoBehaviour{
 		}
 
 		//order list
-		currentList = currentList.OrderBy(x => x.width).ThenBy(y => y.height).ToList();
+		currentList = currentList.Distinct().OrderBy(x => x.width).ThenBy(y => y.height).ToList();
 
 		ResolutionList = currentList;
 	}
@@ -398,8 +398,8 @@ public class SettingsMenu : MonoBehaviour{
 		if(ResolutionList.Count >= 2){
 			m_ResolutionSlider.SliderValue = 1f;
 			// Called directly because setting SliderValue does not call OnSliderChange for the
-			// resolution slider.
-			OnResolutionConfirmed(1f);
+			// resolution slider; OnResolutionChange clears the marker so the default is applied.
+			OnResolutionChange(1f);
 		}
 		Singleton<SaveManager>.Instance.SaveLocalPlayerPrefs();
 		PlayerPrefs.Save();

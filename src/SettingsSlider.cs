@@ -86,8 +86,8 @@ public class SettingsSlider : MonoBehaviour {
 	public void OnMouseDrag(){
 		float posX = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
 		posX -= transform.position.x;
-		posX -= m_SliderCenterX;
 		posX *= m_InvertLossyScaleX;
+		posX -= m_SliderCenterX;
 		
 		// Local x turned into a fraction: with size 4, x = -2 gives 0 and x = 1 gives 0.75.
 		float val = (posX + m_SliderSizeX*0.5f)/m_SliderSizeX;

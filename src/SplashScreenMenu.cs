@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 public class SplashScreenMenu : MonoBehaviour
 {
@@ -63,9 +64,11 @@ public class SplashScreenMenu : MonoBehaviour
                 usingResolutionFound = true;
         }
 
+        // A size listed at several refresh rates counts once.
+        SettingsMenu.ResolutionList = res = res.Distinct().ToList();
+
         // The list count picks the mode, so a fallback entry can count toward it. Three entries
-        // select 1920x1080, two select 1366x768, and fewer than two select 1024x768. With more
-        // than three entries none of these branches runs and the current mode is kept.
+        // select 1920x1080, two select 1366x768, and fewer than two select 1024x768.
         if(!usingResolutionFound || Singleton<SaveManager>.Instance.ScreenHight == 0){
             if     (res.Count == 3){
                 Screen.SetResolution(1920, 1080, true);}

@@ -152,9 +152,6 @@ public class SummaryMenu : MonoBehaviour
 		// save level score
 		m_LevelScore = levelScore;
 		
-		// add money
-		levelScore += rm.GetResource(ResourceType.Cash);
-		
 		// Each whole second left is worth m_TimeBonus points, and the result is clamped at zero.
 		// For example, 12.9 seconds left at 5 points each gives 60.
 		int timeBonus = Mathf.FloorToInt(m_TimeLeft) * m_TimeBonus;

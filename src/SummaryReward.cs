@@ -116,6 +116,7 @@ public class SummaryReward : MonoBehaviour
 		m_IsTime = isTime;
 		m_FinalValue = finalValue;
 		m_StartValue = startValue;
+		m_DeltaTime = 0.0f;
 		m_DifferenceValue = finalValue - startValue;
 		if(m_DifferenceValue < 0.0f)
 		{

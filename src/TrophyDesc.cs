@@ -29,7 +29,7 @@ public class TrophyDesc : MonoBehaviour
 	
 	public string Title{set{TitleLineCount = Utils.SetText(m_Title,value,m_TitleLineLength);}}
 	public string WhatFor{set{WhatForLineCount = Utils.SetText(m_WhatFor,value,m_WhatForLineLength);}}
-	public string Unlock{set{UnlockLineCount = Utils.SetText(m_Unlock,value,m_WhatForLineLength);}}
+	public string Unlock{set{UnlockLineCount = Utils.SetText(m_Unlock,value,m_UnlockLineLength);}}
 	public int TitleLineCount{get;set;}
 	public int WhatForLineCount{get;set;}
 	public int UnlockLineCount{get;set;}

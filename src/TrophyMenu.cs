@@ -78,7 +78,7 @@ public class TrophyMenu : MonoBehaviour
 	{
 	    if (Input.GetKeyUp(KeyCode.Escape))
 	    {
-	        Application.LoadLevel("levelMenu");
+	        Application.LoadLevel(CEMenu ? "CElevelMenu" : "levelMenu");
 	    }
 	}
 	

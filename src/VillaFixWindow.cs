@@ -121,7 +121,7 @@ public class VillaFixWindow : MonoBehaviour
 				transform.position = new Vector2(fUpgradePosition.x+fUpgradeExts.x+fWindowExts.x,fUpgradePosition.y);
 			}
 		}
-		bool IsBuyable = upgrade.Data.UpgradeCost<=Singleton<SaveManager>.Instance.ProfileData.VillaMoneyAmount;
+		bool IsBuyable = m_CurrentUpgradePrice<=Singleton<SaveManager>.Instance.ProfileData.VillaMoneyAmount;
 		SetUpFrame(fUpgradePosition,fUpgradeExts,IsBuyable);
 		if(m_CurrentUpgradePrice == 0)
 		{

@@ -58,6 +58,8 @@ public class VillaUpgradeBuyButton : GuiBehavior
     }
     else
     {
+      // A collider still pending from a show(true) within the fade time must not come on.
+      CancelInvoke("SetCollider");
       enableCollision(false);
     }
   }

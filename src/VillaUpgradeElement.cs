@@ -243,6 +243,7 @@ public class VillaUpgradeElement : MonoBehaviour
     if (m_CurrentUpgrade)
     {
       m_CurrentUpgrade.renderer.enabled = true;
+      this.renderer.enabled = !m_CurrentUpgrade.HideParent;
     }
     else
     {

@@ -506,4 +506,17 @@ public class LevelTests : LevelTest
 			AssertNoErrors();
 		}
 	}
+
+	[Fact]
+	public void EscapeDuringTheBriefingLeavesTheLevelUnstarted()
+	{
+		Player();
+		Level("b10", "toolRes1");
+		Load("b10");
+		Key(KeyCode.Escape);
+		Work(3, "toolRes1");
+		Assert.Equal("5", Stock()[0]);
+		Assert.False(Shows("pauseButtonResume"));
+		AssertNoErrors();
+	}
 }

@@ -300,4 +300,56 @@ public partial class MenuTests : MenuTest
 		Assert.True(Profile.HasUpgrade("villauphousebase1"));
 		AssertNoErrors();
 	}
+
+	[Fact]
+	public void SelectWithNoPlayerLeftWaitsForANewName()
+	{
+		MainMenuWith("Anna");
+		Click("mmChangePlayerButton");
+		Click("playerListDeleteBtn");
+		Click("confirmYes");
+		Click("playerListSelectBtn");
+		Assert.True(Shows("Enter your name"));
+		EnterName("Bob");
+		Assert.True(Shows("playerListButton1: Bob"));
+		Click("playerListSelectBtn");
+		Assert.True(Shows("Welcome, Bob!"));
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void DefaultSettingsApplyTheHighestResolution()
+	{
+		MainMenuWith("Anna");
+		Click("mmOptionsButton");
+		Click("profileMenuButtonDefault");
+		Assert.Equal(1920, Screen.width);
+		Assert.True(Screen.fullScreen);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void VillaBuyButtonsHiddenAtOnceTakeNoClick()
+	{
+		MainMenuWith("Anna");
+		Profile.VillaMoneyAmount = 1000;
+		SaveAndLoad("villaMenu");
+		Click("villaStoreButton");
+		Click("villaBackButton");
+		Wait(0.5f);
+		Click("villaBuyButton(Clone)");
+		Assert.False(Shows("Cost: 800"));
+		AssertNoErrors();
+	}
+
+	// The CE trophy screen, as the map's trophy button opens it in the CE variant.
+	[Fact]
+	public void EscapeLeavesTheCETrophyScreenForTheCEMap()
+	{
+		MainMenuWith("Anna");
+		Host.RegisterScene("CEtrophyMenu", () => typeof(Scenes).GetMethod("TrophyMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null));
+		Load("CEtrophyMenu");
+		Key(KeyCode.Escape);
+		Assert.Equal("CElevelMenu", Application.loadedLevelName);
+	}
 }
