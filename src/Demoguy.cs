@@ -51,6 +51,7 @@ public class Demoguy : Worker
 		// for 1 s in total.
 		yield return new WaitForSeconds(0.8f);
 		
+		m_Explosion = null;
 		if (m_isBig)
 		{
 			if (BigExplosionPrefab != null) m_Explosion = Instantiate(BigExplosionPrefab) as GameObject;
@@ -60,8 +61,8 @@ public class Demoguy : Worker
 			if (SmallExplosionPrefab != null) m_Explosion = Instantiate(SmallExplosionPrefab) as GameObject;
 		}
 		
-		// A missing prefab leaves m_Explosion unset here.
-		m_Explosion.transform.position = m_ExplodingObject.transform.position;
+		// A missing prefab leaves m_Explosion unset here: no explosion is shown.
+		if (m_Explosion != null) m_Explosion.transform.position = m_ExplodingObject.transform.position;
 		yield return new WaitForSeconds(0.2f);	
 		base.OnActionFinished(m_ExplodingObject);
 		// makeAlive runs after the base finish, so the object returns to its live state after the

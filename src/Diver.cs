@@ -126,8 +126,10 @@ public class Diver : Worker
             // Sets m_WakeOffset from the current direction before the particles are placed at that
             // offset.
             SetBoatDirection();
-            // A fresh particle object is spawned for each dive; it is stopped, not destroyed, when
-            // the dive ends.
+            // A fresh particle object is spawned for each dive; it is stopped when the dive ends and
+            // destroyed when the next dive starts.
+            if (m_DiverParticles != null && m_DiverParticles.transform.parent == null)
+                Destroy(m_DiverParticles.gameObject);
             GameObject particles = Instantiate(m_WaterParticlesPrefab, transform.position + m_WakeOffset, transform.rotation) as GameObject;
             m_DiverParticles = particles.GetComponent<DiverParticles>();
             m_DiverParticles.PlayAll();

@@ -391,7 +391,7 @@ public class NicoleBoat : ObstacleCreature
 				this.m_FakeObstacle.SetIndicatorRed = true;
 			}
 			this.m_IsSailing = false;
-			this.m_Wake.Stop();
+			this.StopWake();
 			Singleton<AudioManager>.Instance.PlayFX("g_raft_moor");
 		}
 	}
@@ -664,18 +664,19 @@ public class NicoleBoat : ObstacleCreature
 			return;
 		}
 		base.CancelInvoke("RespawnResource");
-		this.m_CurrentResSpawnTime = this.m_UnpackTime;
 		float timeSinceLevelLoad = Time.timeSinceLevelLoad;
-		// Remaining time is the full unpack time minus time already spent, then scaled by the
-		// bonus. E.g. 2 s unpack, 0.5 s spent, modifier 0.5 when on: 0.75 s left.
+		// Remaining time is the time last set for the unpack minus time spent since, then scaled
+		// by the bonus. E.g. 2 s unpack, 0.5 s spent, modifier 0.5 when on: 0.75 s left.
 		this.m_CurrentResSpawnTime -= timeSinceLevelLoad - this.m_ResSpawnStartTime;
+		this.m_ResSpawnStartTime = timeSinceLevelLoad;
 		if (BonusMenu.FastStand)
 		{
 			this.m_CurrentResSpawnTime *= BonusMenu.Instance.GetModifier("fastStand");
 		}
 		else
 		{
-			// Dividing when the bonus turns off undoes the earlier multiply.
+			// Dividing when the bonus turns off undoes the earlier multiply. E.g. 1 s unpack under the
+			// bonus, 0.5 s spent, modifier 0.5: 1 s left.
 			this.m_CurrentResSpawnTime /= BonusMenu.Instance.GetModifier("fastStand");
 		}
 		// Clamped to between 0 and m_UnpackTime.

@@ -300,7 +300,7 @@ public class Raft : ObstacleCreature
 
     /// <summary>
     /// The weights are cumulative. For (2,3,5) the bounds are 2, 5 and 10, and Range(0,10) returns
-    /// 0..9, so 0–2 gives Coin, 3–5 Coin2 and 6–9 Coin3.
+    /// 0..9, so 0–1 gives Coin, 2–4 Coin2 and 5–9 Coin3.
     /// </summary>
     public void GenerateNewCoin(Vector3 coinProbabs)
     {
@@ -311,11 +311,11 @@ public class Raft : ObstacleCreature
 
         string selected = string.Empty;
 
-        if (rnd <= resType1Max)
+        if (rnd < resType1Max)
             selected = "Coin";
-        else if (rnd <= resType2Max)
+        else if (rnd < resType2Max)
             selected = "Coin2";
-        else if (rnd <= resType3Max)
+        else if (rnd < resType3Max)
             selected = "Coin3";
         
         m_Coin.SetCoins(selected);

@@ -126,15 +126,16 @@ public class RaftSpawner : StateBehaviour
             m_HasCoin = false;
 
 
-        // All rafts are created up front. A spawn limit of zero leaves the list empty and the
-        // m_Rafts[0] access below fails.
+        // All rafts are created up front. A spawn limit of zero leaves the list empty, and no
+        // raft is ever parked back.
         for (int i = 0; i < m_SpawnLimit; ++i)
         {
             m_Rafts.Add(SpawnCreature());
         }
 
         // The first pooled raft's field is kept so returned rafts can be parked back there.
-        ParentField = m_Rafts[0].ParentField;
+        if (m_Rafts.Count > 0)
+            ParentField = m_Rafts[0].ParentField;
         EventManager.Instance.Bind(GameEvent.LevelStarted, this,
             (object param) =>
             {

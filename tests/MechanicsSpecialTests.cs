@@ -800,4 +800,22 @@ public class MechanicsSpecialTests : GameTest
 		Assert.Equal(workers, UnityEngine.Object.FindObjectsOfType<Worker>().Length);
 		AssertNoErrors();
 	}
+
+	[Fact]
+	public void DemoguyWithoutAnExplosionPrefabStillBlowsTheRubbleAway()
+	{
+		Play("b10", () =>
+		{
+			LevelA01.AddFields(4, 2);
+			LevelA01.AddHome("Van", 0, 0);
+			CreatureStand<Demostand>("DemoStand", 1, 0, CreaturePrefab<Demoguy>("demoguy"));
+			LevelA01.AddObject<Obstacle>("DemoPit1", "DemoPit", 2, 1);
+			LevelA01.AddObject<Obstacle>("DemoSmall1", "DemoSmall", 3, 0);
+		});
+		Click("DemoPit1");
+		Until(() => Frame("Counter") == 1);
+		Click("DemoSmall1");
+		Until(() => Frame("DemoSmall1") == 1);
+		AssertNoErrors();
+	}
 }
