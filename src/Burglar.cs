@@ -225,6 +225,8 @@ public class Burglar : ObstacleCreature
 			                              // back to the field you came from
 		}
 		
+		// A pickpocket cooldown still waiting would allow stealing again while chased.
+		StopCoroutine("StartPickpocket");
 		m_CanSteel = false;
 		m_IdleOnArrival = true;			  // do not idle until the action
 		                      			  // stops unless nothing's been stolen
@@ -450,7 +452,7 @@ public class Burglar : ObstacleCreature
 			}
 			
 			StartCoroutine(creature.Pickpocket());
-			StartCoroutine(StartPickpocket());
+			StartCoroutine("StartPickpocket");
 			
 			GameWorld.Instance.TrophyBurglarsNothingDestroyed = false;
 		}

@@ -16,7 +16,7 @@ public class BurglarSpawner : StateBehaviour
 	
 	/// <summary>
 	/// All burglars are created up front, up to m_SpawnLimit, and hidden; spawning reuses them from
-	/// this pool. Reading m_Burglars[0] needs m_SpawnLimit of at least 1.
+	/// this pool. A limit of zero leaves the pool empty.
 	/// </summary>
 	protected void Start()
 	{
@@ -31,7 +31,8 @@ public class BurglarSpawner : StateBehaviour
 			m_Burglars.Add(SpawnCreature());
 		}
 		
-		GetComponent<HomeObject>().ParentField = ParentField = m_Burglars[0].ParentField;
+		if (m_Burglars.Count > 0)
+			GetComponent<HomeObject>().ParentField = ParentField = m_Burglars[0].ParentField;
 		
 		Singleton<EventManager>.Instance.Bind(GameEvent.BurglarCanRestartSpawn, this,
 			delegate(object param) {OnBurglarCanRestartSpawn();});
@@ -63,6 +64,10 @@ public class BurglarSpawner : StateBehaviour
 		if (System.Convert.ToBoolean(ctx["spawnerActive"]))
 		{
 			ActivateSpawner();
+		}
+		else
+		{
+			DeactivateSpawner();
 		}
 	}
 	
@@ -168,7 +173,7 @@ public class BurglarSpawner : StateBehaviour
 	{
 		if (m_Burglars != null)
 		{
-			foreach(var b in m_Burglars) Destroy(b);
+			foreach(var b in m_Burglars) Destroy(b.gameObject);
 		}
 		
 		if (Singleton<EventManager>.Instance)

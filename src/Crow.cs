@@ -268,8 +268,8 @@ public class Crow : ObstacleCreature
 
 	private int RandomizeIdleDir()
 	{
-		// Range(0, 7) excludes 7, so this gives 0–12 and never picks 14 (NW).
-		int idleDir = UnityEngine.Random.Range(0, 7) * 2;
+		// Range(0, 8) excludes 8, so this gives one of the eight directions 0–14.
+		int idleDir = UnityEngine.Random.Range(0, 8) * 2;
 		
 		return idleDir;
 	}

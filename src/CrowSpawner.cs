@@ -116,6 +116,9 @@ public class CrowSpawner : StateBehaviour
 		if (System.Convert.ToBoolean(ctx["spawnerActive"])){
 			ActivateSpawner();
 		}
+		else {
+			dectivateSpawner();
+		}
 	}
 
 
@@ -156,7 +159,8 @@ public class CrowSpawner : StateBehaviour
 	{
 		if ( m_SpawnerActive ) return;
 		m_SpawnerActive = true;
-		BeginCrowSpawnEvent();
+		// A spawn still pending from before a deactivation goes on; no second one is started.
+		if (!IsInvoking("SpawnCrow")) BeginCrowSpawnEvent();
 	}
 	
 	private void BeginCrowSpawnEvent()
@@ -220,9 +224,9 @@ public class CrowSpawner : StateBehaviour
 		{
 			foreach( Crow crow in m_Crows )
 			{
-				// Only pooled crows are destroyed, and only their Crow component. Crows that are
-				// out flying are left alone.
-				Destroy( crow );
+				// Only pooled crows are destroyed, with their game objects. Crows that are out
+				// flying are left alone.
+				Destroy( crow.gameObject );
 			}
 		}
 	}

@@ -76,7 +76,8 @@ public class GhostSpawner : StateBehaviour
             m_Ghosts.Add(SpawnCreature());
         }
 
-        ParentField = m_Ghosts[0].ParentField;
+        if(m_Ghosts.Count > 0)
+            ParentField = m_Ghosts[0].ParentField;
         
         Singleton<EventManager>.Instance.Bind(GameEvent.GhostHunterActive, this, param => OnGhostHunterActive());
         Singleton<EventManager>.Instance.Bind(GameEvent.GhostCanRestartSpawn, this, param => OnGhostCanRestartSpawn());
@@ -165,7 +166,7 @@ public class GhostSpawner : StateBehaviour
     
     private void OnGhostCanRestartSpawn()
     {
-        if(!IsInvoking("SpawnGhost"))
+        if(m_SpawnerActive && !IsInvoking("SpawnGhost"))
         {
             BeginGhostSpawnEvent();
         }
@@ -230,7 +231,7 @@ public class GhostSpawner : StateBehaviour
         {
             foreach(Ghost ghost in m_Ghosts)
             {
-                Destroy(ghost);
+                Destroy(ghost.gameObject);
             }
         }
         

@@ -283,14 +283,14 @@ public class Scorpion : ObstacleCreature
             if (m_victimAttackTime != 0f)
             {
                 // A pending attack is replaced only by a victim who will arrive sooner.
-                if (m_victimAttackTime > timeTo)
+                if (m_victimAttackTime > Time.time + timeTo)
                 {
                     ScorpionLookAt(victim);
 
                     m_victim = victim;
 
                     m_instatnt = false;
-                    m_victimAttackTime = timeTo;
+                    m_victimAttackTime = Time.time + timeTo;
 
                     CancelInvoke("AttackEvent");
                     Invoke("AttackEvent", timeTo);
@@ -302,7 +302,7 @@ public class Scorpion : ObstacleCreature
                 m_victim = victim;
 
                 m_instatnt = false;
-                m_victimAttackTime = timeTo;
+                m_victimAttackTime = Time.time + timeTo;
 
                 Invoke("AttackEvent", timeTo);
             }

@@ -181,6 +181,11 @@ public class SecurityguardThiefMode : CreatureBase
 	{
 		if (IsInvoking("EndIdleAction"))
 			CancelInvoke("EndIdleAction");
+		if (IsInvoking("MoveToTheNextGoal"))
+			CancelInvoke("MoveToTheNextGoal");
+		if (IsInvoking("BeginPatroling"))
+			CancelInvoke("BeginPatroling");
+		m_IsPatroling = false;
 		m_ActingRandomly = false;
 		m_path.Clear();
 		m_data = null;
@@ -218,9 +223,12 @@ public class SecurityguardThiefMode : CreatureBase
 	override protected void OnDestroy()
 	{
 		base.OnDestroy();
-		// These lists stay null if AddGoal was never called.
-		m_SecGGoals.Clear();
-		m_SecGWaitTimesMin.Clear();
-		m_SecGWaitTimesMax.Clear();
+		// These lists stay null if AddGoal was never called; AddGoal creates all three.
+		if (m_SecGGoals != null)
+		{
+			m_SecGGoals.Clear();
+			m_SecGWaitTimesMin.Clear();
+			m_SecGWaitTimesMax.Clear();
+		}
 	}
 }

@@ -61,7 +61,9 @@ public class Snake : ObstacleCreature
 			return;
 		}
 
-		killYourself();
+		// Killed in an earlier session: removed without counting the kill again.
+		m_IsAlive = false;
+		base.killYourself();
 	}
 	
 	public override void OnFakeActionStarted()

@@ -69,7 +69,8 @@ public class VandalSpawner : StateBehaviour
         }
 
         // set spawner to parent field
-        GetComponent<HomeObject>().ParentField = ParentField = m_Vandals[0].ParentField;
+        if (m_Vandals.Count > 0)
+            GetComponent<HomeObject>().ParentField = ParentField = m_Vandals[0].ParentField;
 
         Singleton<EventManager>.Instance.Bind(GameEvent.VandalCanRestartSpawn, this, delegate(object param) { OnVandalCanRestartSpawn(); });
 		Singleton<EventManager>.Instance.Bind(GameEvent.LevelStarted, this, delegate(object param) { OnLevelStarted(); });
@@ -241,7 +242,7 @@ public class VandalSpawner : StateBehaviour
         {
             foreach(Vandal vandal in m_Vandals)
             {
-                Destroy(vandal);
+                Destroy(vandal.gameObject);
             }
         }
 

@@ -400,8 +400,8 @@ public class Wasp : ObstacleCreature
             float angle = UnityEngine.Random.value*Mathf.PI*2;
             particles[i].velocity = new Vector3(Mathf.Sin(angle) * 200f,
                                                 Mathf.Cos(angle) * 200f);
-            i++;
             particles[i].color = new Color(1, 1, 1, 0.5f);
+            i++;
         }
 
         waspParticles.SetParticles(particles, length);

@@ -62,14 +62,13 @@ public class WaspHive : Obstacle
     public override void Load(StateContext ctx)
     {
         base.Load(ctx);
-        // When the hive was already destroyed while angry, a fresh roaming swarm is spawned so the
-        // level continues as it was saved.
+        // When the hive still stands and its swarm was angry, the swarm roams again as after the
+        // first wasp killed, so the level continues as it was saved.
         if(System.Convert.ToBoolean(ctx["waspAngry"]) == true && isDead() == true)
         {
             if (m_WaspPrefab != null)
             {
-                m_WaspSwarm = (Instantiate(m_WaspPrefab, transform.position, transform.rotation) as GameObject).GetComponent<Wasp>();
-                m_WaspSwarm.SwitchToRandomMove();
+                OnFirstWaspKilled();
             }
         }
     }

@@ -459,4 +459,43 @@ public class MechanicsEnemiesTests : EnemyTest
 		Assert.False(Get<ObjectBase>("seedRes1").IsBeingStolen && Get<ObjectBase>("seedRes2").IsBeingStolen);
 		AssertNoErrors();
 	}
+
+	[Fact]
+	public void SpawnersWithASpawnLimitOfZeroStartAndSpawnNothing()
+	{
+		Play("d07", () =>
+		{
+			LevelA01.AddFields(6, 3);
+			LevelA01.AddHome("Van", 0, 0);
+			Spawner<VandalSpawner>("vandalSpawner", 5, 0, Vandal(), "spawnchance", "100", "spawnlimit", "0", "spawntime", "1 2");
+			Spawner<GhostSpawner>("ghostSpawner", 5, 2, Ghost(), "spawnchance", "100", "spawnlimit", "0", "spawntime", "1 2");
+			Burglars("burglarSpawner", 3, 0, 0);
+		});
+		Wait(5);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void ABanishedGhostLetsNoGhostOutOfASpawnerWhosePathIsStillBlocked()
+	{
+		Play("d07", () =>
+		{
+			LevelA01.AddFields(6, 3);
+			LevelA01.AddHome("Van", 0, 0);
+			Stand<Ghoststand>("ghostStand", "GhostStand", 0, 2, 0, Creature<Ghosthunter>("ghosthunter", null, "General Run Work"));
+			LevelA01.AddObject<Obstacle>("Leafs1", "Leafs", 2, 1, 0, "callghostspawner", "ghostSpawner");
+			Spawner<GhostSpawner>("ghostSpawner", 5, 0, Ghost(), "spawnchance", "100", "spawnlimit", "3", "spawntime", "0.5 0.6");
+			Spawner<GhostSpawner>("blockedSpawner", 5, 2, Ghost(), "spawnchance", "100", "spawnlimit", "1", "spawntime", "0.1 0.1");
+		});
+		Ghost blocked = UnityEngine.Object.FindObjectsOfType<Ghost>().Single(g => g.Home == Get<HomeObject>("blockedSpawner"));
+		Click("ghostStand");
+		Click("Leafs1");
+		Assert.True(Until(() => GameWorld.Instance.IsGhostLimitReached(), 20));
+		Assert.True(Until(() => Find("Ghosthunter1") != null && Find("Ghosthunter1").GetComponent<Worker>().IsAtHome, 10));
+		UnityEngine.Object.FindObjectsOfType<Ghost>().First(Shown).name = "ghost1";
+		Click("ghost1");
+		Assert.True(Until(() => Profile.TrophyCEGhostsCount == 1, 20));
+		Assert.False(Until(() => Shown(blocked), 5));
+		AssertNoErrors();
+	}
 }
