@@ -1304,7 +1304,7 @@ public class BonusDesignGoals {
 	 */
 	public static BonusResult bd_x08() {
 		//查找奖励目标的植物列表
-		List<Plant> plants1 = Find("OnWaterCPlant", 4);
+		List<Plant> plants1 = Find("OnWaterXPlant", 4);
 		List<Plant> plants2 = Find("SpecialXPlant", 3);
 		List<Plant> plants3 = Find("PotXPlant", 3);
 		//植物是否全部种植检查

@@ -52,7 +52,7 @@ public class BriefGoal : MonoBehaviour
                 briefGoalText.transform.position.z);
 
             m_Cross.transform.localScale = new Vector3(
-                textSize.x / m_Cross.renderer.bounds.size.x,
+                textSize.x / (m_Cross.renderer as SpriteRenderer).sprite.rect.width,
                 m_Cross.transform.localScale.y,
                 m_Cross.transform.localScale.z);
         }

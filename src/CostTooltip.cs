@@ -221,7 +221,7 @@ public class CostTooltip : MonoBehaviour
 			GuiResizable bg = (m_Problem.text == string.Empty ? m_BackgroundGreen.GetComponent<GuiResizable>() : m_BackgroundRed.GetComponent<GuiResizable>());
 
 			float redirect = 0;
-			float orthoAspect = m_MainCamera.orthographicSize * m_MainCamera.aspect;
+			float orthoAspect = m_GuiCamera.orthographicSize * m_GuiCamera.aspect;
 			// Shifts the tooltip back inside the screen when half its width would pass either side
 			// edge.
 			if (pos.x + bg.PixelSize.x / 2 > orthoAspect)

@@ -172,6 +172,8 @@ public class Goal : StateBehaviour
         m_AmountRequired = amountRequired;
         m_Amount = 0;
         m_Completed = false;
+        // A level's goals start all shown; UpdatePosition hides those past the view.
+        m_HiddenGoals = false;
 
         string levelName = Application.loadedLevelName;
         if ((levelName == "c04") || (levelName == "c06") || (levelName == "c09") || (levelName == "c10") ||
@@ -316,7 +318,7 @@ public class Goal : StateBehaviour
                 {
                     goal.transform.Translate(-m_GoalOffsetY, 0.0f, 0.0f);
 
-                    if (goal.transform.position.x + UpdateText() <= ViewWidth)
+                    if (goal.transform.position.x + goal.UpdateText() <= ViewWidth)
                     {
                         goal.SetVisibility(true);
                         Utils.FadeFromTo(goal.gameObject, 0.0f, 1.0f, 1.0f);
@@ -425,7 +427,7 @@ public class Goal : StateBehaviour
     {
         m_Completed = false;
 
-        if (MobileUtils.IsTablet)
+        if (MobileUtils.IsTablet && !m_IsHidden)
         {
             GameObject fx = Instantiate(IngameMenu.Instance.m_GoalEffectPrefab) as GameObject;
             PlayGoalEffect(fx.GetComponentInChildren<ParticleSystem>());

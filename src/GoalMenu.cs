@@ -148,7 +148,7 @@ public class GoalMenu : MonoBehaviour {
     float pixelWidth = goalIndicatorGui.Label.GetPixelSize().x;
     GuiResizable resizable = gameObject.GetComponentInChildren<GuiResizable>();
     resizable.PixelContentSize = new Vector2(pixelWidth, resizable.PixelContentSize.y);
-    GameObject dotDecoration = alreadyAccomplist.FindChild("dot").gameObject;
+    Transform dotDecoration = alreadyAccomplist.FindChild("dot");
     if (dotDecoration != null) {
       // Puts the dot just left of the resized frame: half the content width plus a fifth of the
       // dot sprite's width to the left of the goal centre.

@@ -64,9 +64,9 @@ public class Indicator : MonoBehaviour {
     if (m_Target == null || m_Target.Chained)
       return;
 
-    // Leaves the marker as it was unless the target is dead with no creatures sent. It is not
-    // hidden here, so a marker shown earlier stays visible.
-    if (!(m_Target.isDead() && !m_Target.areAnyCreaturesSent()))
+    // Leaves the marker as it was unless the target is dead. It is not hidden here, so a marker
+    // shown earlier stays visible.
+    if (!m_Target.isDead())
       return;
 
     if (!(Target is PowerUpStand) && m_Target.areAnyCreaturesSent())

@@ -64,6 +64,12 @@ public class ResFrame : MonoBehaviour
 
         yield return new WaitForSeconds(0.01f);
 
+        // A StopBlink during the wait has called the blink off.
+        if (!m_IsBlinking)
+        {
+            yield break;
+        }
+
         iTween.FadeTo(m_RedFrame.gameObject, BLINK_PARAMS);
 
         Invoke("StopBlink", BLINK_TIME * 4);

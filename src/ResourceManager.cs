@@ -114,7 +114,7 @@ public class ResourceManager : Singleton<ResourceManager>{
 
         // also save the creature resource costs (needed by the creature stock)
         int[] costs = new int[5] { 0, 0, 0, 0, 0 };
-        int[] specialCosts = new int[5] { 0, 0, 0, 0, 0 };
+        int[] specialCosts = new int[6] { 0, 0, 0, 0, 0, 0 };
         Worker[] GameWorkers = FindObjectsOfType<Worker>();
         foreach (Worker creature in GameWorkers)
         {
@@ -516,21 +516,24 @@ public class ResourceManager : Singleton<ResourceManager>{
             else
                 GameWorld.Instance.addToScore(amountScore);
         }
-        if (amountScore > 0)
+        if (amountScore > 0 && amounttime <= 0)
         {
             IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
         }
 
         int amountTnt = amounts[4];
         int amountOxygen = amounts[5];
+        // The indicators show the whole array, so they are spawned once.
         if (amountTnt > 0)
         {
-            IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
+            if (amounttime <= 0 && amountScore <= 0)
+                IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
             GameWorld.Instance.Demostand.CollectTNT(amountTnt, false);
         }
         if (amountOxygen > 0)
         {
-            IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
+            if (amounttime <= 0 && amountScore <= 0 && amountTnt <= 0)
+                IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
             GameWorld.Instance.DiverStand.CollectOxygen(amountOxygen, false);
         }
 
@@ -791,6 +794,10 @@ public class ResourceManager : Singleton<ResourceManager>{
     {
     	foreach (HumanResourceType creatureType in target.getCreatureTypesList().Keys)
     	{
+    		if (m_HumanResourceBase[(int) creatureType] == null)
+    		{
+    			continue;
+    		}
     		foreach (CreatureBase creature in m_HumanResourceBase[(int) creatureType])
     		{
     			return creature;

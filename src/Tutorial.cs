@@ -452,6 +452,9 @@ public class Tutorial : MonoBehaviour {
 				}
 			}
 		}
+		// The stored list is dropped, so HideTutorial does not unlock it again: a missing name in
+		// it would lead back here.
+		m_CurrentUnlockedList = null;
 		HideTutorial();
 		Singleton<AudioManager>.Instance.PlayFX("gui_dialog_close", transform, 1f);
 		if (GameWorld.Instance != null) {

@@ -16,12 +16,15 @@ public class sortCreaturesByDistanceToTarget : IComparer<CreatureBase>
 	public sortCreaturesByDistanceToTarget() { }
 
 	/// <summary>
-	/// Closest cached distance sorts first. Two creatures at the same home are ordered by
-	/// CreatureId instead, so the one with the lower id comes first even when distances differ.
+	/// Closest cached distance sorts first. Of two creatures at the same distance and the same
+	/// home, the one with the lower CreatureId comes first.
 	/// </summary>
 	public int Compare (CreatureBase a, CreatureBase b)
 	{
 		if( a == b )  return 0;
+
+		if( a.CachedDistanceToTarget > b.CachedDistanceToTarget ) return 1;
+		if( a.CachedDistanceToTarget < b.CachedDistanceToTarget ) return -1;
 
 		//if both are at the same home, prefer the one with the lower id
 		if( a.IsAtHome && b.IsAtHome && a.Home == b.Home )
@@ -31,9 +34,6 @@ public class sortCreaturesByDistanceToTarget : IComparer<CreatureBase>
 			if( a.CreatureId > b.CreatureId ) return 1;
 			return -1;
 		}
-
-		if( a.CachedDistanceToTarget > b.CachedDistanceToTarget ) return 1;
-		if( a.CachedDistanceToTarget < b.CachedDistanceToTarget ) return -1;
 
 		return 0;
 	}

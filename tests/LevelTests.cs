@@ -506,4 +506,57 @@ public class LevelTests : LevelTest
 			AssertNoErrors();
 		}
 	}
+
+	[Fact]
+	public void X08BonusGoalIsCompletedByItsOwnSpots()
+	{
+		Player();
+		LevelManager.Instance.GetById("x08").SeedMana = 10;
+		Level("x08", "OnWaterXPlant1=flowerplant", "OnWaterXPlant2=flowerplant", "OnWaterXPlant3=flowerplant", "OnWaterXPlant4=flowerplant",
+			"SpecialXPlant1=flowerplant", "SpecialXPlant2=flowerplant", "SpecialXPlant3=flowerplant",
+			"PotXPlant1=flowerplant", "PotXPlant2=flowerplant", "PotXPlant3=flowerplant");
+		Load("x08");
+		StartLevel();
+		Work(0, "OnWaterXPlant1", "OnWaterXPlant2", "OnWaterXPlant3", "OnWaterXPlant4", "SpecialXPlant1",
+			"SpecialXPlant2", "SpecialXPlant3", "PotXPlant1", "PotXPlant2", "PotXPlant3");
+		FastForward(80);
+		Assert.Equal("0", Stock()[1]);
+		Assert.Equal(new Color(0.4f, 1f, 0.4f), Find("goalBonus(Clone)").GetComponent<GuiBehavior>().Label.color);
+		AssertNoErrors();
+	}
+
+	// The third goal passes the bar's end; the first, done, makes room, but not enough for it.
+	[Fact]
+	public void GoalTooLongForTheRoomMadeStaysHidden()
+	{
+		Player();
+		string longGoal = "heal " + new string('x', 2000) + " 1";
+		LevelManager.Instance.GetById("b10").Goal = new[] { "heal toolRes 1", "heal Leafs 1", longGoal };
+		Level("b10", "toolRes1", "Leafs1");
+		Load("b10");
+		StartLevel();
+		Assert.False(Shows("Finish 1 xxx"));
+		Work(5, "toolRes1");
+		Assert.True(Shows("Clear 1 leaves 0/1"));
+		Assert.False(Shows("Finish 1 xxx"));
+		AssertNoErrors();
+	}
+
+	// a01's second hint points at toolRes3, toolRes4 and seedRes1, which this a01 lacks.
+	[Fact]
+	public void HintOverMissingObjectsEndsTheTutorial()
+	{
+		Player();
+		Level("a01", "toolRes1", "seedRes2");
+		Load("a01");
+		PastIntro();
+		StartLevel();
+		Wait(0.5f);
+		Click("tutorialOkButton");
+		Wait(1);
+		Assert.Contains(Log, l => l.Contains("Tutorial object not found! Object name: toolRes3"));
+		Assert.False(Shows("tutorialDesc"));
+		Work(5, "toolRes1");
+		Assert.Equal("1", Stock()[0]);
+	}
 }

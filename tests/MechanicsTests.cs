@@ -631,4 +631,25 @@ public class MechanicsTests : LevelMechanicsTest
 		Assert.Equal(0, Frame("Last"));
 		AssertNoErrors();
 	}
+
+	// A worker sits in the power-up stand: pointing at it shows the marker, as its click is taken.
+	[Fact]
+	public void PowerUpStandWithItsWorkerShowsTheMarker()
+	{
+		Play(() =>
+		{
+			LevelA01.AddFields(4, 3);
+			LevelA01.AddHome("Van", 0, 0);
+			Stand stand = AddStand("ToolStand", 1, 2, 2, 2, 1);
+			PowerUpStand power = LevelA01.AddObject<PowerUpStand>("PowerUp", "PowerUpStand", 1, 1);
+			power.m_ConnectedStand = stand;
+			Build.Obj("pulse", power).AddComponent<ParticleSystem>();
+		});
+		Click("PowerUp");
+		WaitFor(() => Frame("PowerUp") == 1, 10);
+		Hover("Van");
+		Hover("PowerUp");
+		Assert.True(Find("indicator(Clone)").renderer.enabled);
+		AssertNoErrors();
+	}
 }
