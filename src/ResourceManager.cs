@@ -502,10 +502,6 @@ public class ResourceManager : Singleton<ResourceManager>{
                 Singleton<AudioManager>.Instance.PlayFX("g_resource_time_gain", source == null ? Vector3.zero : source.transform.position);
             }
         }
-        if (amounttime > 0)
-        {
-            IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
-        }
 
         // add score 
         int amountScore = amounts[3];
@@ -516,25 +512,23 @@ public class ResourceManager : Singleton<ResourceManager>{
             else
                 GameWorld.Instance.addToScore(amountScore);
         }
-        if (amountScore > 0 && amounttime <= 0)
-        {
-            IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
-        }
 
         int amountTnt = amounts[4];
         int amountOxygen = amounts[5];
-        // The indicators show the whole array, so they are spawned once.
         if (amountTnt > 0)
         {
-            if (amounttime <= 0 && amountScore <= 0)
-                IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
             GameWorld.Instance.Demostand.CollectTNT(amountTnt, false);
         }
         if (amountOxygen > 0)
         {
-            if (amounttime <= 0 && amountScore <= 0 && amountTnt <= 0)
-                IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
             GameWorld.Instance.DiverStand.CollectOxygen(amountOxygen, false);
+        }
+
+        // The indicators show the whole array, so they are spawned once, after the score is read
+        // (they double the score slot in place under the double-coins bonus).
+        if (amounttime > 0 || amountScore > 0 || amountTnt > 0 || amountOxygen > 0)
+        {
+            IngameMenu.Instance.SpawnResourceIndicators(source, null, amounts);
         }
 
         // Notify EventManager
