@@ -274,7 +274,7 @@ public static class Scenes
 
 	// ---- trophies ----
 
-	static void TrophyMenu()
+	public static void TrophyMenu()
 	{
 		Build.Cameras();
 		GameObject root = Build.Obj("trophyMenu");

@@ -347,7 +347,7 @@ public partial class MenuTests : MenuTest
 	public void EscapeLeavesTheCETrophyScreenForTheCEMap()
 	{
 		MainMenuWith("Anna");
-		Host.RegisterScene("CEtrophyMenu", () => typeof(Scenes).GetMethod("TrophyMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null));
+		Host.RegisterScene("CEtrophyMenu", Scenes.TrophyMenu);
 		Load("CEtrophyMenu");
 		Key(KeyCode.Escape);
 		Assert.Equal("CElevelMenu", Application.loadedLevelName);
