@@ -53,6 +53,39 @@ public abstract class GameTest : IDisposable
 	protected bool Shows(string text) { return Shown().Any(l => l.Contains(text)); }
 
 	protected static GameObject Find(string name) { return GameObject.Find(name); }
+	protected static T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
+	protected static int Frame(string name) { return Get<FrameAssist>(name).Frame; }
+
+	protected static float Distance(string a, string b)
+	{
+		return Vector2.Distance(Find(a).transform.position, Find(b).transform.position);
+	}
+
+	// Lets the game run until the condition holds (at most max seconds); the seconds it took.
+	protected static float WaitFor(Func<bool> condition, float max = 20)
+	{
+		float start = Time.time;
+		while (!condition() && Time.time - start < max)
+			Host.Step();
+		Assert.True(condition(), "not reached in " + max + " s");
+		return Time.time - start;
+	}
+
+	// A resource pile prefab (a stand's or crate's yield): art with its two frames, the balance id,
+	// collider and obstacle.
+	protected static GameObject ResourcePrefab(string id)
+	{
+		return Build.Prefab(id + "Pile", p =>
+		{
+			Sprite s = Build.Sprite(24, 24);
+			p.AddComponent<SpriteRenderer>().sprite = s;
+			Build.Set(p.AddComponent<FrameAssist>(), "m_Frames", new[] { s, s });
+			p.AddComponent<LevelObject>().BalanceID = id;
+			p.AddComponent<DynamicFields>();
+			p.AddComponent<BoxCollider2D>();
+			p.AddComponent<Obstacle>();
+		});
+	}
 
 	// No error or exception was logged.
 	protected void AssertNoErrors()

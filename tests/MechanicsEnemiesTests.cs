@@ -47,7 +47,6 @@ public abstract class EnemyTest : GameTest
 		Host.Step(5);
 	}
 
-	protected static T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
 	protected static T One<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>().Single(); }
 	protected static bool Shown(Component c) { return c.renderer.enabled; }
 	protected static bool Dead(string obj) { return Get<ObjectBase>(obj).isDead(); }

@@ -39,22 +39,9 @@ public class MechanicsSpecialTests : GameTest
 		Wait(0.5f);
 	}
 
-	// Plays frames until the condition holds (at most `seconds`); the game time it took.
-	static float Until(Func<bool> done, float seconds = 20)
-	{
-		float start = Time.time;
-		while (!done() && Time.time < start + seconds)
-			Host.Step();
-		Assert.True(done(), "not reached in " + seconds + " s");
-		return Time.time - start;
-	}
-
 	static SaveData Profile { get { return Singleton<SaveManager>.Instance.ProfileData; } }
-	static int Frame(string name) { return Find(name).GetComponent<FrameAssist>().Frame; }
 	static int Res(ResourceType type) { return Singleton<ResourceManager>.Instance.GetResource(type); }
-	static T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
 	static Field FieldAt(int col, int row) { return Get<Field>("field" + col + "_" + row); }
-	static float Dist(string a, string b) { return Vector2.Distance(Find(a).transform.position, Find(b).transform.position); }
 
 	// A creature prefab: art, animator, Creature (balance "worker": the walking speed) with every
 	// animation the special creatures play, and the creature script T with its fields.
@@ -123,12 +110,12 @@ public class MechanicsSpecialTests : GameTest
 		});
 		Assert.Equal(0, Frame("Counter"));
 		Click("DemoPit1");
-		Until(() => Frame("Counter") == 1);
+		WaitFor(() => Frame("Counter") == 1);
 		Assert.Equal(0, Frame("DemoPit1"));
 		Click("DemoSmall1");
 		Assert.Equal(0, Frame("Counter"));
-		Until(() => Frame("DemoSmall1") == 1);
-		Until(() => Shows("score(Clone): 20"));
+		WaitFor(() => Frame("DemoSmall1") == 1);
+		WaitFor(() => Shows("score(Clone): 20"));
 		Assert.Equal(1, Profile.GetTrophyLevel("trophyRealRubbles"));
 		AssertNoErrors();
 	}
@@ -154,7 +141,7 @@ public class MechanicsSpecialTests : GameTest
 		for (int n = 1; n <= 4; n++)
 		{
 			Click("DemoPit1");
-			Until(() => Frame("Counter") == n);
+			WaitFor(() => Frame("Counter") == n);
 		}
 		Click("DemoPit1");
 		Click("DemoPit2");
@@ -177,11 +164,11 @@ public class MechanicsSpecialTests : GameTest
 			LevelA01.AddObject<Obstacle>("OxygenStation1", "OxygenStation", 3, 1);
 		});
 		Click("OxygenStation1");
-		Until(() => Frame("Counter") == 1);
+		WaitFor(() => Frame("Counter") == 1);
 		// the station stays workable, and the diver brings more
 		Assert.Equal(0, Frame("OxygenStation1"));
 		Click("OxygenStation1");
-		Until(() => Frame("Counter") == 2);
+		WaitFor(() => Frame("Counter") == 2);
 		Assert.Equal(1, Profile.GetTrophyLevel("trophyRealOxygen"));
 		AssertNoErrors();
 	}
@@ -202,15 +189,15 @@ public class MechanicsSpecialTests : GameTest
 		});
 		Assert.False(Find("Boat1").renderer.enabled);
 		Click("Pier1");
-		Until(() => Find("Boat1").renderer.enabled);
+		WaitFor(() => Find("Boat1").renderer.enabled);
 		Assert.Equal(3, Res(ResourceType.Wood));
 		Click("toolRes1");
 		// over the water in the boat, and back the same way after the work
-		Until(() => Find("worker1").transform.position.x > Find("field2_0").transform.position.x);
+		WaitFor(() => Find("worker1").transform.position.x > Find("field2_0").transform.position.x);
 		Assert.Equal(Find("worker1").transform.position.x, Find("Boat1").transform.position.x);
-		Until(() => Res(ResourceType.Tool) == 6);
+		WaitFor(() => Res(ResourceType.Tool) == 6);
 		Assert.Equal(Find("field2_0").transform.position.x, Find("Boat1").transform.position.x);
-		Assert.True(Dist("worker1", "Van") < 1);
+		Assert.True(Distance("worker1", "Van") < 1);
 		AssertNoErrors();
 	}
 
@@ -249,13 +236,13 @@ public class MechanicsSpecialTests : GameTest
 		});
 		Click("Sailboat1");
 		Click("choice2");
-		Until(() => Dist("Sailboat1", "SailGoal1") < 1);
-		Until(() => Dist("Sailboat1", "field1_1") < 1);
+		WaitFor(() => Distance("Sailboat1", "SailGoal1") < 1);
+		WaitFor(() => Distance("Sailboat1", "field1_1") < 1);
 		Func<GameObject> seeds = () => UnityEngine.Object.FindObjectsOfType<ObjectBase>().Select(o => o.gameObject)
 			.FirstOrDefault(o => o.name.StartsWith("seedResPile") && o.activeInHierarchy && o.GetComponent<ObjectBase>().isDead());
-		Until(() => seeds() != null, 5);
+		WaitFor(() => seeds() != null, 5);
 		Click(seeds().name);
-		Until(() => Res(ResourceType.Seed) > 5);
+		WaitFor(() => Res(ResourceType.Seed) > 5);
 		Assert.False(Get<ObjectBase>("Sailboat1").Chained);
 		AssertNoErrors();
 	}
@@ -327,16 +314,16 @@ public class MechanicsSpecialTests : GameTest
 	public void MooredRaftOpensItsGateAndWaitsWhileItIsUnloaded()
 	{
 		Play("b10", () => River("Tool", "1 1"));
-		Until(() => Frame("Gate1") == 1);
-		Assert.True(Dist("raft(Clone)", "RaftGoal1") < 1);
+		WaitFor(() => Frame("Gate1") == 1);
+		Assert.True(Distance("raft(Clone)", "RaftGoal1") < 1);
 		Click("Tool");
 		// its wait is 1 s, the worker needs longer: the raft stays until the cargo is taken
 		Wait(1.5f);
-		Assert.True(Dist("raft(Clone)", "RaftGoal1") < 1);
-		Until(() => Res(ResourceType.Tool) == 6);
-		Assert.True(Dist("raft(Clone)", "RaftGoal1") > 1);
+		Assert.True(Distance("raft(Clone)", "RaftGoal1") < 1);
+		WaitFor(() => Res(ResourceType.Tool) == 6);
+		Assert.True(Distance("raft(Clone)", "RaftGoal1") > 1);
 		Assert.Equal(0, Frame("Gate1"));
-		Until(() => Dist("raft(Clone)", "RaftGoal2") < 1);
+		WaitFor(() => Distance("raft(Clone)", "RaftGoal2") < 1);
 		AssertNoErrors();
 	}
 
@@ -353,11 +340,11 @@ public class MechanicsSpecialTests : GameTest
 			LevelA01.AddObject<Obstacle>("toolRes1", "toolRes", 2, 0);
 		});
 		Click("toolRes1");
-		Until(() => Res(ResourceType.Tool) == 6);
+		WaitFor(() => Res(ResourceType.Tool) == 6);
 		Assert.NotNull(Find("Coin1"));
 		Click("Coin1");
-		Until(() => Find("Coin1") == null);
-		Until(() => Shows("score(Clone): 10"));
+		WaitFor(() => Find("Coin1") == null);
+		WaitFor(() => Shows("score(Clone): 10"));
 		AssertNoErrors();
 	}
 
@@ -374,16 +361,16 @@ public class MechanicsSpecialTests : GameTest
 		});
 		Assert.Null(Find("Coin1"));
 		Click("CashStatue1");
-		Until(() => Find("Coin1") != null, 20);
+		WaitFor(() => Find("Coin1") != null, 20);
 		Assert.Equal(3, Res(ResourceType.Wood));
 		// in the air it cannot be taken; once landed it can
 		Click("Coin1");
 		Assert.False(Get<Coin>("Coin1").Chained);
-		Until(() => Get<Coin>("Coin1").IsDead);
+		WaitFor(() => Get<Coin>("Coin1").IsDead);
 		Click("Coin1");
-		Until(() => Find("Coin1") == null);
-		Until(() => Shows("score(Clone): 25"));
-		Until(() => Find("Coin1") != null, 12);
+		WaitFor(() => Find("Coin1") == null);
+		WaitFor(() => Shows("score(Clone): 25"));
+		WaitFor(() => Find("Coin1") != null, 12);
 		AssertNoErrors();
 	}
 
@@ -412,12 +399,12 @@ public class MechanicsSpecialTests : GameTest
 		Assert.NotNull(Find("finishButton(Clone)"));
 		Assert.Equal(1, Singleton<ResourceManager>.Instance.GetHumanResourceCount(HumanResourceType.Worker));
 		Click("Leafs1");
-		Until(() => Frame("Leafs1") == 1);
+		WaitFor(() => Frame("Leafs1") == 1);
 		Assert.Equal(2, Singleton<ResourceManager>.Instance.GetHumanResourceCount(HumanResourceType.Worker));
 		// the coin on the friend's field opens that field again: the friend still counts once
 		Click("Coin2");
 		Click("Coin1");
-		Until(() => Find("Coin1") == null && Find("Coin2") == null);
+		WaitFor(() => Find("Coin1") == null && Find("Coin2") == null);
 		Assert.Equal(2, Singleton<ResourceManager>.Instance.GetHumanResourceCount(HumanResourceType.Worker));
 		Click("finishButton(Clone)");
 		Wait(1);
@@ -431,10 +418,10 @@ public class MechanicsSpecialTests : GameTest
 	public void InCoinFrenzyRaftsBringCoins()
 	{
 		PlayCoinFrenzy(() => River("Tool Coin", "3 3", "coinprobabs", "1 0 0"));
-		Until(() => Dist("raft(Clone)", "RaftGoal1") < 1);
+		WaitFor(() => Distance("raft(Clone)", "RaftGoal1") < 1);
 		Assert.True(Find("CoinRaft").renderer.enabled);
 		Click("CoinRaft");
-		Until(() => Shows("score(Clone): 5"));
+		WaitFor(() => Shows("score(Clone): 5"));
 		Assert.False(Find("CoinRaft").renderer.enabled);
 		Assert.Equal(5, Res(ResourceType.Tool));
 		AssertNoErrors();
@@ -459,10 +446,10 @@ public class MechanicsSpecialTests : GameTest
 		Click("Gate1");
 		Assert.True(Shows("This cannot be opened yet."));
 		Click("Switch1");
-		Until(() => Frame("Gate1") == 1);
+		WaitFor(() => Frame("Gate1") == 1);
 		Assert.Equal(0, Frame("Gate2"));
 		Click("toolRes1");
-		Until(() => Res(ResourceType.Tool) == 6);
+		WaitFor(() => Res(ResourceType.Tool) == 6);
 		AssertNoErrors();
 	}
 
@@ -472,20 +459,6 @@ public class MechanicsSpecialTests : GameTest
 		Build.Art(go);
 		Build.Set(go.AddComponent<FrameAssist>(), "m_Frames", Enumerable.Range(0, frames).Select(n => Build.Sprite()).ToArray());
 		return go;
-	}
-
-	static GameObject ResourcePrefab(string id)
-	{
-		return Build.Prefab(id + "Pile", p =>
-		{
-			Sprite s = Build.Sprite(24, 24);
-			p.AddComponent<SpriteRenderer>().sprite = s;
-			Build.Set(p.AddComponent<FrameAssist>(), "m_Frames", new[] { s, s });
-			p.AddComponent<LevelObject>().BalanceID = id;
-			p.AddComponent<DynamicFields>();
-			p.AddComponent<BoxCollider2D>();
-			p.AddComponent<Obstacle>();
-		});
 	}
 
 	// The choice made on the switch stand's wheel (tool or seed) picks what it produces, at its
@@ -511,14 +484,14 @@ public class MechanicsSpecialTests : GameTest
 		Assert.Equal(3, Res(ResourceType.Wood));
 		Func<string, GameObject> pile = kind => UnityEngine.Object.FindObjectsOfType<ObjectBase>().Select(o => o.gameObject)
 			.FirstOrDefault(o => o.name.StartsWith(kind + "ResPile") && o.activeInHierarchy && o.GetComponent<ObjectBase>().isDead());
-		Until(() => pile("seed") != null, 20);
+		WaitFor(() => pile("seed") != null, 20);
 		Assert.Null(pile("tool"));
 		Click(pile("seed").name);
-		Until(() => Res(ResourceType.Seed) == 6);
+		WaitFor(() => Res(ResourceType.Seed) == 6);
 		// switched over to tools: the next pile is a tool pile, and switching costs nothing
 		Click("SwitchStand1");
 		Click("choice1");
-		Until(() => pile("tool") != null, 20);
+		WaitFor(() => pile("tool") != null, 20);
 		Assert.Null(pile("seed"));
 		Assert.Equal(3, Res(ResourceType.Wood));
 		AssertNoErrors();
@@ -546,12 +519,12 @@ public class MechanicsSpecialTests : GameTest
 		foreach (string[] press in new[] { new[] { "Switch1", "00111" }, new[] { "Switch2", "00011" }, new[] { "Switch4", "00010" }, new[] { "Switch3", "00001" } })
 		{
 			Click(press[0]);
-			Until(() => gates() == press[1]);
+			WaitFor(() => gates() == press[1]);
 			// not solved yet: the switch springs back to be pressed again
-			Until(() => Frame(press[0]) == 0);
+			WaitFor(() => Frame(press[0]) == 0);
 		}
 		Click("Switch4");
-		Until(() => gates() == "00000");
+		WaitFor(() => gates() == "00000");
 		// solved in five presses: the switches stay down, the goal is met and the trophy won
 		Wait(1);
 		Assert.Equal("1111", string.Join("", new[] { "Switch1", "Switch2", "Switch3", "Switch4" }.Select(g => Frame(g))));
@@ -577,9 +550,9 @@ public class MechanicsSpecialTests : GameTest
 		}, true);
 		for (int i = 1; i <= 5; i++)
 			Click("AntiAlarm" + i);
-		Until(() => Frame("AntiAlarm4") == 1, 30);
+		WaitFor(() => Frame("AntiAlarm4") == 1, 30);
 		Assert.Equal(0, Frame("StudioGate"));
-		Until(() => Frame("StudioGate") == 1);
+		WaitFor(() => Frame("StudioGate") == 1);
 		Assert.Empty(Find("AntiAlarm5").GetComponentsInChildren<ParticleSystem>());
 		Assert.False(Get<ParticleSystem>("AlarmPulseGate").isPlaying);
 		AssertNoErrors();
@@ -595,11 +568,11 @@ public class MechanicsSpecialTests : GameTest
 			LevelA01.AddObject<Obstacle>("GateB", "Gate", 3, 0);
 		});
 		Click("Switch1");
-		Until(() => Frame("AntiAlarm3") == 0);
+		WaitFor(() => Frame("AntiAlarm3") == 0);
 		Wait(1);
 		Assert.Equal(0, Frame("GateB"));
 		Click("Switch2");
-		Until(() => Frame("GateB") == 1);
+		WaitFor(() => Frame("GateB") == 1);
 		AssertNoErrors();
 	}
 
@@ -644,13 +617,13 @@ public class MechanicsSpecialTests : GameTest
 			LevelA01.AddObject<Coin>("Coin1", "Coin", 2, 1);
 		});
 		Click("field2_0");
-		Until(() => Dist("worker1", "field2_0") < 1);
+		WaitFor(() => Distance("worker1", "field2_0") < 1);
 		Click("Coin1");
-		Until(() => Shows("score(Clone): 5"));
+		WaitFor(() => Shows("score(Clone): 5"));
 		Assert.Null(Find("Coin1"));
 		// the guard walks its round meanwhile
-		Until(() => Dist("Guard1", "field4_0") < 1);
-		Until(() => Dist("Guard1", "field4_1") < 1);
+		WaitFor(() => Distance("Guard1", "field4_0") < 1);
+		WaitFor(() => Distance("Guard1", "field4_1") < 1);
 		AssertNoErrors();
 	}
 
@@ -665,12 +638,12 @@ public class MechanicsSpecialTests : GameTest
 			Guard("Guard1", 3, 0);
 		});
 		Click("field5_0");
-		Until(() => Get<Worker>("worker1").ThiefModeEscaping);
-		Assert.True(Dist("worker1", "Guard1") < 45);
+		WaitFor(() => Get<Worker>("worker1").ThiefModeEscaping);
+		Assert.True(Distance("worker1", "Guard1") < 45);
 		Click("field1_0");
 		Assert.True(Shows("The workers are busy."));
-		Until(() => !Get<Worker>("worker1").ThiefModeEscaping);
-		Assert.True(Dist("worker1", "Van") < 1);
+		WaitFor(() => !Get<Worker>("worker1").ThiefModeEscaping);
+		Assert.True(Distance("worker1", "Van") < 1);
 		AssertNoErrors();
 	}
 
@@ -688,15 +661,15 @@ public class MechanicsSpecialTests : GameTest
 		});
 		// the work itself: from the worker's arrival to the finished object
 		Click("Leafs1");
-		Until(() => Dist("worker1", "Leafs1") < 1);
-		Assert.Equal(2, Until(() => Frame("Leafs1") == 1), 1);
+		WaitFor(() => Distance("worker1", "Leafs1") < 1);
+		Assert.Equal(2, WaitFor(() => Frame("Leafs1") == 1), 1);
 		Click("bonusFastWorkButton");
 		Assert.Contains("Fast Work has started!", Log);
 		Click("Leafs2");
-		Until(() => Dist("worker1", "Leafs2") < 1);
-		Assert.Equal(1, Until(() => Frame("Leafs2") == 1), 1);
+		WaitFor(() => Distance("worker1", "Leafs2") < 1);
+		Assert.Equal(1, WaitFor(() => Frame("Leafs2") == 1), 1);
 		// 10 s of fast work, then 30 s before it can be used again
-		Until(() => Log.Contains("Fast Work has finished!"));
+		WaitFor(() => Log.Contains("Fast Work has finished!"));
 		Log.Clear();
 		Click("bonusFastWorkButton");
 		Wait(28);
@@ -751,14 +724,14 @@ public class MechanicsSpecialTests : GameTest
 		});
 		Assert.True(Use("AddOneRes"));
 		Click("toolRes1");
-		Until(() => Res(ResourceType.Tool) > 5);
+		WaitFor(() => Res(ResourceType.Tool) > 5);
 		Assert.Equal(7, Res(ResourceType.Tool));
-		Until(() => Shows("score(Clone): 5"));
+		WaitFor(() => Shows("score(Clone): 5"));
 		Wait(15);
 		Assert.True(Use("DoubleCoins"));
 		Click("Coin1");
-		Until(() => Find("Coin1") == null);
-		Until(() => Shows("score(Clone): 15"));
+		WaitFor(() => Find("Coin1") == null);
+		WaitFor(() => Shows("score(Clone): 15"));
 		AssertNoErrors();
 	}
 
@@ -776,9 +749,9 @@ public class MechanicsSpecialTests : GameTest
 		Func<string, float> walk = tool =>
 		{
 			Click(tool);
-			Until(() => Find("worker1").transform.position.x >= Find("field1_0").transform.position.x);
-			float t = Until(() => Dist("worker1", tool) < 1);
-			Until(() => Get<Worker>("worker1").IsAtHome);
+			WaitFor(() => Find("worker1").transform.position.x >= Find("field1_0").transform.position.x);
+			float t = WaitFor(() => Distance("worker1", tool) < 1);
+			WaitFor(() => Get<Worker>("worker1").IsAtHome);
 			return t;
 		};
 		float normal = walk("toolRes1");
@@ -813,9 +786,9 @@ public class MechanicsSpecialTests : GameTest
 			LevelA01.AddObject<Obstacle>("DemoSmall1", "DemoSmall", 3, 0);
 		});
 		Click("DemoPit1");
-		Until(() => Frame("Counter") == 1);
+		WaitFor(() => Frame("Counter") == 1);
 		Click("DemoSmall1");
-		Until(() => Frame("DemoSmall1") == 1);
+		WaitFor(() => Frame("DemoSmall1") == 1);
 		AssertNoErrors();
 	}
 }

@@ -46,8 +46,6 @@ public abstract class LevelMechanicsTest : GameTest
 		return Shown().Where(l => l.StartsWith("ingameSubtitles")).Select(l => l.Substring(l.IndexOf(": ") + 2)).FirstOrDefault();
 	}
 
-	protected static int Frame(string name) { return Find(name).GetComponent<FrameAssist>().Frame; }
-
 	// The tick of a queued click shows above the object.
 	protected static bool Ticked(string name)
 	{
@@ -64,21 +62,6 @@ public abstract class LevelMechanicsTest : GameTest
 
 	// Out on the map (a creature at home is hidden).
 	protected static bool Out(string creature) { return Find(creature).renderer.enabled; }
-
-	protected static float Distance(string a, string b)
-	{
-		return Vector2.Distance(Find(a).transform.position, Find(b).transform.position);
-	}
-
-	// Lets the game run until the condition holds (at most max seconds); the seconds it took.
-	protected float WaitFor(Func<bool> condition, float max = 30)
-	{
-		float start = Time.time;
-		while (!condition() && Time.time - start < max)
-			Host.Step();
-		Assert.True(condition(), "not reached in " + max + " s");
-		return Time.time - start;
-	}
 
 	// A creature prefab for a home to spawn, with the animations the objects play.
 	protected static GameObject CreaturePrefab<T>(string name, string balanceId) where T : Component
@@ -231,24 +214,15 @@ public class MechanicsTests : LevelMechanicsTest
 			Build.Set(crate.m_CrateIcon.AddComponent<FrameAssist>(), "m_Frames", new[] { Build.Sprite(), Build.Sprite(), Build.Sprite(), Build.Sprite() });
 			// the seeds appear where the crate stood
 			crate.m_SwitchTypeOffset = Vector2.zero;
-			crate.m_SwitchType = Build.Prefab("crateSeed", p =>
-			{
-				Sprite s = Build.Sprite(32, 32);
-				p.AddComponent<SpriteRenderer>().sprite = s;
-				Build.Set(p.AddComponent<FrameAssist>(), "m_Frames", new[] { s, s });
-				p.AddComponent<LevelObject>().BalanceID = "seedRes";
-				p.AddComponent<DynamicFields>();
-				p.AddComponent<BoxCollider2D>();
-				p.AddComponent<Obstacle>();
-			});
+			crate.m_SwitchType = ResourcePrefab("seedRes");
 			LevelA01.AddObject<Obstacle>("toolRes1", "toolRes", 3, 0);
 		});
 		Click("crate1");
 		Assert.Equal("4 5 5 5", Stock());
-		WaitFor(() => Find("crateSeed(Clone)") != null && Frame("crateSeed(Clone)") == 0 && !Find("crate1").renderer.enabled, 10);
+		WaitFor(() => Find("seedResPile(Clone)") != null && Frame("seedResPile(Clone)") == 0 && !Find("crate1").renderer.enabled, 10);
 		Click("toolRes1");
 		Assert.Equal("There is no way there.", Subtitle());
-		Click("crateSeed(Clone)");
+		Click("seedResPile(Clone)");
 		WaitFor(() => Stock() == "4 7 5 5", 10);
 		Click("toolRes1");
 		WaitFor(() => Stock() == "5 7 5 5", 10);
@@ -704,15 +678,7 @@ public class MechanicsTests : LevelMechanicsTest
 			// a general stand at level four does not count
 			StandGeneral general = LevelA01.AddObject<StandGeneral>("GeneralStand", "GeneralStand", 3, 1, 4);
 			general.m_GeneratedResource = Build.Obj("GeneralStandRes", null, LevelA01.At(3, 0).x, LevelA01.At(3, 0).y);
-			general.m_ToolResPrefab = general.m_SeedResPrefab = general.m_WoodResPrefab = general.m_RockResPrefab = Build.Prefab("generalRes", p =>
-			{
-				Sprite s = Build.Sprite(32, 32);
-				p.AddComponent<SpriteRenderer>().sprite = s;
-				Build.Set(p.AddComponent<FrameAssist>(), "m_Frames", new[] { s, s });
-				p.AddComponent<LevelObject>().BalanceID = "toolResStandOne";
-				p.AddComponent<BoxCollider2D>();
-				p.AddComponent<Obstacle>();
-			});
+			general.m_ToolResPrefab = general.m_SeedResPrefab = general.m_WoodResPrefab = general.m_RockResPrefab = ResourcePrefab("toolResStandOne");
 		});
 		Wait(1);
 		Assert.Equal(0, SaveManager.Instance.ProfileData.GetTrophyLevel("trophyRealAllStandsLevel4"));
