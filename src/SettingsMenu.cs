@@ -150,7 +150,7 @@ public class SettingsMenu : MonoBehaviour{
 				// "WideLabel" or "HighLabel" child leaves a null that CheckResolutions
 				// dereferences.
 				case "profileMenuSettingsResolutions":
-					TextMesh m = null;
+					TextMesh wideLabel = null;
 					TextMesh lowLabel = null;
 					TextMesh highLabel = null;
 					foreach(TextMesh mesh in component.GetComponentsInChildren<TextMesh>()){
@@ -167,7 +167,7 @@ public class SettingsMenu : MonoBehaviour{
 								lowLabel = mesh;
 							break;
 							case "WideLabel":
-								m = mesh;
+								wideLabel = mesh;
 								mesh.text = lang.GetText("widescreen");
 							break;
 						}
@@ -178,7 +178,7 @@ public class SettingsMenu : MonoBehaviour{
 					m_ResolutionSlider.SettingName = "ScreenWidth";
 					m_ResolutionSlider.OnSliderChange = OnResolutionChange;
 
-					CheckResolutions(lowLabel, m, highLabel);
+					CheckResolutions(lowLabel, wideLabel, highLabel);
 				break;
 				case "settingsLabel":
 					component.GetComponent<TextMesh>().text = lang.GetText("settings");
@@ -246,12 +246,12 @@ public class SettingsMenu : MonoBehaviour{
 		if(!Screen.fullScreen)
 			StartCoroutine(Singleton<SaveManager>.Instance.ChangeToWindowed());
 
-		SaveManager savePlayerPrefs = Singleton<SaveManager>.Instance;
+		SaveManager saveManager = Singleton<SaveManager>.Instance;
 		// Saves Screen.currentResolution, which is the display mode and not necessarily the size
 		// just requested.
-		savePlayerPrefs.LocalPlayerPrefs.ScreenWidth = Screen.currentResolution.width;
-		savePlayerPrefs.LocalPlayerPrefs.ScreenHeight = Screen.currentResolution.height;
-		savePlayerPrefs.SaveLocalPlayerPrefs();
+		saveManager.LocalPlayerPrefs.ScreenWidth = Screen.currentResolution.width;
+		saveManager.LocalPlayerPrefs.ScreenHeight = Screen.currentResolution.height;
+		saveManager.SaveLocalPlayerPrefs();
 	}
 
 	Resolution CreateResolution(int width, int height){
@@ -266,25 +266,25 @@ public class SettingsMenu : MonoBehaviour{
 		List<Resolution> currentList = ResolutionList;
 
 		//set true if resolution is in the list
-		bool has192010801080 = false;
-		bool has19201080 = false;
-		bool has1024768 = false;
+		bool has1920x1080 = false;
+		bool has1366x768 = false;
+		bool has1024x768 = false;
 		//check if list has optimal resolution: any combination is ok as long it's both narrow or wide
 		foreach (Resolution r in list)
 		{
 			if (r.width == LowWidth && r.height == LowHeight)
 			{
-				has1024768 = true;
+				has1024x768 = true;
 				currentList.Add(CreateResolution(r.width, r.height));
 			}
 			if (r.width == LowWidescreen && r.height == LowHeight)
 			{
-				has19201080 = true;
+				has1366x768 = true;
 				currentList.Add(CreateResolution(r.width, r.height));
 			}
 			if (r.width == HighWidth && r.height == HighHeight)
 			{
-				has192010801080 = true;
+				has1920x1080 = true;
 				currentList.Add(CreateResolution(r.width, r.height));
 			}
 		}
@@ -293,12 +293,12 @@ public class SettingsMenu : MonoBehaviour{
 		foreach (Resolution r in list)
 		{
 			//low narrow
-			if (has19201080 == false && r.width == LowNarrowWidth && r.height == LowNarrowHeight)
+			if (has1366x768 == false && r.width == LowNarrowWidth && r.height == LowNarrowHeight)
 			{
 				currentList.Add(CreateResolution(r.width, r.height));
 			}
 			//high narrow
-			if (has192010801080 == false && r.width == HighNarrowWidth && r.height == HighNarrowHeight)
+			if (has1920x1080 == false && r.width == HighNarrowWidth && r.height == HighNarrowHeight)
 			{
 				currentList.Add(CreateResolution(r.width, r.height));
 			}
