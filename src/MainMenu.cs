@@ -10,7 +10,7 @@ public class MainMenu : MonoBehaviour
     private const string OptionsButton = "mmOptionsButton";
     private const string CreditsButton = "mmCreditsButton";
     private const string StartButton = "mmStartButton";
-    private const string UnguiedButtonsOVR = "mmExtrasButton"; 
+    private const string ExtrasButton = "mmExtrasButton"; 
     private static bool s_SignShown = false;
 
     public Object m_ConfirmMenuPrefab;
@@ -80,7 +80,7 @@ public class MainMenu : MonoBehaviour
         }
         foreach (Transform each in this.gameObject.transform) {
             switch (each.name) {
-            case UnguiedButtonsOVR:
+            case ExtrasButton:
 
                 if (SaveManager.CE) {
                     each.GetComponentInChildren<TextMesh>().text = langMgr.GetText("mmExtrasButton");
@@ -216,9 +216,9 @@ public class MainMenu : MonoBehaviour
         // cannot reach the buttons behind it. Every path that passes false must later pass true,
         // or the menu stays dead. The popups restore it through OnCreditsClosed,
         // OnSettingsChanged, OnPlayerProfileSelected or the quit cancel delegate.
-        PolygonCollider2D[] bc2ds = this.gameObject.GetComponentsInChildren<PolygonCollider2D>();
-        foreach (PolygonCollider2D bc2d in bc2ds) {
-            bc2d.enabled = isTrue;
+        PolygonCollider2D[] colliders = this.gameObject.GetComponentsInChildren<PolygonCollider2D>();
+        foreach (PolygonCollider2D collider in colliders) {
+            collider.enabled = isTrue;
         }
 
         m_ComponentsEnabled = isTrue;
