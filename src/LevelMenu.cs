@@ -314,7 +314,7 @@ public class LevelMenu : MonoBehaviour
 					setLevelButton(levelButton,LevelData);
 	
 					// set which level needs attention
-					if ((levelButton as LevelButton).name == levelButtonName)
+					if (levelButton.name == levelButtonName)
 					{
 						selectLevel(levelButton.transform);
 						m_LevelInfo.SetLevelInfo(levelButtonName, LevelData);
@@ -390,8 +390,8 @@ public class LevelMenu : MonoBehaviour
 				{
 					if(child.name == "number")
 					{
-						(child.GetComponent<SpriteRenderer>() as SpriteRenderer).enabled = true;
-						(child.GetComponent<FrameAssist>() as FrameAssist).Frame = 48;
+						child.GetComponent<SpriteRenderer>().enabled = true;
+						child.GetComponent<FrameAssist>().Frame = 48;
 					}
 				}
 			}
@@ -548,8 +548,8 @@ public class LevelMenu : MonoBehaviour
 	private void deselectLevel(Transform level)
 	{
 		if(m_selectedLevel == null) return;
-		LevelReward rew1 = m_selectedLevel.GetComponentInChildren<LevelReward>();
-		if(rew1 != null) rew1.Flagged = false;
+		LevelReward reward = m_selectedLevel.GetComponentInChildren<LevelReward>();
+		if(reward != null) reward.Flagged = false;
 		GuiBehavior gb = m_selectedLevel.GetComponent<GuiBehavior>();
 		gb.FrameGlobal = 0;
 		gb.FrameNormal = 0;
