@@ -98,8 +98,8 @@ public class SplashScreenMenu : MonoBehaviour
             // In the CE build an "SE" splash is swapped for the scene object with the same name
             // using "CE"; if none is found, the SE one stays.
             if(m_SplashScreens[m_Counter].name.Contains("SE") && SaveManager.CE){
-                string tmp = m_SplashScreens[m_Counter].name.Replace("SE", "CE");
-                GameObject found = GameObject.Find(tmp);
+                string ceName = m_SplashScreens[m_Counter].name.Replace("SE", "CE");
+                GameObject found = GameObject.Find(ceName);
                 if(found != null){
                     m_SplashScreens[m_Counter] = found.transform;
                 }
