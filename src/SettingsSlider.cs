@@ -78,7 +78,6 @@ public class SettingsSlider : MonoBehaviour {
 			// Fewer than two resolutions: the slider ignores raycasts and the knob is pinned at
 			// the centre.
 			m_ButtonTransform.localPosition = new Vector3(m_SliderSizeX * 0.5f + m_SliderCenterX - m_SliderSizeX * 0.5f, pos.y, 0);
-			m_ButtonTransform.localPosition = new Vector3(m_SliderSizeX * 0.5f + m_SliderCenterX - m_SliderSizeX * 0.5f, pos.y, 0);
 			frameAssist.Frame = 3;
 		}
 	}
