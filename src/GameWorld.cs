@@ -51,10 +51,10 @@ public class GameWorld : StateBehaviour {
 	private Worker m_ThiefModeWorker;
 	
 	private bool m_bExploraPuzzleSolved;
-	private int m_bExploraIgnore;
+	private int m_ExploraIgnore;
 	
-	private int m_bExploraModeTrophyPuzzleCounter;
-	private int m_bThiefModeTrophyCaughtCounter;
+	private int m_ExploraModeTrophyPuzzleCounter;
+	private int m_ThiefModeTrophyCaughtCounter;
 	private int m_iTrophyStandLevelFourCount;
 	private int m_iTrophyStandCount;
 	private bool m_TrophyBurglarsNothingDestroyed = true;
@@ -179,18 +179,18 @@ public class GameWorld : StateBehaviour {
 	}
 	
 	public int ExploraIgnore {
-		get { return m_bExploraIgnore ; }
-		set { m_bExploraIgnore = value ; }	
+		get { return m_ExploraIgnore ; }
+		set { m_ExploraIgnore = value ; }	
 	}
 	
 	public int ExploraModeTrophyPuzzleCounter {
-		get { return m_bExploraModeTrophyPuzzleCounter; }
-		set { m_bExploraModeTrophyPuzzleCounter = value; }
+		get { return m_ExploraModeTrophyPuzzleCounter; }
+		set { m_ExploraModeTrophyPuzzleCounter = value; }
 	}
 	
 	public int ThiefModeTrophyCaughtCounter {
-		get { return m_bThiefModeTrophyCaughtCounter; }
-		set { m_bThiefModeTrophyCaughtCounter = value; }
+		get { return m_ThiefModeTrophyCaughtCounter; }
+		set { m_ThiefModeTrophyCaughtCounter = value; }
 	}
 	
 	public int TrophyStandLevelFourCount {
@@ -282,7 +282,7 @@ public class GameWorld : StateBehaviour {
 			m_bExploraPuzzleSolved = false;
 			
 			ThiefModeTrophyCaughtCounter = 0;
-			m_bExploraIgnore = 0;
+			m_ExploraIgnore = 0;
 			
 			// The guard list is built only in ThiefMode. In any other mode it stays null, so
 			// ThiefMode_CheckCatchToleration must only be called in ThiefMode.
