@@ -336,8 +336,8 @@ public class GameWorld : StateBehaviour {
 		Singleton<AudioManager>.Instance.SetAmbient(ambient, 2f);
 
 		// bind game event
-		Singleton<EventManager>.Instance.Bind(GameEvent.LevelStarted, this, (object ok) => {
-			StartLevel(); return;
+		Singleton<EventManager>.Instance.Bind(GameEvent.LevelStarted, this, (object param) => {
+			StartLevel();
 		});
 		
 		Singleton<AudioManager>.Instance.PlayFX("g_level_show", 1f);
