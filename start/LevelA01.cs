@@ -116,7 +116,7 @@ public static class LevelA01
 
 	// ---- level content ----
 
-	// a01 (notes/a01.md, with the extra names the a01 tutorial finds: toolRes1/2, Leafs3/4,
+	// a01 (with the extra names the a01 tutorial finds: toolRes1/2, Leafs3/4,
 	// Coin1): the van with one worker on the left, resources above, work below, free rows between.
 	public static void BuildA01()
 	{

@@ -234,7 +234,7 @@ public static class Scenes
 		LevelMenu.Region region = new LevelMenu.Region();
 		region.Button = Build.Button("regionA", root, -300, 0, 200, 200, null, true);
 		region.Minimap = Build.Art(Build.Obj("RegionA", root, -300, 0), 200, 200).gameObject;
-		region.Map = Build.Obj("RegionA", root); // the same name as the minimap (LevelMenu.cs:767 uses Map.name)
+		region.Map = Build.Obj("RegionA", root); // the same name as the minimap (LevelMenu names the region's ambient sound after Map.name)
 		region.Map.SetActive(false);
 		GameObject levels = Build.Obj("levels", region.Map);
 		int n = 0;

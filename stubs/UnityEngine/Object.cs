@@ -67,7 +67,7 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		// As in Unity, the array is of the type asked for, so callers may cast it (Vandal.cs:382).
+		// As in Unity, the array is of the type asked for, so callers may cast it (Vandal does).
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> all = Runtime.FindLive(type);
