@@ -257,7 +257,7 @@ namespace UnityEngine
 			set { s_Seed = value; s_Rng = new System.Random(value); }
 		}
 
-		public static float value { get { return (float)s_Rng.Next(0, 16777217) / 16777216f; } }
+		public static float value { get { return s_Rng.Next(0, 16777217) / 16777216f; } }
 
 		public static int Range(int min, int max) { return max > min ? min + s_Rng.Next(max - min) : min; }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
