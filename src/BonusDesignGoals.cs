@@ -217,10 +217,10 @@ public class BonusDesignGoals {
 		// character code ('1' is 49). A type name that is empty throws here. Pot 1 must end in
 		// '1', pot 3 in '3', water 1 in '2', and water 3 in '1'. Pots 2 and 4, and water 2 and 4,
 		// are covered through the pair equalities.
-		int intValue1 = ((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
-		int intValue2 = ((IEnumerable<char>)Utils.ByID(plants2, 3).PlantType).ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1);
-		int intValue3 = ((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
-		int intValue4 = ((IEnumerable<char>)Utils.ByID(plants1, 3).PlantType).ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1);
+		int intValue1 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
+		int intValue2 = Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1);
+		int intValue3 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
+		int intValue4 = Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1);
 		//两组植物各2对相邻相同，且末位分别为1、3、2、1
 		if (Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && 
 			Utils.ByID(plants1, 3).PlantType == Utils.ByID(plants1, 4).PlantType &&
@@ -423,9 +423,9 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//取各组首株植物种类的末位
-		int intValue1 = ((IEnumerable<char>)Utils.ByID(plants3, 1).PlantType).ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1);
-		int intValue2 = ((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
-		int intValue3 = ((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
+		int intValue1 = Utils.ByID(plants3, 1).PlantType.ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1);
+		int intValue2 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
+		int intValue3 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
 		//各组植物全部相同且末位符合指定值
 		if (Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && 
 			Utils.ByID(plants1, 3).PlantType == Utils.ByID(plants1, 1).PlantType &&
@@ -673,8 +673,8 @@ public class BonusDesignGoals {
 		if (!AreAllPlanted(plants1) || !AreAllPlanted(plants2)) {
 			return BonusResult.Neutral;
 		}
-		int intValue1 = ((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
-		int intValue2 = ((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
+		int intValue1 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
+		int intValue2 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
 		//两组植物各自全部相同且末位符合指定值
 		if (Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && 
 			Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 3).PlantType && 
@@ -947,12 +947,12 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//一半位置末位均为指定值，另一半均不为指定值
-		bool bool1 = ((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == value1 && ((IEnumerable<char>)Utils.ByID(plants1, 2).PlantType).ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) == value1 && ((IEnumerable<char>)Utils.ByID(plants1, 3).PlantType).ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) == value1 && ((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == value2 && ((IEnumerable<char>)Utils.ByID(plants2, 2).PlantType).ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) == value2 && ((IEnumerable<char>)Utils.ByID(plants2, 3).PlantType).ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) == value2;
-		bool bool2 = ((IEnumerable<char>)Utils.ByID(plants1, 4).PlantType).ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) == value1 && ((IEnumerable<char>)Utils.ByID(plants1, 5).PlantType).ElementAt(Utils.ByID(plants1, 5).PlantType.Length - 1) == value1 && ((IEnumerable<char>)Utils.ByID(plants1, 6).PlantType).ElementAt(Utils.ByID(plants1, 6).PlantType.Length - 1) == value1 && ((IEnumerable<char>)Utils.ByID(plants2, 4).PlantType).ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) == value2 && ((IEnumerable<char>)Utils.ByID(plants2, 5).PlantType).ElementAt(Utils.ByID(plants2, 5).PlantType.Length - 1) == value2 && ((IEnumerable<char>)Utils.ByID(plants2, 6).PlantType).ElementAt(Utils.ByID(plants2, 6).PlantType.Length - 1) == value2;
+		bool bool1 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == value1 && Utils.ByID(plants1, 2).PlantType.ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) == value1 && Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) == value1 && Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == value2 && Utils.ByID(plants2, 2).PlantType.ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) == value2 && Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) == value2;
+		bool bool2 = Utils.ByID(plants1, 4).PlantType.ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) == value1 && Utils.ByID(plants1, 5).PlantType.ElementAt(Utils.ByID(plants1, 5).PlantType.Length - 1) == value1 && Utils.ByID(plants1, 6).PlantType.ElementAt(Utils.ByID(plants1, 6).PlantType.Length - 1) == value1 && Utils.ByID(plants2, 4).PlantType.ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) == value2 && Utils.ByID(plants2, 5).PlantType.ElementAt(Utils.ByID(plants2, 5).PlantType.Length - 1) == value2 && Utils.ByID(plants2, 6).PlantType.ElementAt(Utils.ByID(plants2, 6).PlantType.Length - 1) == value2;
 		// bool3 and bool4 mean the same spots all end in something other than '3'. One half must
 		// be all '3' and the other half none, in either order.
-		bool bool3 = ((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) != value1 && ((IEnumerable<char>)Utils.ByID(plants2, 2).PlantType).ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) != value1 && ((IEnumerable<char>)Utils.ByID(plants2, 3).PlantType).ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) != value1 && ((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) != value2 && ((IEnumerable<char>)Utils.ByID(plants1, 2).PlantType).ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) != value2 && ((IEnumerable<char>)Utils.ByID(plants1, 3).PlantType).ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) != value2;
-		bool bool4 = ((IEnumerable<char>)Utils.ByID(plants2, 4).PlantType).ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) != value1 && ((IEnumerable<char>)Utils.ByID(plants2, 5).PlantType).ElementAt(Utils.ByID(plants2, 5).PlantType.Length - 1) != value1 && ((IEnumerable<char>)Utils.ByID(plants2, 6).PlantType).ElementAt(Utils.ByID(plants2, 6).PlantType.Length - 1) != value1 && ((IEnumerable<char>)Utils.ByID(plants1, 4).PlantType).ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) != value2 && ((IEnumerable<char>)Utils.ByID(plants1, 5).PlantType).ElementAt(Utils.ByID(plants1, 5).PlantType.Length - 1) != value2 && ((IEnumerable<char>)Utils.ByID(plants1, 6).PlantType).ElementAt(Utils.ByID(plants1, 6).PlantType.Length - 1) != value2;
+		bool bool3 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) != value1 && Utils.ByID(plants2, 2).PlantType.ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) != value1 && Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) != value1 && Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) != value2 && Utils.ByID(plants1, 2).PlantType.ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) != value2 && Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) != value2;
+		bool bool4 = Utils.ByID(plants2, 4).PlantType.ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) != value1 && Utils.ByID(plants2, 5).PlantType.ElementAt(Utils.ByID(plants2, 5).PlantType.Length - 1) != value1 && Utils.ByID(plants2, 6).PlantType.ElementAt(Utils.ByID(plants2, 6).PlantType.Length - 1) != value1 && Utils.ByID(plants1, 4).PlantType.ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) != value2 && Utils.ByID(plants1, 5).PlantType.ElementAt(Utils.ByID(plants1, 5).PlantType.Length - 1) != value2 && Utils.ByID(plants1, 6).PlantType.ElementAt(Utils.ByID(plants1, 6).PlantType.Length - 1) != value2;
 		if ((bool1 && bool4) || (bool3 && bool2)) {
 			return BonusResult.Complete;
 		}
@@ -1031,9 +1031,9 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//取各组首株植物种类的末位
-		int intValue1 = ((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
-		int intValue2 = ((IEnumerable<char>)Utils.ByID(plants3, 1).PlantType).ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1);
-		int intValue3 = ((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
+		int intValue1 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
+		int intValue2 = Utils.ByID(plants3, 1).PlantType.ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1);
+		int intValue3 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
 		//各组植物全部相同且末位符合指定值
 		if (Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && 
 			Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 3).PlantType && 
@@ -1168,12 +1168,12 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//各组指定位置的种类末位检查
-		bool bool1 = ((IEnumerable<char>)Utils.ByID(plants4, 1).PlantType).ElementAt(Utils.ByID(plants4, 1).PlantType.Length - 1) == '2' && ((IEnumerable<char>)Utils.ByID(plants1, 2).PlantType).ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) == '1' && ((IEnumerable<char>)Utils.ByID(plants1, 3).PlantType).ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) == '1';
+		bool bool1 = Utils.ByID(plants4, 1).PlantType.ElementAt(Utils.ByID(plants4, 1).PlantType.Length - 1) == '2' && Utils.ByID(plants1, 2).PlantType.ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) == '1' && Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) == '1';
 		// Pot 1 must end in '3', the single rock in '1', and wood 1 in '3'.
-		bool bool2 = ((IEnumerable<char>)Utils.ByID(plants3, 1).PlantType).ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1) == '3' && ((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == '1' && ((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == '3';
+		bool bool2 = Utils.ByID(plants3, 1).PlantType.ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1) == '3' && Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == '1' && Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == '3';
 		// Pot 3 must end in '1', wood 4 in '2', and pot 2 in '1'. Each of the eight spots has its
 		// own required last character.
-		bool bool3 = ((IEnumerable<char>)Utils.ByID(plants3, 3).PlantType).ElementAt(Utils.ByID(plants3, 3).PlantType.Length - 1) == '1' && ((IEnumerable<char>)Utils.ByID(plants1, 4).PlantType).ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) == '2' && ((IEnumerable<char>)Utils.ByID(plants3, 2).PlantType).ElementAt(Utils.ByID(plants3, 2).PlantType.Length - 1) == '1';
+		bool bool3 = Utils.ByID(plants3, 3).PlantType.ElementAt(Utils.ByID(plants3, 3).PlantType.Length - 1) == '1' && Utils.ByID(plants1, 4).PlantType.ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) == '2' && Utils.ByID(plants3, 2).PlantType.ElementAt(Utils.ByID(plants3, 2).PlantType.Length - 1) == '1';
 		if (bool1 && bool3 && bool2) {
 			return BonusResult.Complete;
 		}
@@ -1244,7 +1244,7 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//两组植物全部相同且末位为3
-		if (((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == '3' && ((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == '3' && 
+		if (Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == '3' && Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == '3' && 
 			Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && 
 			Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 3).PlantType && 
 			Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 4).PlantType && 
@@ -1272,7 +1272,7 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//特殊植物末位均为2，木本植物末位均不为2
-		if (((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == '2' && ((IEnumerable<char>)Utils.ByID(plants2, 2).PlantType).ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) == '2' && ((IEnumerable<char>)Utils.ByID(plants2, 3).PlantType).ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) == '2' && ((IEnumerable<char>)Utils.ByID(plants2, 4).PlantType).ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) == '2' && ((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) != '2' && ((IEnumerable<char>)Utils.ByID(plants1, 2).PlantType).ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) != '2' && ((IEnumerable<char>)Utils.ByID(plants1, 3).PlantType).ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) != '2' && ((IEnumerable<char>)Utils.ByID(plants1, 4).PlantType).ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) != '2') {
+		if (Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == '2' && Utils.ByID(plants2, 2).PlantType.ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) == '2' && Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) == '2' && Utils.ByID(plants2, 4).PlantType.ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) == '2' && Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) != '2' && Utils.ByID(plants1, 2).PlantType.ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) != '2' && Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) != '2' && Utils.ByID(plants1, 4).PlantType.ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) != '2') {
 			return BonusResult.Complete;
 		}
 		return BonusResult.Fail;
@@ -1312,7 +1312,7 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//种类末位检查
-		if (((IEnumerable<char>)Utils.ByID(plants2, 1).PlantType).ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == '1' && ((IEnumerable<char>)Utils.ByID(plants2, 2).PlantType).ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) == '1' && ((IEnumerable<char>)Utils.ByID(plants2, 3).PlantType).ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) == '1' && ((IEnumerable<char>)Utils.ByID(plants3, 1).PlantType).ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1) != '3' && ((IEnumerable<char>)Utils.ByID(plants3, 2).PlantType).ElementAt(Utils.ByID(plants3, 2).PlantType.Length - 1) != '3' && ((IEnumerable<char>)Utils.ByID(plants3, 3).PlantType).ElementAt(Utils.ByID(plants3, 3).PlantType.Length - 1) != '3' && ((IEnumerable<char>)Utils.ByID(plants1, 1).PlantType).ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == '1' && ((IEnumerable<char>)Utils.ByID(plants1, 2).PlantType).ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) == '1' && ((IEnumerable<char>)Utils.ByID(plants1, 3).PlantType).ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) == '1' && ((IEnumerable<char>)Utils.ByID(plants1, 4).PlantType).ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) == '1') {
+		if (Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == '1' && Utils.ByID(plants2, 2).PlantType.ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) == '1' && Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) == '1' && Utils.ByID(plants3, 1).PlantType.ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1) != '3' && Utils.ByID(plants3, 2).PlantType.ElementAt(Utils.ByID(plants3, 2).PlantType.Length - 1) != '3' && Utils.ByID(plants3, 3).PlantType.ElementAt(Utils.ByID(plants3, 3).PlantType.Length - 1) != '3' && Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == '1' && Utils.ByID(plants1, 2).PlantType.ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) == '1' && Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) == '1' && Utils.ByID(plants1, 4).PlantType.ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) == '1') {
 			return BonusResult.Complete;
 		}
 		return BonusResult.Fail;
