@@ -205,10 +205,10 @@ public class BonusDesignGoals {
 		// after it.
 		List<Plant> plants1 = Find("WaterAPlant", 4);
 		List<Plant> plants2 = Find("PotAPlant", 4);
-		char value1 = '1';
-		char value2 = '3';
-		char value3 = '2';
-		char value4 = '1';
+		char pot1Wanted = '1';
+		char pot3Wanted = '3';
+		char water1Wanted = '2';
+		char water3Wanted = '1';
 		//植物是否全部种植检查
 		if (!AreAllPlanted(plants2) || !AreAllPlanted(plants1)) {
 			return BonusResult.Neutral;
@@ -217,16 +217,16 @@ public class BonusDesignGoals {
 		// character code ('1' is 49). A type name that is empty throws here. Pot 1 must end in
 		// '1', pot 3 in '3', water 1 in '2', and water 3 in '1'. Pots 2 and 4, and water 2 and 4,
 		// are covered through the pair equalities.
-		int intValue1 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
-		int intValue2 = Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1);
-		int intValue3 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
-		int intValue4 = Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1);
+		int pot1Last = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
+		int pot3Last = Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1);
+		int water1Last = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
+		int water3Last = Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1);
 		//两组植物各2对相邻相同，且末位分别为1、3、2、1
 		if (Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && 
 			Utils.ByID(plants1, 3).PlantType == Utils.ByID(plants1, 4).PlantType &&
 			Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 2).PlantType && 
 			Utils.ByID(plants2, 3).PlantType == Utils.ByID(plants2, 4).PlantType &&
-			intValue1 == value1 && intValue2 == value2 && intValue3 == value3 && intValue4 == value4) {
+			pot1Last == pot1Wanted && pot3Last == pot3Wanted && water1Last == water1Wanted && water3Last == water3Wanted) {
 			return BonusResult.Complete;
 		}
 		return BonusResult.Fail;
@@ -415,17 +415,17 @@ public class BonusDesignGoals {
 		List<Plant> plants1 = Find("WaterBPlant", 8);
 		List<Plant> plants2 = Find("BedBPlant", 8);
 		List<Plant> plants3 = Find("WoodBPlant", 8);
-		char value1 = '3';
-		char value2 = '2';
-		char value3 = '2';
+		char woodWanted = '3';
+		char waterWanted = '2';
+		char bedWanted = '2';
 		//植物是否全部种植检查
 		if (!AreAllPlanted(plants3) || !AreAllPlanted(plants1) || !AreAllPlanted(plants2)) {
 			return BonusResult.Neutral;
 		}
 		//取各组首株植物种类的末位
-		int intValue1 = Utils.ByID(plants3, 1).PlantType.ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1);
-		int intValue2 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
-		int intValue3 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
+		int woodLast = Utils.ByID(plants3, 1).PlantType.ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1);
+		int bedLast = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
+		int waterLast = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
 		//各组植物全部相同且末位符合指定值
 		if (Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && 
 			Utils.ByID(plants1, 3).PlantType == Utils.ByID(plants1, 1).PlantType &&
@@ -448,7 +448,7 @@ public class BonusDesignGoals {
 			Utils.ByID(plants3, 1).PlantType == Utils.ByID(plants3, 6).PlantType && 
 			Utils.ByID(plants3, 1).PlantType == Utils.ByID(plants3, 7).PlantType &&
 			Utils.ByID(plants3, 1).PlantType == Utils.ByID(plants3, 8).PlantType && 
-			intValue1 == value1 && intValue2 == value3 && intValue3 == value2) {
+			woodLast == woodWanted && bedLast == bedWanted && waterLast == waterWanted) {
 			return BonusResult.Complete;
 		}
 		return BonusResult.Fail;
@@ -667,14 +667,14 @@ public class BonusDesignGoals {
 		List<Plant> plants1 = Find("OnWaterCPlant", 5);
 		List<Plant> plants2 = Find("RockCPlant", 4);
 		//指定的种类末位
-		char value1 = '3';
-		char value2 = '1';
+		char waterWanted = '3';
+		char rockWanted = '1';
 		//植物是否全部种植检查
 		if (!AreAllPlanted(plants1) || !AreAllPlanted(plants2)) {
 			return BonusResult.Neutral;
 		}
-		int intValue1 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
-		int intValue2 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
+		int rockLast = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
+		int waterLast = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
 		//两组植物各自全部相同且末位符合指定值
 		if (Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && 
 			Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 3).PlantType && 
@@ -683,7 +683,7 @@ public class BonusDesignGoals {
 			Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 2).PlantType &&
 			Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 3).PlantType && 
 			Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 4).PlantType &&
-			intValue2 == value1 && intValue1 == value2) {
+			waterLast == waterWanted && rockLast == rockWanted) {
 			return BonusResult.Complete;
 		}
 		return BonusResult.Fail;
@@ -758,11 +758,11 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//前4株与后4株是否各自两两成对相同
-		bool bool1 = Utils.ByID(plants, 1).PlantType == Utils.ByID(plants, 2).PlantType && Utils.ByID(plants, 3).PlantType == Utils.ByID(plants, 4).PlantType;
-		bool bool2 = Utils.ByID(plants, 5).PlantType == Utils.ByID(plants, 6).PlantType && Utils.ByID(plants, 7).PlantType == Utils.ByID(plants, 8).PlantType;
+		bool firstHalfPaired = Utils.ByID(plants, 1).PlantType == Utils.ByID(plants, 2).PlantType && Utils.ByID(plants, 3).PlantType == Utils.ByID(plants, 4).PlantType;
+		bool secondHalfPaired = Utils.ByID(plants, 5).PlantType == Utils.ByID(plants, 6).PlantType && Utils.ByID(plants, 7).PlantType == Utils.ByID(plants, 8).PlantType;
 		// Exactly one half may be paired, which makes this an exclusive or. Both halves paired
 		// fails, and neither paired fails.
-		if ((bool1 && !bool2) || (!bool1 && bool2)) {
+		if ((firstHalfPaired && !secondHalfPaired) || (!firstHalfPaired && secondHalfPaired)) {
 			return BonusResult.Complete;
 		}
 		return BonusResult.Fail;
@@ -938,8 +938,8 @@ public class BonusDesignGoals {
 		List<Plant> plants1 = Find("WaterDPlant", 6);
 		List<Plant> plants2 = Find("SpecialDPlant", 6);
 		//指定的种类末位
-		char value1 = '3';
-		char value2 = '3';
+		char waterWanted = '3';
+		char specialWanted = '3';
 		//植物是否全部种植检查
 		if (!AreAllPlanted(plants1) || !AreAllPlanted(plants2)) {
 			// The type names are read only after the planted check, so no empty spot's type is
@@ -947,13 +947,13 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//一半位置末位均为指定值，另一半均不为指定值
-		bool bool1 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == value1 && Utils.ByID(plants1, 2).PlantType.ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) == value1 && Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) == value1 && Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == value2 && Utils.ByID(plants2, 2).PlantType.ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) == value2 && Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) == value2;
-		bool bool2 = Utils.ByID(plants1, 4).PlantType.ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) == value1 && Utils.ByID(plants1, 5).PlantType.ElementAt(Utils.ByID(plants1, 5).PlantType.Length - 1) == value1 && Utils.ByID(plants1, 6).PlantType.ElementAt(Utils.ByID(plants1, 6).PlantType.Length - 1) == value1 && Utils.ByID(plants2, 4).PlantType.ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) == value2 && Utils.ByID(plants2, 5).PlantType.ElementAt(Utils.ByID(plants2, 5).PlantType.Length - 1) == value2 && Utils.ByID(plants2, 6).PlantType.ElementAt(Utils.ByID(plants2, 6).PlantType.Length - 1) == value2;
-		// bool3 and bool4 mean the same spots all end in something other than '3'. One half must
+		bool firstHalvesMatch = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) == waterWanted && Utils.ByID(plants1, 2).PlantType.ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) == waterWanted && Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) == waterWanted && Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) == specialWanted && Utils.ByID(plants2, 2).PlantType.ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) == specialWanted && Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) == specialWanted;
+		bool secondHalvesMatch = Utils.ByID(plants1, 4).PlantType.ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) == waterWanted && Utils.ByID(plants1, 5).PlantType.ElementAt(Utils.ByID(plants1, 5).PlantType.Length - 1) == waterWanted && Utils.ByID(plants1, 6).PlantType.ElementAt(Utils.ByID(plants1, 6).PlantType.Length - 1) == waterWanted && Utils.ByID(plants2, 4).PlantType.ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) == specialWanted && Utils.ByID(plants2, 5).PlantType.ElementAt(Utils.ByID(plants2, 5).PlantType.Length - 1) == specialWanted && Utils.ByID(plants2, 6).PlantType.ElementAt(Utils.ByID(plants2, 6).PlantType.Length - 1) == specialWanted;
+		// The NoneMatch flags mean the same spots all end in something other than '3'. One half must
 		// be all '3' and the other half none, in either order.
-		bool bool3 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) != value1 && Utils.ByID(plants2, 2).PlantType.ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) != value1 && Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) != value1 && Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) != value2 && Utils.ByID(plants1, 2).PlantType.ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) != value2 && Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) != value2;
-		bool bool4 = Utils.ByID(plants2, 4).PlantType.ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) != value1 && Utils.ByID(plants2, 5).PlantType.ElementAt(Utils.ByID(plants2, 5).PlantType.Length - 1) != value1 && Utils.ByID(plants2, 6).PlantType.ElementAt(Utils.ByID(plants2, 6).PlantType.Length - 1) != value1 && Utils.ByID(plants1, 4).PlantType.ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) != value2 && Utils.ByID(plants1, 5).PlantType.ElementAt(Utils.ByID(plants1, 5).PlantType.Length - 1) != value2 && Utils.ByID(plants1, 6).PlantType.ElementAt(Utils.ByID(plants1, 6).PlantType.Length - 1) != value2;
-		if ((bool1 && bool4) || (bool3 && bool2)) {
+		bool firstHalvesNoneMatch = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1) != specialWanted && Utils.ByID(plants2, 2).PlantType.ElementAt(Utils.ByID(plants2, 2).PlantType.Length - 1) != specialWanted && Utils.ByID(plants2, 3).PlantType.ElementAt(Utils.ByID(plants2, 3).PlantType.Length - 1) != specialWanted && Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1) != waterWanted && Utils.ByID(plants1, 2).PlantType.ElementAt(Utils.ByID(plants1, 2).PlantType.Length - 1) != waterWanted && Utils.ByID(plants1, 3).PlantType.ElementAt(Utils.ByID(plants1, 3).PlantType.Length - 1) != waterWanted;
+		bool secondHalvesNoneMatch = Utils.ByID(plants2, 4).PlantType.ElementAt(Utils.ByID(plants2, 4).PlantType.Length - 1) != specialWanted && Utils.ByID(plants2, 5).PlantType.ElementAt(Utils.ByID(plants2, 5).PlantType.Length - 1) != specialWanted && Utils.ByID(plants2, 6).PlantType.ElementAt(Utils.ByID(plants2, 6).PlantType.Length - 1) != specialWanted && Utils.ByID(plants1, 4).PlantType.ElementAt(Utils.ByID(plants1, 4).PlantType.Length - 1) != waterWanted && Utils.ByID(plants1, 5).PlantType.ElementAt(Utils.ByID(plants1, 5).PlantType.Length - 1) != waterWanted && Utils.ByID(plants1, 6).PlantType.ElementAt(Utils.ByID(plants1, 6).PlantType.Length - 1) != waterWanted;
+		if ((firstHalvesMatch && secondHalvesNoneMatch) || (firstHalvesNoneMatch && secondHalvesMatch)) {
 			return BonusResult.Complete;
 		}
 		return BonusResult.Fail;
@@ -1023,17 +1023,17 @@ public class BonusDesignGoals {
 		List<Plant> plants2 = Find("RockEPlant", 3);
 		List<Plant> plants3 = Find("WoodEPlant", 3);
 		//指定的种类末位
-		char value1 = '1';
-		char value2 = '2';
-		char value3 = '2';
+		char woodWanted = '1';
+		char rockWanted = '2';
+		char specialWanted = '2';
 		//植物是否全部种植检查
 		if (!AreAllPlanted(plants2) || !AreAllPlanted(plants1) || !AreAllPlanted(plants3)) {
 			return BonusResult.Neutral;
 		}
 		//取各组首株植物种类的末位
-		int intValue1 = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
-		int intValue2 = Utils.ByID(plants3, 1).PlantType.ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1);
-		int intValue3 = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
+		int specialLast = Utils.ByID(plants1, 1).PlantType.ElementAt(Utils.ByID(plants1, 1).PlantType.Length - 1);
+		int woodLast = Utils.ByID(plants3, 1).PlantType.ElementAt(Utils.ByID(plants3, 1).PlantType.Length - 1);
+		int rockLast = Utils.ByID(plants2, 1).PlantType.ElementAt(Utils.ByID(plants2, 1).PlantType.Length - 1);
 		//各组植物全部相同且末位符合指定值
 		if (Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && 
 			Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 3).PlantType && 
@@ -1041,7 +1041,7 @@ public class BonusDesignGoals {
 			Utils.ByID(plants3, 1).PlantType == Utils.ByID(plants3, 3).PlantType && 
 			Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 2).PlantType && 
 			Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 3).PlantType &&
-			intValue1 == value3 && intValue3 == value2 && intValue2 == value1) {
+			specialLast == specialWanted && rockLast == rockWanted && woodLast == woodWanted) {
 			return BonusResult.Complete;
 		}
 		return BonusResult.Fail;
@@ -1080,36 +1080,35 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//统计各种类出现次数
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
+		Dictionary<string, int> typeCounts = new Dictionary<string, int>();
 		//累计花盆植物
 		for (int i = 0; i < 6; i++) {
 			//已有种类计数加1
-			if (dictionary.ContainsKey(plants2[i].PlantType)) {
+			if (typeCounts.ContainsKey(plants2[i].PlantType)) {
 				// The count is incremented by removing the key and re-adding it with value + 1.
-				int value = dictionary[plants2[i].PlantType];
-				dictionary.Remove(plants2[i].PlantType);
-				dictionary.Add(plants2[i].PlantType, value + 1);
+				int value = typeCounts[plants2[i].PlantType];
+				typeCounts.Remove(plants2[i].PlantType);
+				typeCounts.Add(plants2[i].PlantType, value + 1);
 				continue;
 			}
-			dictionary.Add(plants2[i].PlantType, 1);
+			typeCounts.Add(plants2[i].PlantType, 1);
 		}
 		//累计特殊植物
 		for (int i = 0; i < 4; i++) {
 			//已有种类计数加1
-			if (dictionary.ContainsKey(plants1[i].PlantType)) {
-				int value = dictionary[plants1[i].PlantType];
-				dictionary.Remove(plants1[i].PlantType);
-				dictionary.Add(plants1[i].PlantType, value + 1);
+			if (typeCounts.ContainsKey(plants1[i].PlantType)) {
+				int value = typeCounts[plants1[i].PlantType];
+				typeCounts.Remove(plants1[i].PlantType);
+				typeCounts.Add(plants1[i].PlantType, value + 1);
 				continue;
 			}
-			dictionary.Add(plants1[i].PlantType, 1);
+			typeCounts.Add(plants1[i].PlantType, 1);
 		}
 		//每个种类必须恰好出现2次
-		int[] array = dictionary.Values.ToArray();
-		foreach (int num in array) {
+		foreach (int count in typeCounts.Values) {
 			// Any type that appears once, or three or more times, fails. Only the counts are
 			// checked, not which group a plant is in.
-			if (num != 2) {
+			if (count != 2) {
 				return BonusResult.Fail;
 			}
 		}
@@ -1192,9 +1191,9 @@ public class BonusDesignGoals {
 			return BonusResult.Neutral;
 		}
 		//每组是否3株相同、1株不同
-		bool bool1 = Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 3).PlantType && Utils.ByID(plants1, 1).PlantType != Utils.ByID(plants1, 4).PlantType || Utils.ByID(plants1, 1).PlantType != Utils.ByID(plants1, 2).PlantType && Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 3).PlantType && Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 4).PlantType || Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && Utils.ByID(plants1, 1).PlantType != Utils.ByID(plants1, 3).PlantType && Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 4).PlantType || Utils.ByID(plants1, 2).PlantType != Utils.ByID(plants1, 1).PlantType && Utils.ByID(plants1, 2).PlantType == Utils.ByID(plants1, 3).PlantType && Utils.ByID(plants1, 2).PlantType == Utils.ByID(plants1, 4).PlantType;
-		bool bool2 = Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 2).PlantType && Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 3).PlantType && Utils.ByID(plants2, 1).PlantType != Utils.ByID(plants2, 4).PlantType || Utils.ByID(plants2, 1).PlantType != Utils.ByID(plants2, 2).PlantType && Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 3).PlantType && Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 4).PlantType || Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 2).PlantType && Utils.ByID(plants2, 1).PlantType != Utils.ByID(plants2, 3).PlantType && Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 4).PlantType || Utils.ByID(plants2, 2).PlantType != Utils.ByID(plants2, 1).PlantType && Utils.ByID(plants2, 2).PlantType == Utils.ByID(plants2, 3).PlantType && Utils.ByID(plants2, 2).PlantType == Utils.ByID(plants2, 4).PlantType;
-		if (bool2 && bool1) {
+		bool woodOneOdd = Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 3).PlantType && Utils.ByID(plants1, 1).PlantType != Utils.ByID(plants1, 4).PlantType || Utils.ByID(plants1, 1).PlantType != Utils.ByID(plants1, 2).PlantType && Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 3).PlantType && Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 4).PlantType || Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 2).PlantType && Utils.ByID(plants1, 1).PlantType != Utils.ByID(plants1, 3).PlantType && Utils.ByID(plants1, 1).PlantType == Utils.ByID(plants1, 4).PlantType || Utils.ByID(plants1, 2).PlantType != Utils.ByID(plants1, 1).PlantType && Utils.ByID(plants1, 2).PlantType == Utils.ByID(plants1, 3).PlantType && Utils.ByID(plants1, 2).PlantType == Utils.ByID(plants1, 4).PlantType;
+		bool onWaterOneOdd = Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 2).PlantType && Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 3).PlantType && Utils.ByID(plants2, 1).PlantType != Utils.ByID(plants2, 4).PlantType || Utils.ByID(plants2, 1).PlantType != Utils.ByID(plants2, 2).PlantType && Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 3).PlantType && Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 4).PlantType || Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 2).PlantType && Utils.ByID(plants2, 1).PlantType != Utils.ByID(plants2, 3).PlantType && Utils.ByID(plants2, 1).PlantType == Utils.ByID(plants2, 4).PlantType || Utils.ByID(plants2, 2).PlantType != Utils.ByID(plants2, 1).PlantType && Utils.ByID(plants2, 2).PlantType == Utils.ByID(plants2, 3).PlantType && Utils.ByID(plants2, 2).PlantType == Utils.ByID(plants2, 4).PlantType;
+		if (onWaterOneOdd && woodOneOdd) {
 			return BonusResult.Complete;
 		}
 		return BonusResult.Fail;
