@@ -428,7 +428,7 @@ public class IngameMenu : MonoBehaviour
 
 				// This doubles the caller's array in place, so the caller sees the doubled value
 				// afterwards and a repeated call doubles it again.
-				if(i == 3 && BonusMenu.DoubleCoins)
+				if(i == (int)SpecialResourceType.Score && BonusMenu.DoubleCoins)
 					valuesSpecial[i] *= 2;
 
 				StartCoroutine(SpawnSpecialResourceIndicatorImpl(target, (SpecialResourceType)i, reverse ? -valuesSpecial[i] : valuesSpecial[i], resImageOffset * nonZeroCount));

@@ -422,7 +422,7 @@ public class ResourceManager : Singleton<ResourceManager>{
 			m_ProfileData.TrophyResourceCount += amounts[i];
 			SocMan.ReportAchievement("trophyRealResources", amounts[i]);
 
-            if (i == 4)
+            if (i == (int)ResourceType.Cash)
             {
                 if (!Singleton<AudioManager>.Instance.IsPlayingFX("g_resource_cash_gain"))
                 {
@@ -482,7 +482,7 @@ public class ResourceManager : Singleton<ResourceManager>{
             SpecRes[i] += amounts[i]; // add to special resource if positive
         }
 
-        int amountMoney = amounts[2];
+        int amountMoney = amounts[(int)SpecialResourceType.Cash];
         if (amountMoney > 0)
         {
             int[] moneyArray = { 0, 0, 0, 0, amountMoney };
@@ -490,7 +490,7 @@ public class ResourceManager : Singleton<ResourceManager>{
         }
 
         // add the time if time was earned
-        int amounttime = amounts[1];
+        int amounttime = amounts[(int)SpecialResourceType.Time];
         // add time
         if (amounttime > 0)
         {
@@ -504,7 +504,7 @@ public class ResourceManager : Singleton<ResourceManager>{
         }
 
         // add score 
-        int amountScore = amounts[3];
+        int amountScore = amounts[(int)SpecialResourceType.Score];
         if (amountScore > 0)
         {
             if(BonusMenu.DoubleCoins)
@@ -513,8 +513,8 @@ public class ResourceManager : Singleton<ResourceManager>{
                 GameWorld.Instance.addToScore(amountScore);
         }
 
-        int amountTnt = amounts[4];
-        int amountOxygen = amounts[5];
+        int amountTnt = amounts[(int)SpecialResourceType.Tnt];
+        int amountOxygen = amounts[(int)SpecialResourceType.Oxygen];
         if (amountTnt > 0)
         {
             GameWorld.Instance.Demostand.CollectTNT(amountTnt, false);
@@ -576,12 +576,12 @@ public class ResourceManager : Singleton<ResourceManager>{
             Res[i].Count += reverse ? -amounts[i] : amounts[i];
             if (reverse)
             {
-                if (i != 4 && !Singleton<AudioManager>.Instance.IsPlayingFX("g_resource_gain"))
+                if (i != (int)ResourceType.Cash && !Singleton<AudioManager>.Instance.IsPlayingFX("g_resource_gain"))
                 {
                     Singleton<AudioManager>.Instance.PlayFX("g_resource_gain", source == null ? Vector3.zero : source.transform.position);
                 }
             }
-            else if (i != 4 && !Singleton<AudioManager>.Instance.IsPlayingFX("g_resource_spend"))
+            else if (i != (int)ResourceType.Cash && !Singleton<AudioManager>.Instance.IsPlayingFX("g_resource_spend"))
             {
                 Singleton<AudioManager>.Instance.PlayFX("g_resource_spend", source == null ? Vector3.zero : source.transform.position);
             }
@@ -616,7 +616,7 @@ public class ResourceManager : Singleton<ResourceManager>{
         bool updated = false;
 
         // subtract the time if time was spent
-        int amounttime = amounts[1];
+        int amounttime = amounts[(int)SpecialResourceType.Time];
         if (amounttime < 0)
         {
             GameWorld.Instance.ModifyTime(reverse ? -amounttime : amounttime);
@@ -634,13 +634,13 @@ public class ResourceManager : Singleton<ResourceManager>{
             }
         }
 
-        int amountDemo = amounts[4];
+        int amountDemo = amounts[(int)SpecialResourceType.Tnt];
         if (amountDemo < 0)
         {
             GameWorld.Instance.Demostand.CollectTNT(amountDemo, reverse);
             updated = true;
         }
-        int amountDiver = amounts[5];
+        int amountDiver = amounts[(int)SpecialResourceType.Oxygen];
         if (amountDiver < 0)
         {
             GameWorld.Instance.DiverStand.CollectOxygen(amountDiver, reverse);

@@ -164,7 +164,7 @@ public class SummaryMenu : MonoBehaviour
 		// Resource types 0 to 3 are summed and then multiplied by m_ResBonus, and cash is added
 		// after the multiplier. For example, 3+2+0+5=10 at a multiplier of 2, plus 7 cash, gives
 		// 27.
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < (int)ResourceType.Cash; i++)
 		{
 			resAfterMult	+= rm.GetResource((ResourceType) i);
 		}
