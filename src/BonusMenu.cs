@@ -456,7 +456,6 @@ public class BonusMenu : MonoBehaviour
             if(bonus.Activated)
             {
                 bonus.CurrentDuration = 0;
-                bonus.CurrentDuration = 0;
 			    bonus.Activated = false;
 	            bonus.TurnIntoCooldown(1.0f);
 	            // Uses the same end path as a natural finish, so sounds, events and flags stay

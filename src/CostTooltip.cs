@@ -464,7 +464,7 @@ public class CostTooltip : MonoBehaviour
 			else if (i == 16)
 			{
 				// Slot 16 is a time, formatted from the raw value, not its negation.
-				behaviour.Label.text = Utils.TimeToString(Convert.ToSingle(values[i]));
+				behaviour.Label.text = Utils.TimeToString(values[i]);
 			}
 			else {
 				behaviour.Label.text = (-values[i]).ToString();
@@ -493,7 +493,7 @@ public class CostTooltip : MonoBehaviour
 
 			Vector3 parentpos = behaviour.transform.parent.transform.position;
 			if (i == 16) {
-				behaviour.Label.text = "+" + Utils.TimeToString(Convert.ToSingle(values[i]));
+				behaviour.Label.text = "+" + Utils.TimeToString(values[i]);
 			}
 			else if (BonusMenu.AddOneRes && i < 15)
 			{

@@ -362,16 +362,16 @@ public class IngameMenu : MonoBehaviour
 		if (positive)
 		{
 			if (values != null)
-				nonZeroCount += values.Count<int>(x => x > 0);
+				nonZeroCount += values.Count(x => x > 0);
 			if (valuesSpecial != null)
-				nonZeroCount += valuesSpecial.Count<int>(x => x > 0);
+				nonZeroCount += valuesSpecial.Count(x => x > 0);
 		}
 		else
 		{
 			if (values != null)
-				nonZeroCount += values.Count<int>(x => x < 0);
+				nonZeroCount += values.Count(x => x < 0);
 			if (valuesSpecial != null)
-				nonZeroCount += valuesSpecial.Count<int>(x => x < 0);
+				nonZeroCount += valuesSpecial.Count(x => x < 0);
 		}
 		if (m_ResourceImage.renderer != null)
 		{
@@ -471,7 +471,7 @@ public class IngameMenu : MonoBehaviour
 		{
 			if (type == SpecialResourceType.Time)
 			{
-				label.text = (value > 0 ? '+' : ' ') + Utils.TimeToString(System.Convert.ToSingle(value));
+				label.text = (value > 0 ? '+' : ' ') + Utils.TimeToString(value);
 			}
 			else
 			{

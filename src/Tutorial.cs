@@ -147,7 +147,7 @@ public class Tutorial : MonoBehaviour {
 	
 
 	void OnDestroy() {
-		if ((bool)Singleton<EventManager>.Instance)
+		if (Singleton<EventManager>.Instance)
 			Singleton<EventManager>.Instance.Unbind(this);
 	}
 
@@ -267,7 +267,7 @@ public class Tutorial : MonoBehaviour {
 			if(GameWorld.Instance != null && GameWorld.Instance.ThiefMode) {
 				// thief tutorial
 
-				FieldThiefMode[] objs = UnityEngine.Object.FindObjectsOfType<FieldThiefMode>() as FieldThiefMode[];
+				FieldThiefMode[] objs = UnityEngine.Object.FindObjectsOfType<FieldThiefMode>();
 				foreach(FieldThiefMode obj in objs) {
 					obj.IgnoreCollisionsOnField = false;
 				}
@@ -446,7 +446,7 @@ public class Tutorial : MonoBehaviour {
 			ObjectBase.IgnoreCollisionsOnObjects = false;
 			
 			if (GameWorld.Instance.ThiefMode) {
-				FieldThiefMode[] objs = UnityEngine.Object.FindObjectsOfType<FieldThiefMode> () as FieldThiefMode[];
+				FieldThiefMode[] objs = UnityEngine.Object.FindObjectsOfType<FieldThiefMode> ();
 				foreach (FieldThiefMode obj in objs) {
 					obj.IgnoreCollisionsOnField = false;
 				}
