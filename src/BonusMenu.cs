@@ -120,9 +120,9 @@ public class BonusMenu : MonoBehaviour
         }
 
         //RELOCATE BONUS-BUTTONS
-		foreach (string str in m_UnlockedBonuses) {
+		foreach (string bonusName in m_UnlockedBonuses) {
 			// Must run after m_BonusButtons is filled in the loop above.
-			initButton(str);
+			initButton(bonusName);
 		}
 
         // Create the effects

@@ -309,9 +309,9 @@ public class CostTooltip : MonoBehaviour
 			problem = "cantOpen";
 		}
 		else if (m_Target is PowerUpStand) {
-			PowerUpStand pest = m_Target as PowerUpStand;
+			PowerUpStand stand = m_Target as PowerUpStand;
 			
-			if (!pest.isStandDead ())
+			if (!stand.isStandDead ())
 				problem = "NoManaStand";
 		}
         else if (m_Target.GetComponent<NicoleBoat>() != null && m_Target.SetIndicatorRed)

@@ -303,20 +303,20 @@ public class Goal : StateBehaviour
         bool allHidden = true;
         Vector3 pos = transform.position;
 
-        float m_GoalOffsetY = 0.0f;
+        float shiftX = 0.0f;
 
         foreach (Goal goal in IngameMenu.Instance.Goals)
         {
             if (goal.transform.position.x > pos.x)
             {
-                if ((m_GoalOffsetY == 0.0f) && !goal.Completed)
+                if ((shiftX == 0.0f) && !goal.Completed)
                 {
-                    m_GoalOffsetY = goal.m_Point.transform.position.x - pos.x + (m_Point.renderer.bounds.extents.x * 2.0f);
+                    shiftX = goal.m_Point.transform.position.x - pos.x + (m_Point.renderer.bounds.extents.x * 2.0f);
                 }
 
                 if (goal.m_IsHidden)
                 {
-                    goal.transform.Translate(-m_GoalOffsetY, 0.0f, 0.0f);
+                    goal.transform.Translate(-shiftX, 0.0f, 0.0f);
 
                     if (goal.transform.position.x + goal.UpdateText() <= ViewWidth)
                     {
@@ -336,8 +336,8 @@ public class Goal : StateBehaviour
                 }
                 else
                 {
-                    Vector3 destinationPos = new Vector3(goal.gameObject.transform.position.x - m_GoalOffsetY, goal.gameObject.transform.position.y, 0.0f);
-                    Utils.MoveTo(goal.gameObject, destinationPos, m_GoalOffsetY/1000.0f);
+                    Vector3 destinationPos = new Vector3(goal.gameObject.transform.position.x - shiftX, goal.gameObject.transform.position.y, 0.0f);
+                    Utils.MoveTo(goal.gameObject, destinationPos, shiftX/1000.0f);
                 }
             }
         }

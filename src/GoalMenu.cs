@@ -132,8 +132,8 @@ public class GoalMenu : MonoBehaviour {
     // throws.
     transform.FindChild("ornamentL").renderer.enabled = false;
     transform.FindChild("ornamentR").renderer.enabled = false;
-    Transform alreadyAccomplist = transform.FindChild("goal");
-    alreadyAccomplist.GetComponent<GuiResponsive>().Offset = new Vector2(83, 34);
+    Transform goalFrame = transform.FindChild("goal");
+    goalFrame.GetComponent<GuiResponsive>().Offset = new Vector2(83, 34);
 
     GuiBehavior goalIndicatorGui = gameObject.GetComponent<GuiBehavior>();
     goalIndicatorGui.Label.characterSize = 7;
@@ -148,15 +148,15 @@ public class GoalMenu : MonoBehaviour {
     float pixelWidth = goalIndicatorGui.Label.GetPixelSize().x;
     GuiResizable resizable = gameObject.GetComponentInChildren<GuiResizable>();
     resizable.PixelContentSize = new Vector2(pixelWidth, resizable.PixelContentSize.y);
-    Transform dotDecoration = alreadyAccomplist.FindChild("dot");
+    Transform dotDecoration = goalFrame.FindChild("dot");
     if (dotDecoration != null) {
       // Puts the dot just left of the resized frame: half the content width plus a fifth of the
       // dot sprite's width to the left of the goal centre.
       dotDecoration.transform.position = new Vector3(
-        alreadyAccomplist.position.x
+        goalFrame.position.x
         - resizable.PixelContentSize.x * 0.5f
         - (dotDecoration.renderer as SpriteRenderer).sprite.rect.width * 0.2f,
-        alreadyAccomplist.position.y,
+        goalFrame.position.y,
         dotDecoration.transform.position.z);
     }
 

@@ -544,12 +544,12 @@ public class IngameMenu : MonoBehaviour
 
 	public void ShowFinishButton()
 	{
-		GameObject v = GameObject.Find("Van");
-		if (v == null)
-			v = GameObject.Find("Van1");
+		GameObject van = GameObject.Find("Van");
+		if (van == null)
+			van = GameObject.Find("Van1");
 		// The button is placed 8 units to the left of the van. This throws if neither object named
 		// Van nor Van1 is in the scene.
-		Vector3 buttonPos = v.transform.position;
+		Vector3 buttonPos = van.transform.position;
 		buttonPos.x -= 8.0f;
 
 		if(m_finishButtonPrefab != null)
@@ -570,7 +570,7 @@ public class IngameMenu : MonoBehaviour
 			p.loop = false;
 		}
 
-		v.GetComponent<Van>().OnFinishButtonAppeared();
+		van.GetComponent<Van>().OnFinishButtonAppeared();
 
 		if(LevelManager.Instance.LevelID == "a01")
 		{

@@ -58,25 +58,24 @@ public class SummaryReward : MonoBehaviour
 			m_AmountText = split[1];
 			
 			Transform textTransform = gameObject.transform.FindChild("summaryRewardText");
-			Transform textTransform2 = gameObject.transform.FindChild("summaryRewardAmountText");
-			m_RewardAmountTextMesh = textTransform2.GetComponentInChildren<TextMesh>();
+			Transform amountTransform = gameObject.transform.FindChild("summaryRewardAmountText");
+			m_RewardAmountTextMesh = amountTransform.GetComponentInChildren<TextMesh>();
 			m_RewardAmountTextMesh.text = getReplacedAmountText(m_FinalValue); 
 			
 			textTransform.GetComponent<TextMesh>().text = m_RewardText + getReplacedAmountText(m_FinalValue);
 			
-			float x1 = textTransform.renderer.bounds.extents.x;
-			float x2 = textTransform2.renderer.bounds.extents.x;
+			float amountHalfWidth = amountTransform.renderer.bounds.extents.x;
 			
 			Vector3 textPos = textTransform.transform.position;
 			
-			textTransform.transform.position = new Vector3(textPos.x - x2, textPos.y, 0.0f);
+			textTransform.transform.position = new Vector3(textPos.x - amountHalfWidth, textPos.y, 0.0f);
 			textTransform.GetComponent<TextMesh>().text = m_RewardText;
 			
-			x1 = textTransform.renderer.bounds.max.x;
+			float labelRight = textTransform.renderer.bounds.max.x;
 			
 			textPos = textTransform.transform.position;
 			
-			textTransform2.transform.position = new Vector3(x1, textPos.y, 0.0f);
+			amountTransform.transform.position = new Vector3(labelRight, textPos.y, 0.0f);
 		}
 	}
 	

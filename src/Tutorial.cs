@@ -117,7 +117,7 @@ public class Tutorial : MonoBehaviour {
 			r.material.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 		}
 
-		Singleton<EventManager>.Instance.Bind(GameEvent.ObjectActionFinish, this, delegate(object o) { OnEObjectActionFinish(o as ObjectBase); });
+		Singleton<EventManager>.Instance.Bind(GameEvent.ObjectActionFinish, this, delegate(object o) { OnObjectActionFinish(o as ObjectBase); });
 		Singleton<EventManager>.Instance.Bind(GameEvent.LevelStarted, this, delegate(object o) { OnLevelStarted(); });
 
 		m_TutorialArrows = new Dictionary<string, TutorialArrow>();
@@ -567,7 +567,7 @@ public class Tutorial : MonoBehaviour {
 		}
 	}
 
-	private void OnEObjectActionFinish(ObjectBase obj) {
+	private void OnObjectActionFinish(ObjectBase obj) {
 		if(m_SkipTutorial) {
 			return;
 		}
