@@ -362,16 +362,16 @@ public class IngameMenu : MonoBehaviour
 		if (positive)
 		{
 			if (values != null)
-				nonZeroCount += values.Count<int>(x => x > 0);
+				nonZeroCount += values.Count(x => x > 0);
 			if (valuesSpecial != null)
-				nonZeroCount += valuesSpecial.Count<int>(x => x > 0);
+				nonZeroCount += valuesSpecial.Count(x => x > 0);
 		}
 		else
 		{
 			if (values != null)
-				nonZeroCount += values.Count<int>(x => x < 0);
+				nonZeroCount += values.Count(x => x < 0);
 			if (valuesSpecial != null)
-				nonZeroCount += valuesSpecial.Count<int>(x => x < 0);
+				nonZeroCount += valuesSpecial.Count(x => x < 0);
 		}
 		if (m_ResourceImage.renderer != null)
 		{
@@ -428,7 +428,7 @@ public class IngameMenu : MonoBehaviour
 
 				// This doubles the caller's array in place, so the caller sees the doubled value
 				// afterwards and a repeated call doubles it again.
-				if(i == 3 && BonusMenu.DoubleCoins)
+				if(i == (int)SpecialResourceType.Score && BonusMenu.DoubleCoins)
 					valuesSpecial[i] *= 2;
 
 				StartCoroutine(SpawnSpecialResourceIndicatorImpl(target, (SpecialResourceType)i, reverse ? -valuesSpecial[i] : valuesSpecial[i], resImageOffset * nonZeroCount));
@@ -471,7 +471,7 @@ public class IngameMenu : MonoBehaviour
 		{
 			if (type == SpecialResourceType.Time)
 			{
-				label.text = (value > 0 ? '+' : ' ') + Utils.TimeToString(System.Convert.ToSingle(value));
+				label.text = (value > 0 ? '+' : ' ') + Utils.TimeToString(value);
 			}
 			else
 			{
@@ -544,12 +544,12 @@ public class IngameMenu : MonoBehaviour
 
 	public void ShowFinishButton()
 	{
-		GameObject v = GameObject.Find("Van");
-		if (v == null)
-			v = GameObject.Find("Van1");
+		GameObject van = GameObject.Find("Van");
+		if (van == null)
+			van = GameObject.Find("Van1");
 		// The button is placed 8 units to the left of the van. This throws if neither object named
 		// Van nor Van1 is in the scene.
-		Vector3 buttonPos = v.transform.position;
+		Vector3 buttonPos = van.transform.position;
 		buttonPos.x -= 8.0f;
 
 		if(m_finishButtonPrefab != null)
@@ -570,7 +570,7 @@ public class IngameMenu : MonoBehaviour
 			p.loop = false;
 		}
 
-		v.GetComponent<Van>().OnFinishButtonAppeared();
+		van.GetComponent<Van>().OnFinishButtonAppeared();
 
 		if(LevelManager.Instance.LevelID == "a01")
 		{

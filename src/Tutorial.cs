@@ -117,7 +117,7 @@ public class Tutorial : MonoBehaviour {
 			r.material.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 		}
 
-		Singleton<EventManager>.Instance.Bind(GameEvent.ObjectActionFinish, this, delegate(object o) { OnEObjectActionFinish(o as ObjectBase); });
+		Singleton<EventManager>.Instance.Bind(GameEvent.ObjectActionFinish, this, delegate(object o) { OnObjectActionFinish(o as ObjectBase); });
 		Singleton<EventManager>.Instance.Bind(GameEvent.LevelStarted, this, delegate(object o) { OnLevelStarted(); });
 
 		m_TutorialArrows = new Dictionary<string, TutorialArrow>();
@@ -147,7 +147,7 @@ public class Tutorial : MonoBehaviour {
 	
 
 	void OnDestroy() {
-		if ((bool)Singleton<EventManager>.Instance)
+		if (Singleton<EventManager>.Instance)
 			Singleton<EventManager>.Instance.Unbind(this);
 	}
 
@@ -267,7 +267,7 @@ public class Tutorial : MonoBehaviour {
 			if(GameWorld.Instance != null && GameWorld.Instance.ThiefMode) {
 				// thief tutorial
 
-				FieldThiefMode[] objs = UnityEngine.Object.FindObjectsOfType<FieldThiefMode>() as FieldThiefMode[];
+				FieldThiefMode[] objs = UnityEngine.Object.FindObjectsOfType<FieldThiefMode>();
 				foreach(FieldThiefMode obj in objs) {
 					obj.IgnoreCollisionsOnField = false;
 				}
@@ -446,7 +446,7 @@ public class Tutorial : MonoBehaviour {
 			ObjectBase.IgnoreCollisionsOnObjects = false;
 			
 			if (GameWorld.Instance.ThiefMode) {
-				FieldThiefMode[] objs = UnityEngine.Object.FindObjectsOfType<FieldThiefMode> () as FieldThiefMode[];
+				FieldThiefMode[] objs = UnityEngine.Object.FindObjectsOfType<FieldThiefMode> ();
 				foreach (FieldThiefMode obj in objs) {
 					obj.IgnoreCollisionsOnField = false;
 				}
@@ -567,7 +567,7 @@ public class Tutorial : MonoBehaviour {
 		}
 	}
 
-	private void OnEObjectActionFinish(ObjectBase obj) {
+	private void OnObjectActionFinish(ObjectBase obj) {
 		if(m_SkipTutorial) {
 			return;
 		}
