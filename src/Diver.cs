@@ -29,8 +29,8 @@ public class Diver : Worker
     {
         // Oxygen stations and oxygen resources are not dived for; they only count toward oxygen
         // trophies.
-        bool designateError = obj.ObjectLevelObject.BalanceIDBase == "OxygenStation" || obj.ObjectLevelObject.BalanceIDBase == "oxygenRes";
-        if (!designateError)
+        bool isOxygenTarget = obj.ObjectLevelObject.BalanceIDBase == "OxygenStation" || obj.ObjectLevelObject.BalanceIDBase == "oxygenRes";
+        if (!isOxygenTarget)
         {
             if (m_DiverParticles != null)
                 m_DiverParticles.StopAll();
@@ -120,8 +120,8 @@ public class Diver : Worker
     public override void TargetReached(ObjectBase target)
     {
         // Same oxygen exemption as in OnActionFinished: no dive, no particles and no delay.
-        bool designateError = target.ObjectLevelObject.BalanceIDBase == "OxygenStation" || target.ObjectLevelObject.BalanceIDBase == "oxygenRes";
-        if (!designateError)
+        bool isOxygenTarget = target.ObjectLevelObject.BalanceIDBase == "OxygenStation" || target.ObjectLevelObject.BalanceIDBase == "oxygenRes";
+        if (!isOxygenTarget)
         {
             // Sets m_WakeOffset from the current direction before the particles are placed at that
             // offset.
