@@ -41,11 +41,11 @@ public class NicoleWorker : MonoBehaviour
 		{
 			this.OnBonusFastStand();
 		});
-		string text = this.m_Direction.ToLower().Trim();
+		string directionName = this.m_Direction.ToLower().Trim();
 		float direction = 0f;
-		Animator component = base.GetComponent<Animator>();
+		Animator animator = base.GetComponent<Animator>();
 		// Animator "dir" values: sw 0, nw 1, ne 2, se 3; any other text gives 0.
-		switch (text)
+		switch (directionName)
 		{
 		case "sw":
 			direction = 0f;
@@ -60,7 +60,7 @@ public class NicoleWorker : MonoBehaviour
 			direction = 2f;
 			break;
 		}
-		component.SetFloat("dir", direction);
+		animator.SetFloat("dir", direction);
 	}
 
 	public void UnpackResource()
