@@ -125,9 +125,7 @@ public class NicoleBoat : ObstacleCreature
 		base.Awake();
 		this.m_FakeObstacle.FakeDead = false;
 		base.ChangeVisibility(true);
-		ParticleSystem[] componentsInChildren = base.GetComponentsInChildren<ParticleSystem>();
-		ParticleSystem[] array = componentsInChildren;
-		foreach (ParticleSystem particleSystem in array)
+		foreach (ParticleSystem particleSystem in base.GetComponentsInChildren<ParticleSystem>())
 		{
 			if (particleSystem.name == "NicoleWake")
 			{
@@ -161,7 +159,7 @@ public class NicoleBoat : ObstacleCreature
 		this.m_FirstGoalField = this.m_NicoleFirstGoal.GetComponent<ObjectBase>().ParentField;
 		// The second goal is optional; when it is null the boat returns straight from the first
 		// goal.
-		this.m_SecondGoalField = ((!(this.m_NicoleSecondGoal != null)) ? null : this.m_NicoleSecondGoal.GetComponent<ObjectBase>().ParentField);
+		this.m_SecondGoalField = ((this.m_NicoleSecondGoal == null) ? null : this.m_NicoleSecondGoal.GetComponent<ObjectBase>().ParentField);
 		this.m_NicoleFirstGoal.renderer.enabled = false;
 		if (this.m_SecondGoalField != null)
 		{
@@ -219,31 +217,31 @@ public class NicoleBoat : ObstacleCreature
 				this.m_RockGenResObject.switchSubType("rockResStandFour");
 			}
 		}
-		string[] array = null;
+		string[] typeNames = null;
 		// Space-separated list such as "tool seed"; entry i is the resource for choice level i+1.
 		// Unknown words leave 0, which maps to tool.
-		array = this.m_SwitchTypes.ToLower().Split(' ');
-		if (array != null)
+		typeNames = this.m_SwitchTypes.ToLower().Split(' ');
+		if (typeNames != null)
 		{
-			this.m_AvailableLevels = array.Length;
+			this.m_AvailableLevels = typeNames.Length;
 			this.m_AvailableResources = new int[this.m_AvailableLevels];
 			// Resource codes used by switchGeneratedResource: 0 tool, 1 seed, 2 rock, 3 wood.
 			for (int i = 0; i < this.m_AvailableLevels; i++)
 			{
-				string text = array[i].ToLower();
-				if (text == "tool")
+				string typeName = typeNames[i].ToLower();
+				if (typeName == "tool")
 				{
 					this.m_AvailableResources[i] = 0;
 				}
-				else if (text == "seed")
+				else if (typeName == "seed")
 				{
 					this.m_AvailableResources[i] = 1;
 				}
-				else if (text == "wood")
+				else if (typeName == "wood")
 				{
 					this.m_AvailableResources[i] = 3;
 				}
-				else if (text == "rock")
+				else if (typeName == "rock")
 				{
 					this.m_AvailableResources[i] = 2;
 				}
