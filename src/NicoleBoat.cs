@@ -325,25 +325,18 @@ public class NicoleBoat : ObstacleCreature
 
 	public void SetDirection()
 	{
-		// Unused here; it would be the opposite of the current direction on the 16-step compass.
-		int num = 16 - this.m_CurrentDirection;
-		num += 8;
-		if (num > 15)
-		{
-			num -= 16;
-		}
-		float num2 = 50f;
-		float num3 = 30f;
+		float wakeRadiusX = 50f;
+		float wakeRadiusY = 30f;
 		// Directions are 16 steps around a circle; 6.28/16 radians each. The wake is put on an
 		// ellipse 50 wide by 30 tall, offset by (5, -40), around the boat.
-		float f = 6.28f * (float)this.m_CurrentDirection / 16f;
-		float num4 = Mathf.Sin(f) * num2 + 5f;
-		float num5 = Mathf.Cos(f) * num3 - 40f;
+		float angle = 6.28f * this.m_CurrentDirection / 16f;
+		float wakeX = Mathf.Sin(angle) * wakeRadiusX + 5f;
+		float wakeY = Mathf.Cos(angle) * wakeRadiusY - 40f;
 		iTween.Stop(this.m_Wake.gameObject);
-		iTween.MoveTo(this.m_Wake.gameObject, new Vector3(num4, num5) + base.transform.position, this.m_DirectionInterval);
+		iTween.MoveTo(this.m_Wake.gameObject, new Vector3(wakeX, wakeY) + base.transform.position, this.m_DirectionInterval);
 		// The wake faces along its own last move plus a quarter turn, with up to 0.2 radians of
 		// jitter.
-		this.m_Wake.startRotation = (float)Math.Atan2((double)(this.m_Wake.transform.position.x - this.m_WakePrevPosition.x), (double)(this.m_Wake.transform.position.y - this.m_WakePrevPosition.y)) + (float)Math.PI / 2f + UnityEngine.Random.Range(-0.2f, 0.2f);
+		this.m_Wake.startRotation = (float)Math.Atan2(this.m_Wake.transform.position.x - this.m_WakePrevPosition.x, this.m_Wake.transform.position.y - this.m_WakePrevPosition.y) + (float)Math.PI / 2f + UnityEngine.Random.Range(-0.2f, 0.2f);
 		this.m_Kilwater.startRotation = this.m_Wake.startRotation;
 		this.m_WakePrevPosition = this.m_Wake.transform.position;
 	}
@@ -398,23 +391,23 @@ public class NicoleBoat : ObstacleCreature
 	{
 		if (this.m_data != null)
 		{
-			// num is the fraction of the current leg covered; at 1 or more the boat moves on to
+			// progress is the fraction of the current leg covered; at 1 or more the boat moves on to
 			// the next field.
-			float num = (Time.time - this.m_data.StartTime) * this.m_ActualSpeed * ObstacleCreature.WORKER_SPEED_MOD / this.m_data.Length;
+			float progress = (Time.time - this.m_data.StartTime) * this.m_ActualSpeed * WORKER_SPEED_MOD / this.m_data.Length;
 			// On the last leg the position is snapped to the end before stepping so the boat does
 			// not stop short.
-			if (this.m_path != null && this.m_path.Count == 0 && num >= 1f)
+			if (this.m_path != null && this.m_path.Count == 0 && progress >= 1f)
 			{
 				base.transform.position = Vector3.Lerp(this.m_data.Begin, this.m_data.End, 1f);
 				this.Step();
 			}
-			else if (num >= 1f)
+			else if (progress >= 1f)
 			{
 				this.Step();
 			}
 			else
 			{
-				base.transform.position = Vector3.Lerp(this.m_data.Begin, this.m_data.End, num);
+				base.transform.position = Vector3.Lerp(this.m_data.Begin, this.m_data.End, progress);
 			}
 		}
 		this.m_TimeSinceLastDirectionChange += Time.deltaTime;
@@ -445,29 +438,29 @@ public class NicoleBoat : ObstacleCreature
 
 	private void ChangeDirection()
 	{
-		int num = 0;
-		// num2 is the opposite direction; e.g. current 3 gives 11. A target exactly opposite turns
+		int step = 0;
+		// The opposite of the current direction; e.g. current 3 gives 11. A target exactly opposite turns
 		// clockwise.
-		int num2 = this.m_CurrentDirection - 8;
-		if (num2 < 0)
+		int oppositeDirection = this.m_CurrentDirection - 8;
+		if (oppositeDirection < 0)
 		{
-			num2 += 16;
+			oppositeDirection += 16;
 		}
 		if (this.m_TargetDirection != this.m_CurrentDirection)
 		{
-			if (this.m_TargetDirection == num2)
+			if (this.m_TargetDirection == oppositeDirection)
 			{
-				num = 1;
+				step = 1;
 			}
-			else if ((this.m_TargetDirection > num2 && this.m_TargetDirection < this.m_CurrentDirection) || (this.m_CurrentDirection < 8 && (this.m_TargetDirection > num2 || this.m_TargetDirection < this.m_CurrentDirection)) || (this.m_CurrentDirection == 8 && this.m_TargetDirection < 8))
+			else if ((this.m_TargetDirection > oppositeDirection && this.m_TargetDirection < this.m_CurrentDirection) || (this.m_CurrentDirection < 8 && (this.m_TargetDirection > oppositeDirection || this.m_TargetDirection < this.m_CurrentDirection)) || (this.m_CurrentDirection == 8 && this.m_TargetDirection < 8))
 			{
-				num = -1;
+				step = -1;
 			}
-			else if ((this.m_TargetDirection < num2 && this.m_TargetDirection > this.m_CurrentDirection) || (this.m_CurrentDirection > 8 && (this.m_TargetDirection < num2 || this.m_TargetDirection > this.m_CurrentDirection)) || (this.m_CurrentDirection == 8 && this.m_TargetDirection > 8))
+			else if ((this.m_TargetDirection < oppositeDirection && this.m_TargetDirection > this.m_CurrentDirection) || (this.m_CurrentDirection > 8 && (this.m_TargetDirection < oppositeDirection || this.m_TargetDirection > this.m_CurrentDirection)) || (this.m_CurrentDirection == 8 && this.m_TargetDirection > 8))
 			{
-				num = 1;
+				step = 1;
 			}
-			this.m_CurrentDirection += num;
+			this.m_CurrentDirection += step;
 			if (this.m_CurrentDirection > 15)
 			{
 				this.m_CurrentDirection = 0;
