@@ -241,7 +241,7 @@ public class Raft : ObstacleCreature
 
         m_Resource.GetComponent<Collider2D>().enabled = true;
         m_Resource.ParentField = target;
-        m_Resource.ControllingCreature = this.GetComponent<Raft>();
+        m_Resource.ControllingCreature = this;
 
         Invoke("MoveToNextGoal", rnd);
         
@@ -373,12 +373,12 @@ public class Raft : ObstacleCreature
     /// </summary>
     public float GetDirection()
     {
-        Vector2 targetField = m_TargetField.transform.position;
+        Vector2 targetPosition = m_TargetField.transform.position;
         int part = 360;
         float pieace = 360.0f / part;
         return (part / 2 - (int)((Mathf.Atan2(
-                    transform.position.y - targetField.y,
-                    transform.position.x - targetField.x
+                    transform.position.y - targetPosition.y,
+                    transform.position.x - targetPosition.x
             ) * Mathf.Rad2Deg - 90f - pieace / 2.0f) / pieace)) % part;
     }
 
