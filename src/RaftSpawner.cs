@@ -97,10 +97,10 @@ public class RaftSpawner : StateBehaviour
        }
 
         // spawntime is a "min max" pair of seconds between spawn attempts.
-        Vector2 vec = Utils.ToVector2(m_Time);
+        Vector2 spawnTimes = Utils.ToVector2(m_Time);
 
-        m_SpawnTimeMin = vec.x;
-        m_SpawnTimeMax = vec.y;
+        m_SpawnTimeMin = spawnTimes.x;
+        m_SpawnTimeMax = spawnTimes.y;
 
         m_RaftSpeedVector = Utils.ToVector2(m_RaftSpeed);
 
@@ -149,8 +149,8 @@ public class RaftSpawner : StateBehaviour
     }
     private Raft SpawnCreature()
     {
-        GameObject obj = Instantiate(m_SpawnPrefab, this.transform.position, Quaternion.identity) as GameObject;
-        Raft raft = obj.GetComponent<Raft>();
+        GameObject raftObject = Instantiate(m_SpawnPrefab, this.transform.position, Quaternion.identity) as GameObject;
+        Raft raft = raftObject.GetComponent<Raft>();
         raft.HasCoin = true;
         raft.setHome(GetComponent<HomeObject>());
         Utils.SetVisible(raft.gameObject, false);
