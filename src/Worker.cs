@@ -232,10 +232,10 @@ public class Worker : CreatureBase
 		float nearestLength = float.MaxValue;
 		if (m_Home != null && m_Home.ParentField != null)
 		{
-			List<Field> home = paths.FindPath(ParentField, m_Home.ParentField, this, false);
-			if (home.Count > 0)
+			List<Field> homePath = paths.FindPath(ParentField, m_Home.ParentField, this, false);
+			if (homePath.Count > 0)
 			{
-				nearestLength = PathfindingManager.GetLength(home);
+				nearestLength = PathfindingManager.GetLength(homePath);
 			}
 		}
 		foreach (Storage storage in FindObjectsOfType<Storage>())
