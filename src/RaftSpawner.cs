@@ -220,7 +220,7 @@ public class RaftSpawner : StateBehaviour
     {
         if (m_RaftsSpawned < m_SpawnLimit)
         {
-            // Range(0, 99) with float arguments returns 0..99, so a spawn chance of 100 or more
+            // Range(0, 99) with int arguments returns 0..98, so a spawn chance of 99 or more
             // always launches a raft.
             float rand = UnityEngine.Random.Range(0, 99);
             if (m_SpawnChance > rand)
