@@ -117,7 +117,7 @@ public class CrowSpawner : StateBehaviour
 			ActivateSpawner();
 		}
 		else {
-			dectivateSpawner();
+			DeactivateSpawner();
 		}
 	}
 
@@ -149,7 +149,7 @@ public class CrowSpawner : StateBehaviour
 		return crow;
 	}
 
-	public void dectivateSpawner()
+	public void DeactivateSpawner()
 	{
 		if (!m_SpawnerActive) return;
 		m_SpawnerActive = false;

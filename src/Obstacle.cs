@@ -935,7 +935,7 @@ public class Obstacle : ObjectBase
             VandalSpawner spawner = GameObject.Find(m_DynamicFields.GetValue("deactivateburglarspawner")).GetComponent<VandalSpawner>();
             if (spawner != null)
             {
-                spawner.dectivateSpawner();
+                spawner.DeactivateSpawner();
             }
         }
         // Unlike the other fields, this checks the value for null instead of using HasField.

@@ -100,7 +100,7 @@ public class VandalSpawner : StateBehaviour
         }
         else
         {
-            dectivateSpawner();
+            DeactivateSpawner();
             m_SpawnerActiveOnLevelStart = false;
         }
     }
@@ -130,7 +130,7 @@ public class VandalSpawner : StateBehaviour
         return vandal;
     }
 
-    public void dectivateSpawner()
+    public void DeactivateSpawner()
     {
         if (m_SpawnerActive == false)
             return;
