@@ -106,7 +106,7 @@ public class Burglar : ObstacleCreature
 	private ObjectBase m_StealItem = null;
 	
 	private List<CreatureBase> m_PickpocketList;
-	private bool m_CanSteel = true;
+	private bool m_CanSteal = true;
 	
 	/// <summary>
 	/// Cancels pending Invoke timers and drops every target, so no old steal or idle callback fires
@@ -156,7 +156,7 @@ public class Burglar : ObstacleCreature
 	
 	private void SwitchToRandomMove()
 	{
-		m_CanSteel = true;
+		m_CanSteal = true;
 		m_CurrentAction = null;
 		m_ActingRandomly = true;
 		RandomMove(true);
@@ -227,7 +227,7 @@ public class Burglar : ObstacleCreature
 		
 		// A pickpocket cooldown still waiting would allow stealing again while chased.
 		StopCoroutine("StartPickpocket");
-		m_CanSteel = false;
+		m_CanSteal = false;
 		m_IdleOnArrival = true;			  // do not idle until the action
 		                      			  // stops unless nothing's been stolen
 	}
@@ -375,34 +375,34 @@ public class Burglar : ObstacleCreature
 		GameObject[] res = GameObject.FindGameObjectsWithTag("Stealable");
 		
 		float distance = 0;
-		ObjectBase item1 = null;
-		ObjectBase item2 = null;
+		ObjectBase nearest = null;
+		ObjectBase candidate = null;
 		float distCur = 0;
 		
 		foreach (GameObject r in res)
 		{
-			item2 = r.GetComponent<ObjectBase>();
-			if (!item2.IsBeingStolen && item2.isDead() && !item2.areAnyCreaturesSent())
+			candidate = r.GetComponent<ObjectBase>();
+			if (!candidate.IsBeingStolen && candidate.isDead() && !candidate.areAnyCreaturesSent())
 			{
 				
-				if (item1 != null)
+				if (nearest != null)
 				{
-					distCur = Vector3.Distance(transform.position, item2.transform.position);
+					distCur = Vector3.Distance(transform.position, candidate.transform.position);
 					if (distCur < distance)
 					{
-						item1 = item2;
+						nearest = candidate;
 						distance = distCur;
 					}
 				}
 				else
 				{
-					item1 = item2;
-					distance = Vector3.Distance(transform.position, item2.transform.position);
+					nearest = candidate;
+					distance = Vector3.Distance(transform.position, candidate.transform.position);
 				}
 			}
 		}
 		
-		return item1;
+		return nearest;
 	}
 	
 	/// <summary>
@@ -422,7 +422,7 @@ public class Burglar : ObstacleCreature
 	
 	public void DoPickpocket(CreatureBase creature)
 	{
-		if (!m_IsAlive || !m_CanSteel)
+		if (!m_IsAlive || !m_CanSteal)
 			return;
 
 		// Only creatures named "worker..." on the same field can be robbed; the theft is capped at
@@ -430,7 +430,7 @@ public class Burglar : ObstacleCreature
 		if (creature.ParentField == ParentField
 				&& creature.CanBeStolenFrom
 				&& creature.name.StartsWith("worker")
-				&& m_CanSteel)
+				&& m_CanSteal)
 		{
 			var score = (int)GameWorld.Instance.ScoreNumber;
 			var minusScore = BURGLAR_STEAL_SCORE;
@@ -459,13 +459,13 @@ public class Burglar : ObstacleCreature
 	}
 	
 	/// <summary>
-	/// m_CanSteel stays false for the cooldown period, blocking further pickpocketing.
+	/// m_CanSteal stays false for the cooldown period, blocking further pickpocketing.
 	/// </summary>
 	private IEnumerator StartPickpocket()
 	{
-		m_CanSteel = false;
+		m_CanSteal = false;
 		yield return new WaitForSeconds(BURGLAR_PICKPOCKET_COOLDOWN);
-		m_CanSteel = true;
+		m_CanSteal = true;
 	}
 
 	public override bool CanWalkOn(Field field)
