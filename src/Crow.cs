@@ -269,9 +269,7 @@ public class Crow : ObstacleCreature
 	private int RandomizeIdleDir()
 	{
 		// Range(0, 8) excludes 8, so this gives one of the eight directions 0–14.
-		int idleDir = UnityEngine.Random.Range(0, 8) * 2;
-		
-		return idleDir;
+		return UnityEngine.Random.Range(0, 8) * 2;
 	}
 
 	public void SetSpawner(CrowSpawner spawner)
@@ -385,7 +383,7 @@ public class Crow : ObstacleCreature
 		int x = 0;
 		int y = 0;
 
-		int RandSelected = 1;
+		int section = 1;
 		// Picks the r-th enabled section uniformly. For example, with sections 1 and 3 enabled,
 		// r=2 selects 3.
 		if (m_EscapeSectionsTrueCount > 0) 
@@ -398,7 +396,7 @@ public class Crow : ObstacleCreature
 					--r;
 					if (r == 0)
 					{
-						RandSelected = i;
+						section = i;
 						break;
 					}
 				}
@@ -407,10 +405,10 @@ public class Crow : ObstacleCreature
 		else 
 		{
 			// With no sections configured, only exits 1–3 are possible. The left exit is excluded.
-			RandSelected = UnityEngine.Random.Range(1, 4);
+			section = UnityEngine.Random.Range(1, 4);
 		}
 
-		switch (RandSelected)
+		switch (section)
 		{
 		case 0:
 			x = -800;
@@ -463,9 +461,9 @@ public class Crow : ObstacleCreature
 	{
     	if (m_StealItem != null) 
 		{
-			Field debugField = m_StealItem.ParentField;
-			m_FakeObstacle.ParentField = debugField;
-			ParentField = debugField;
+			Field field = m_StealItem.ParentField;
+			m_FakeObstacle.ParentField = field;
+			ParentField = field;
 		}
 		base.Step();
 		// Step runs on arrival. An escape ends in recycling through the spawner, or in

@@ -183,10 +183,10 @@ public class CrowSpawner : StateBehaviour
 		
 		if (m_CrowsSpawned < m_SpawnLimit)
 		{
-			// The integer overload of Random.Range excludes 99, so a gives 0–98. A 99 or higher
+			// The integer overload of Random.Range excludes 99, so chance gives 0–98. A 99 or higher
 			// chance always spawns.
-			float a = UnityEngine.Random.Range (0, 99);
-			if (m_SpawnChance > a)	// divert spawn chance based on percentage chance
+			float chance = UnityEngine.Random.Range (0, 99);
+			if (m_SpawnChance > chance)	// divert spawn chance based on percentage chance
 			{
 				// Takes the last crow in the pool. The limit check keeps the pool from being empty
 				// here.
