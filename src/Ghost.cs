@@ -82,7 +82,7 @@ public class Ghost : ObstacleCreature {
 	
 	public void ResetAttackGhost()
 	{
-		if ((bool)m_FakeObstacle) {
+		if (m_FakeObstacle) {
 			m_FakeObstacle.FakeDead = true;
 		}
 		

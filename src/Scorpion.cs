@@ -15,7 +15,7 @@ public class Scorpion : ObstacleCreature
 
     private CreatureBase m_victim;
 
-    private bool m_instatnt;
+    private bool m_instant;
     
     #endregion
 
@@ -289,7 +289,7 @@ public class Scorpion : ObstacleCreature
 
                     m_victim = victim;
 
-                    m_instatnt = false;
+                    m_instant = false;
                     m_victimAttackTime = Time.time + timeTo;
 
                     CancelInvoke("AttackEvent");
@@ -301,7 +301,7 @@ public class Scorpion : ObstacleCreature
                 ScorpionLookAt(victim);
                 m_victim = victim;
 
-                m_instatnt = false;
+                m_instant = false;
                 m_victimAttackTime = Time.time + timeTo;
 
                 Invoke("AttackEvent", timeTo);
@@ -310,7 +310,7 @@ public class Scorpion : ObstacleCreature
         else
         {
             m_victim = victim;
-            m_instatnt = true;
+            m_instant = true;
 
             ScorpionLookAt(victim);
             AttackEvent();
@@ -319,7 +319,7 @@ public class Scorpion : ObstacleCreature
     private void AttackEvent()
     {
         // A delayed attack checks the range again because the victim may have moved away.
-        if (!m_instatnt)
+        if (!m_instant)
         {
             //check if the victim is still in range
             float dis = Vector2.Distance(m_victim.transform.position, transform.position);
