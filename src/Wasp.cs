@@ -33,8 +33,6 @@ public class Wasp : ObstacleCreature
     /// Counts workers dazed at once across all wasps; three or more at the same time unlocks the
     /// challenge trophy.
     /// </summary>
-    private static Dictionary< string, int > hd;
-
     // for the real wasp trophy
     private static int TrophyWorkerDazedCount = 0;
 
@@ -60,7 +58,7 @@ public class Wasp : ObstacleCreature
         // Starts hidden; FakeDead stays true while the swarm waits in the hive or roams, and false
         // while it is away or dying.
         m_FakeObstacle.FakeDead = true;
-        m_ParentField = Field.FindNearest((CreatureBase)this);
+        m_ParentField = Field.FindNearest(this);
         m_IsAlive = true;
         IsAtHome = false;
         m_AttackMode = false;
@@ -371,7 +369,7 @@ public class Wasp : ObstacleCreature
             {
                 m_victim.GotoHome();
             }
-            else if ((!(m_victim is Diver) && (!(m_victim is Demoguy))))
+            else if (!(m_victim is Diver) && !(m_victim is Demoguy))
             {
                 m_victim.OnStorageArrival();
             }
@@ -394,14 +392,13 @@ public class Wasp : ObstacleCreature
         ParticleSystem.Particle[] particles = new ParticleSystem.Particle[waspParticles.particleCount + 1];
         int length = waspParticles.GetParticles(particles);
 
-        for (int i = 0; i < length; )
+        for (int i = 0; i < length; i++)
         {
             // Each particle scatters in a random direction at speed 200.
             float angle = UnityEngine.Random.value*Mathf.PI*2;
             particles[i].velocity = new Vector3(Mathf.Sin(angle) * 200f,
                                                 Mathf.Cos(angle) * 200f);
             particles[i].color = new Color(1, 1, 1, 0.5f);
-            i++;
         }
 
         waspParticles.SetParticles(particles, length);
@@ -578,7 +575,7 @@ public class Wasp : ObstacleCreature
             {
                 m_victim.GotoHome();
             }
-            else if ((!(m_victim is Diver) && (!(m_victim is Demoguy))))
+            else if (!(m_victim is Diver) && !(m_victim is Demoguy))
             {
                 m_victim.OnStorageArrival();
             }
