@@ -386,9 +386,9 @@ public class Vandal : ObstacleCreature
 
         foreach (ObjectBase _ob in _obstacles)
         {
-            if (!(_ob.IsBeingDestroyed))
+            if (!_ob.IsBeingDestroyed)
             {
-                if (!(!_ob.IsDamageable() || _ob.areAnyCreaturesSent()))
+                if (_ob.IsDamageable() && !_ob.areAnyCreaturesSent())
                 {
                     if (closestResource != null)
                     {
