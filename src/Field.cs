@@ -103,22 +103,22 @@ public class Field : MonoBehaviour
         // Neighbors are found by overlapping bounds across all fields, which costs O(n²) over the
         // whole level, so the renderer must still be enabled at this point.
         Field[] fields = FindObjectsOfType<Field>();
-        List<Field> list = new List<Field>();
+        List<Field> overlapping = new List<Field>();
 
-        for (int i1 = 0; i1 < fields.Length; i1++)
+        for (int i = 0; i < fields.Length; i++)
         {
-            if (fields[i1] != this)
+            if (fields[i] != this)
             {
-                if (fields[i1].renderer.bounds.Intersects(renderer.bounds))
+                if (fields[i].renderer.bounds.Intersects(renderer.bounds))
                 {
-                    list.Add(fields[i1]);
+                    overlapping.Add(fields[i]);
                 }
             }
         }
 
-        Neighbors = list.ToArray();
+        Neighbors = overlapping.ToArray();
 
-        list.Clear();
+        overlapping.Clear();
 
         // Hidden only after the bounds tests, because they rely on the renderer.
         gameObject.renderer.enabled = false;
@@ -264,13 +264,13 @@ public class Field : MonoBehaviour
     public static Field FindNearest(CreatureBase creature)
     {
         Vector3 sourcePoint = creature.transform.position;
-        Field[] neighbors = FindObjectsOfType<Field>();
+        Field[] fields = FindObjectsOfType<Field>();
 
-        if (neighbors != null && neighbors.Any())
+        if (fields != null && fields.Any())
         {
-            Field nearest = neighbors.First();
+            Field nearest = fields.First();
             float nearestDist = Vector2.Distance(sourcePoint, nearest.transform.position);
-            foreach (Field field in neighbors)
+            foreach (Field field in fields)
             {
                 float dist = Vector2.Distance(sourcePoint, field.transform.position);
 
@@ -296,13 +296,13 @@ public class Field : MonoBehaviour
         bool isBoatDistCheck = obj.ObjectLevelObject.BalanceID == "Boat";
         bool isBoatShackDistCheck = obj.ObjectLevelObject.BalanceID == "BoatshackA";
 
-        Field[] neighbors = FindObjectsOfType<Field>();
+        Field[] fields = FindObjectsOfType<Field>();
 
-        if (neighbors != null && neighbors.Any())
+        if (fields != null && fields.Any())
         {
-            Field nearest = neighbors.First();
+            Field nearest = fields.First();
             float nearestDist = float.MaxValue;
-            foreach (Field field in neighbors)
+            foreach (Field field in fields)
             {
                 if (isBoatDistCheck && !field.IsWater)
                         continue;

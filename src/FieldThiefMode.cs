@@ -26,8 +26,8 @@ public class FieldThiefMode : Field
     {
         set
         {
-            int mask = value ? LayerMask.NameToLayer("Ignore Raycast") : LayerMask.NameToLayer("Default");
-            gameObject.layer = mask;
+            int layer = value ? LayerMask.NameToLayer("Ignore Raycast") : LayerMask.NameToLayer("Default");
+            gameObject.layer = layer;
         }
     }
 	
