@@ -134,8 +134,8 @@ public class Chapel : Obstacle
         String resname;
         int resmin;
         int resmax;
-        int frsum = 0;
-        int ressum = 0;
+        int sumOfMins = 0;
+        int sumOfMaxes = 0;
 
         for (int i = 0; i < prayCosts.Length; i += 3)
         {
@@ -144,8 +144,8 @@ public class Chapel : Obstacle
             resmax = Convert.ToInt16(prayCosts[i + 2]);
             // Sums of all minimums and all maximums, checked below against the prayer sum range so
             // no random draw can fall outside reach.
-            frsum += resmin;
-            ressum += resmax;
+            sumOfMins += resmin;
+            sumOfMaxes += resmax;
             // Index mapping follows the cost array layout: tool 0, seed 1, wood 2, rock 3, cash 4;
             // unknown names still add to the sums.
             if (resname == "wood")
@@ -179,19 +179,19 @@ public class Chapel : Obstacle
                 m_PraySpecialValuesMax[1] = resmax;
             }
         }
-        if (frsum > m_PraySumMin)
+        if (sumOfMins > m_PraySumMin)
         {
             Debug.LogError("Chapel error: VERY BAD prayer values! Sum of resource minimums HIGHER than allowed minimal SUM!");
         }
-        if (frsum > m_PraySumMax)
+        if (sumOfMins > m_PraySumMax)
         {
             Debug.LogError("Chapel CRITICAL error: EXTREMELY BAD prayer values! Sum of resource minimums HIGHER than allowed maximal SUM!");
         }
-        if (ressum < m_PraySumMax)
+        if (sumOfMaxes < m_PraySumMax)
         {
             Debug.LogError("Chapel error: VERY BAD prayer values! Sum of resource maximums LOWER than allowed maximal SUM!");
         }
-        if (ressum < m_PraySumMin)
+        if (sumOfMaxes < m_PraySumMin)
         {
             Debug.LogError("Chapel CRITICAL error: EXTREMELY BAD prayer values! Sum of resource maximums LOWER than allowed minimal SUM!");
         }
@@ -382,22 +382,22 @@ public class Chapel : Obstacle
             enterTimeout();
             BonusMenu.Instance.RespawnBonuses();
 
-            var myTrophy = Singleton<SaveManager>.Instance.ProfileData;
-            myTrophy.TrophyAltarCount++;
+            var profile = Singleton<SaveManager>.Instance.ProfileData;
+            profile.TrophyAltarCount++;
             Singleton<SocialManager>.Instance.ReportAchievement("trophyRealAltar", 1);
 
             // Tiers unlock only on the exact counts 1, 20 and 100, so the count must rise by one
             // per offering.
-            switch(myTrophy.TrophyAltarCount)
+            switch(profile.TrophyAltarCount)
             {
                 case 1:
-                     myTrophy.UnlockTrophy("trophyRealAltar", 1);
+                     profile.UnlockTrophy("trophyRealAltar", 1);
                      break;
                 case 20:
-                     myTrophy.UnlockTrophy("trophyRealAltar", 2);
+                     profile.UnlockTrophy("trophyRealAltar", 2);
                      break;
                 case 100:
-                     myTrophy.UnlockTrophy("trophyRealAltar", 3);
+                     profile.UnlockTrophy("trophyRealAltar", 3);
                      break;
                 default:
                      break;

@@ -128,9 +128,9 @@ public class HomeObject : MonoBehaviour
         }
 
         float currentHeads = 0;
-        foreach(CreatureBase crt in m_Inhabitants)
+        foreach(CreatureBase inhabitant in m_Inhabitants)
         {
-            if(crt.IsAtHome)
+            if(inhabitant.IsAtHome)
             {
                 currentHeads++;
             }

@@ -66,10 +66,10 @@ public class LevelingObstacle : Obstacle
 	{
 		// setLevel runs only when the saved level differs, so the frame is not reset for an
 		// unchanged level.
-		int num = Convert.ToInt32(ctx["level"]);
-		if (this.m_level != num)
+		int savedLevel = Convert.ToInt32(ctx["level"]);
+		if (this.m_level != savedLevel)
 		{
-			this.setLevel(num, false);
+			this.setLevel(savedLevel, false);
 		}
 		base.Load(ctx);
 	}

@@ -650,9 +650,9 @@ public class Obstacle : ObjectBase
 
                         Switch[] switches = FindObjectsOfType<Switch>();
 
-                        foreach (Switch Switchb in switches)
+                        foreach (Switch lever in switches)
                         {
-                            Switchb.makeAlive();
+                            lever.makeAlive();
                         }
 
                         GateX.ObjectLevelObject.Balance.GoalType = "GateX03";

@@ -88,7 +88,7 @@ public class Plant : Obstacle
 		string balanceId = m_LevelObject.BalanceID;
 		// Strips the trailing "plant" from the balance ID to get the seed name used in
 		// AvailablePlants.
-		string originalBalanceId = balanceId.Substring( 0, balanceId.Length - ("plant").Length );
+		string seedName = balanceId.Substring( 0, balanceId.Length - ("plant").Length );
 		
 		string availableSeedsList = Singleton<LevelManager>.Instance.CurrentLevel.AvailablePlants;
 		// AvailablePlants holds space-separated name/level pairs, e.g. "palm 3 rose 1" gives palm
@@ -98,7 +98,7 @@ public class Plant : Obstacle
 		m_AvailablePlantLevel = 1;
 		for (int i = 0; i < types.Length; i += 2)
 		{
-			if( string.Equals(originalBalanceId, types[i], StringComparison.InvariantCultureIgnoreCase) )
+			if( string.Equals(seedName, types[i], StringComparison.InvariantCultureIgnoreCase) )
 			{
 				m_AvailablePlantLevel = Utils.ToInt( types[i+1], 0 );
 				break;

@@ -37,12 +37,12 @@ public class WaterTank : Obstacle
     {
         base.Start();
         m_TankAssist = transform.FindChild("Tank").GetComponent<FrameAssist>();
-        DynamicFields levelObject = GetComponent<DynamicFields>();
-        if(levelObject != null)
+        DynamicFields dynamicFields = GetComponent<DynamicFields>();
+        if(dynamicFields != null)
         {
-            m_InitWater = Utils.ToInt(levelObject.GetValue("initwater"));
-            m_Refill = Utils.ToInt(levelObject.GetValue("refill"));
-            m_MaxActions = Utils.ToFloat(levelObject.GetValue("maxactions"));
+            m_InitWater = Utils.ToInt(dynamicFields.GetValue("initwater"));
+            m_Refill = Utils.ToInt(dynamicFields.GetValue("refill"));
+            m_MaxActions = Utils.ToFloat(dynamicFields.GetValue("maxactions"));
             // The tank has 8 units, each worth one eighth of the maximum actions; with maxactions
             // 40, each unit is 5 actions, and initwater 3 gives 15 actions.
             m_ActionsPerUnit = m_MaxActions * 0.125f;
@@ -145,19 +145,19 @@ public class WaterTank : Obstacle
 
             // watertank trophy logic
             GameWorld.Instance.TrophyWatertankNeverEmpty = false;
-            bool ok = true;
+            bool allEmpty = true;
             WaterTank[] watertanks = FindObjectsOfType<WaterTank>();
             foreach (WaterTank wt in watertanks)
             {
                 // The challenge trophy needs every tank in the scene to be empty at once.
                 if (wt.IsEmpty == false)
                 {
-                    ok = false;
+                    allEmpty = false;
                     break;
                 }
             }
 
-            if (ok)
+            if (allEmpty)
             {
                 Singleton<SaveManager>.Instance.ProfileData.UnlockTrophy("trophyRealChalNoWater", 3);
                 Singleton<SocialManager>.Instance.UnlockAchievement("trophyRealChalNoWater", 3);
