@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CashStatue : Stand
 {
-	private const float COIN_LOB_TIME	= 0.75f;
+	private const float SECOND_LOB_APEX_OFFSET	= 0.75f;
 	
 	private Field m_CoinField;
 	private bool m_SpawnToLeft;
@@ -92,7 +92,7 @@ public class CashStatue : Stand
 			pos_intermed_2 = new Vector3(werePos.x - width * 0.5f, werePos.y, 0);
 			
 			// lob two calc points
-			pos_intermed_3 = new Vector3(werePos.x - width * COIN_LOB_TIME, werePos.y + 10, 0);
+			pos_intermed_3 = new Vector3(werePos.x - width * SECOND_LOB_APEX_OFFSET, werePos.y + 10, 0);
 			pos_final = new Vector3(werePos.x - width * 1, werePos.y, 0);
 		}
 		else
@@ -107,7 +107,7 @@ public class CashStatue : Stand
 			pos_intermed_2 = new Vector3(werePos.x + width * 0.5f, werePos.y, 0);
 			
 			// lob two calc points
-			pos_intermed_3 = new Vector3(werePos.x + width * COIN_LOB_TIME, werePos.y + 10, 0);
+			pos_intermed_3 = new Vector3(werePos.x + width * SECOND_LOB_APEX_OFFSET, werePos.y + 10, 0);
 			pos_final = new Vector3(werePos.x + width * 1, werePos.y, 0);
 		}
 

@@ -311,7 +311,7 @@ public class CostTooltip : MonoBehaviour
 		else if (m_Target is PowerUpStand) {
 			PowerUpStand pest = m_Target as PowerUpStand;
 			
-			if (!pest.isStandDead ())
+			if (!pest.isStandBuilt ())
 				problem = "NoManaStand";
 		}
         else if (m_Target.GetComponent<NicoleBoat>() != null && m_Target.SetIndicatorRed)

@@ -143,7 +143,7 @@ public class PowerUpStand : Obstacle
 		return true;
 	}
 
-	public bool isStandDead()
+	public bool isStandBuilt()
 	{
 		return (m_ConnectedStand.GetLevel() != 0);
 	}

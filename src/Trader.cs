@@ -14,7 +14,7 @@ public class Trader : LevelingObstacle
 	/// <summary>
 	/// Maps resource names to their slot in the five-entry trade cost array.
 	/// </summary>
-	private static Dictionary<string, int> gm = new Dictionary<string, int>()
+	private static Dictionary<string, int> ResourceSlots = new Dictionary<string, int>()
 	{
 		{ "tool", 0 },
 		{ "seed", 1 },
@@ -112,11 +112,11 @@ public class Trader : LevelingObstacle
 		// Six special slots exist, but only slot 1 (time) is ever filled from the trade string.
 		m_TradeSpecialValues = new int[6];
 
-		m_TradeValues[gm["tool"]] = 0;
-		m_TradeValues[gm["seed"]] = 0;
-		m_TradeValues[gm["wood"]] = 0;
-		m_TradeValues[gm["rock"]] = 0;
-		m_TradeValues[gm["cash"]] = 0;
+		m_TradeValues[ResourceSlots["tool"]] = 0;
+		m_TradeValues[ResourceSlots["seed"]] = 0;
+		m_TradeValues[ResourceSlots["wood"]] = 0;
+		m_TradeValues[ResourceSlots["rock"]] = 0;
+		m_TradeValues[ResourceSlots["cash"]] = 0;
 
 		m_TradeSpecialValues[0] = 0;
 		m_TradeSpecialValues[1] = 0; // time
@@ -139,19 +139,19 @@ public class Trader : LevelingObstacle
 				switch (key)
 				{
 					case "tool":
-						m_TradeValues[gm["tool"]] = value;
+						m_TradeValues[ResourceSlots["tool"]] = value;
 						break;
 					case "seed":
-						m_TradeValues[gm["seed"]] = value;
+						m_TradeValues[ResourceSlots["seed"]] = value;
 						break;
 					case "wood":
-						m_TradeValues[gm["wood"]] = value;
+						m_TradeValues[ResourceSlots["wood"]] = value;
 						break;
 					case "rock":
-						m_TradeValues[gm["rock"]] = value;
+						m_TradeValues[ResourceSlots["rock"]] = value;
 						break;
 					case "cash":
-						m_TradeValues[gm["cash"]] = value;
+						m_TradeValues[ResourceSlots["cash"]] = value;
 						break;
 					case "time":
 						m_TradeSpecialValues[1] = value;
