@@ -35,8 +35,7 @@ public class Creaturestand : LevelingObstacle
 		m_HomeObject.ParentField=ParentField;
 		m_WaitForBoostOff = false;
 
-		HomeObject.OnCreatureHomeReturn del=new HomeObject.OnCreatureHomeReturn(	OnCreatureHomeArrived);	//create delegate
-		m_HomeObject.RegisterOnHomeReturnDelegate(del);
+		m_HomeObject.RegisterOnHomeReturnDelegate(OnCreatureHomeArrived);
 
 		// setLevel has to run before the check below, because the spawn depends on m_level being
 		// set from the frame.

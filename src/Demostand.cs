@@ -19,8 +19,7 @@ public class Demostand : Creaturestand
 
     protected override void Awake()
     {
-        Transform COUNTER = transform.FindChild("Counter");
-        m_CounterAssist = COUNTER.GetComponent<FrameAssist>();
+        m_CounterAssist = transform.FindChild("Counter").GetComponent<FrameAssist>();
 
         m_tntCnt = 0;
         m_isComming = 0;

@@ -14,8 +14,7 @@ public class DiverStand : Creaturestand
 
     protected override void Awake()
     {
-        Transform COUNTER = transform.FindChild("Counter");
-        m_CounterAssist = COUNTER.GetComponent<FrameAssist>();
+        m_CounterAssist = transform.FindChild("Counter").GetComponent<FrameAssist>();
 
         m_OxygenCnt = 0;
         m_isComming = 0;

@@ -200,7 +200,7 @@ public class Obstacle : ObjectBase
                     // Balance work time is in milliseconds and is converted to seconds. For
                     // example, 3000 ms with a fastWork modifier of 0.5 and a largest creature
                     // factor of 1.5 gives 3 × 0.5 × 1.5 = 2.25 s.
-                    m_CurrentActionTime = Convert.ToSingle(getWorkTime()) / 1000.0f;
+                    m_CurrentActionTime = getWorkTime() / 1000.0f;
 
                     if (BonusMenu.FastWork)
                     {
@@ -323,7 +323,7 @@ public class Obstacle : ObjectBase
             }
 
             // The result is clamped between 0 and the full unmodified work time.
-            m_CurrentActionTime = Math.Min(Math.Max(0, m_CurrentActionTime), Convert.ToSingle(getWorkTime()) / 1000.0f);
+            m_CurrentActionTime = Math.Min(Math.Max(0, m_CurrentActionTime), getWorkTime() / 1000.0f);
 
             if (m_ProgressBar != null)
             {

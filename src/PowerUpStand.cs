@@ -27,7 +27,7 @@ public class PowerUpStand : Obstacle
 	{
 		base.Start();
 		ParentField = m_ConnectedStand.ParentField;
-		Singleton<EventManager>.Instance.Bind(GameEvent.BonusAddOneWorker, this, (EventManager.EventCallback) (param => this.OnBonusAddOneWorker()));
+		Singleton<EventManager>.Instance.Bind(GameEvent.BonusAddOneWorker, this, param => this.OnBonusAddOneWorker());
 	}
 
 	public override bool IsDamageable()

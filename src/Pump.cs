@@ -19,8 +19,7 @@ public class Pump : Obstacle
 		Utils.SetVisible(m_BuildIcon, isDead());
 	
 		m_WaterSpawner = GetComponent<WaterSpawner>();
-		WaterSpawner.OnWaterSpawnEndDelegate mDelegateCallback = new WaterSpawner.OnWaterSpawnEndDelegate(OnWaterSpawnEnd);
-		m_WaterSpawner.RegisterOnWaterSpawnEndDelegate(mDelegateCallback);
+		m_WaterSpawner.RegisterOnWaterSpawnEndDelegate(OnWaterSpawnEnd);
 		
 		Reserved = false;
 	}

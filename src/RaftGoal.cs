@@ -57,8 +57,7 @@ public class RaftGoal : ObjectBase
             }
             else
             {
-                Vector2 rnd = new Vector2(0, 0);
-                RaftWaitTimeVector = rnd;
+                RaftWaitTimeVector = new Vector2(0, 0);
             }
         }
         

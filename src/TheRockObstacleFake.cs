@@ -7,10 +7,6 @@ public class TheRockObstacleFake : Obstacle
 	private TheRock m_Rock;
 	private bool m_WasBuild;
 
-	public TheRockObstacleFake()
-	{
-	}
-
 	public bool WasBuild
 	{
 		get
@@ -84,7 +80,7 @@ public class TheRockObstacleFake : Obstacle
 				m_CurrentActionTime /= BonusMenu.Instance.GetModifier("fastWork");
 			}
 
-			m_CurrentActionTime = (float)System.Math.Min(System.Math.Max(0.0f, m_CurrentActionTime), Convert.ToSingle(getWorkTime()) / 1000.0f);
+			m_CurrentActionTime = System.Math.Min(System.Math.Max(0.0f, m_CurrentActionTime), getWorkTime() / 1000.0f);
 			// The rescaled time runs from now, so another toggle subtracts only the time since.
 			m_ActionStartTime = currentTime;
 
