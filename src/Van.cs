@@ -37,15 +37,14 @@ public class Van : Creaturestand
 	}
 
 	/// <summary>
-	/// The finish button appeared beside the van. Nothing in the present files says what the van
-	/// does then.
+	/// The finish button appeared beside the van; the van does nothing then.
 	/// </summary>
 	public void OnFinishButtonAppeared()
 	{
 	}
 
 	/// <summary>
-	/// Level start in normal mode. Nothing in the present files says what the van generates.
+	/// Level start in normal mode; the van generates nothing.
 	/// </summary>
 	public void triggerResgen()
 	{
