@@ -552,9 +552,9 @@ public class StandSwitch : Stand
 			m_Icons[i].GetComponent<FrameAssist>().Frame = iconFrames[i];
 			m_Icons[i].transform.position = iconPositions[i];
 		}
-		GameObject go1 = GameObject.Instantiate(m_SwitchWheelB, m_SwitchWheelB.transform.position, m_SwitchWheelB.transform.rotation) as GameObject;
-		go1.renderer.material.color = new Color(1f, 1f, 1f, 0f);
-		goList.Add(go1);
+		GameObject wheelCopy = GameObject.Instantiate(m_SwitchWheelB, m_SwitchWheelB.transform.position, m_SwitchWheelB.transform.rotation) as GameObject;
+		wheelCopy.renderer.material.color = new Color(1f, 1f, 1f, 0f);
+		goList.Add(wheelCopy);
 		m_SwitchWheelA.SetActive(true);
 		m_SwitchWheelB.SetActive(false);
 		return goList;
