@@ -311,7 +311,7 @@ public class CostTooltip : MonoBehaviour
 		else if (m_Target is PowerUpStand) {
 			PowerUpStand stand = m_Target as PowerUpStand;
 			
-			if (!stand.isStandDead ())
+			if (!stand.isStandBuilt ())
 				problem = "NoManaStand";
 		}
         else if (m_Target.GetComponent<NicoleBoat>() != null && m_Target.SetIndicatorRed)
