@@ -153,13 +153,12 @@ public class TrophyMenu : MonoBehaviour
 			}
 			
 			
-			Transform fTemp = t;
-			t.GetComponentInChildren<GuiBehavior>().OnMouseEnter = delegate(GuiBehavior o) {OnTrophyButtonClick(fTemp);};
+			t.GetComponentInChildren<GuiBehavior>().OnMouseEnter = delegate(GuiBehavior o) {OnTrophyButtonEnter(t);};
 			t.GetComponentInChildren<GuiBehavior>().OnMouseExit = delegate(GuiBehavior o) {OnTrophyButtonExit();};
 		}
 	}
 	
-	void OnTrophyButtonClick(Transform award)
+	void OnTrophyButtonEnter(Transform award)
 	{
 		positionTrophyDesc(award);
 		m_TrophyDesc.showComponents(true);
@@ -200,10 +199,10 @@ public class TrophyMenu : MonoBehaviour
 		}
 		m_TrophyDesc.transform.position = fDescPosition;
 
-		bool IsUnlockTestVisible = false;
+		bool IsUnlockTextVisible = false;
 		if(trophyAward.TrophyLevel>0&&trophyAward.TrophyLevel<3)
 		{
-			IsUnlockTestVisible = true;	
+			IsUnlockTextVisible = true;	
 		}
 		
 		
@@ -212,7 +211,7 @@ public class TrophyMenu : MonoBehaviour
 		m_TrophyDesc.WhatFor = trophyAward.TrophyRealIDDesc;
 		m_TrophyDesc.Unlock = trophyAward.TrophyRealIDUnlock;
 		
-		m_TrophyDesc.positionText(IsUnlockTestVisible);
+		m_TrophyDesc.positionText(IsUnlockTextVisible);
 		
 		if(trophyAward.HasProgress)
 		{
