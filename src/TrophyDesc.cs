@@ -62,8 +62,8 @@ public class TrophyDesc : MonoBehaviour
 		
 		m_BgRenderer = gameObject.GetComponent<SpriteRenderer>();
 		m_NormalBg = m_BgRenderer.sprite;
-		Transform tMp = m_Bar.transform.FindChild("trophyGold");
-		m_GoldBarExtentX = tMp.transform.renderer.bounds.extents.x;
+		Transform goldBar = m_Bar.transform.FindChild("trophyGold");
+		m_GoldBarExtentX = goldBar.transform.renderer.bounds.extents.x;
 		m_Bar.gameObject.SetActive(false);
 	
 	}
@@ -145,11 +145,11 @@ public class TrophyDesc : MonoBehaviour
 	}
 	public void setUpProgressBar(TrophyAward trophyAward)
 	{
-		Transform tMp = m_Bar.FindChild("trophyGold");
-		tMp.transform.localScale = new Vector3(trophyAward.TrophyProgressPercent,1,1);
+		Transform goldBar = m_Bar.FindChild("trophyGold");
+		goldBar.transform.localScale = new Vector3(trophyAward.TrophyProgressPercent,1,1);
 		float fOffsetX = m_GoldBarExtentX*trophyAward.TrophyProgressPercent;
-		Vector3 fPosition = tMp.transform.position;
-		tMp.transform.position = new Vector3(-m_GoldBarExtentX+fOffsetX+m_Bar.transform.position.x,fPosition.y,0);
+		Vector3 fPosition = goldBar.transform.position;
+		goldBar.transform.position = new Vector3(-m_GoldBarExtentX+fOffsetX+m_Bar.transform.position.x,fPosition.y,0);
 		
 		if(trophyAward.TrophyID == "trophyRealTime")
 		{
