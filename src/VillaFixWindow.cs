@@ -240,10 +240,10 @@ public class VillaFixWindow : MonoBehaviour
 		frameWest.localPosition = new Vector2(-exts.x+14-overhang,0);
 		frameSouth.localPosition = new Vector2(((-overlap-overhang)/2f),-exts.y+17);
 		
-		frameNorth.localScale = new Vector2((exts.x*2-56-overlap+overhang)/(float)m_FrameXLength,1);
-		frameEast.localScale = new Vector2(1,(exts.y*2-68)/(float)m_FrameYLength);
-		frameWest.localScale = new Vector2(1,(exts.y*2-68)/(float)m_FrameYLength);
-		frameSouth.localScale = new Vector2((exts.x*2-56-overlap+overhang)/(float)m_FrameXLength,1);
+		frameNorth.localScale = new Vector2((exts.x*2-56-overlap+overhang)/m_FrameXLength,1);
+		frameEast.localScale = new Vector2(1,(exts.y*2-68)/m_FrameYLength);
+		frameWest.localScale = new Vector2(1,(exts.y*2-68)/m_FrameYLength);
+		frameSouth.localScale = new Vector2((exts.x*2-56-overlap+overhang)/m_FrameXLength,1);
 		
 		frameNorthEast.localPosition = new Vector2(frameEast.localPosition.x,frameNorth.localPosition.y);
 		frameNorthWest.localPosition = new Vector2(frameWest.localPosition.x,frameNorth.localPosition.y);

@@ -11,7 +11,7 @@ public class VillaFrame : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        m_renderer = (SpriteRenderer)GetComponent(typeof(SpriteRenderer));
+        m_renderer = GetComponent<SpriteRenderer>();
     }
 
     public void SetGreen()

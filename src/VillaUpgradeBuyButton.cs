@@ -144,7 +144,7 @@ public class VillaUpgradeBuyButton : GuiBehavior
         Vector2 position = data.UpgradeIconPosition.Value;
 
         // Balance positions count y downward, so y is negated.
-        this.transform.position = (Vector3)new Vector2(position.x, -position.y);
+        this.transform.position = new Vector2(position.x, -position.y);
       }
       
       // change position
@@ -154,7 +154,7 @@ public class VillaUpgradeBuyButton : GuiBehavior
       {
         Vector2 position = data.UpgradeIconPosition.Value;
 
-        this.transform.position = (Vector3)new Vector2(position.x, -position.y);
+        this.transform.position = new Vector2(position.x, -position.y);
       }
 
       m_Assist = GetComponent<FrameAssist>();
