@@ -493,11 +493,11 @@ public class VillaGui : MonoBehaviour
 						int level = GetUpgradeLevel("villaUpHouseBase");
 						int roofLevel = GetUpgradeLevel("villaUpHouseBaseRoof");
 
-						VillaUpgradeElement garage = VillaUpgradeElement.AllUpgrades.FirstOrDefault(x=>x.name=="villaUpGarageRoof");
+						VillaUpgradeElement garageRoof = VillaUpgradeElement.AllUpgrades.FirstOrDefault(x=>x.name=="villaUpGarageRoof");
 	
 
 						OnHandleMouseEnter(villaUpgrade, level, false);
-						garage.fadeInUpgrade( roofLevel);
+						garageRoof.fadeInUpgrade( roofLevel);
 					}
 					else if (villaUpgrade.name == "villaUpHouseExtension")
 					{
@@ -505,10 +505,10 @@ public class VillaGui : MonoBehaviour
 						int level = GetUpgradeLevel("villaUpHouseBase");
 						int roofLevel = GetUpgradeLevel("villaUpHouseBaseRoof");
 					
-						VillaUpgradeElement garage = VillaUpgradeElement.AllUpgrades.FirstOrDefault(x=>x.name=="villaUpExtensionRoof");
+						VillaUpgradeElement extensionRoof = VillaUpgradeElement.AllUpgrades.FirstOrDefault(x=>x.name=="villaUpExtensionRoof");
 			
 						OnHandleMouseEnter(villaUpgrade, level, false);
-						garage.fadeInUpgrade(roofLevel);
+						extensionRoof.fadeInUpgrade(roofLevel);
 					}
 					else if (villaUpgrade.IsControlled)
 					{
@@ -839,9 +839,9 @@ public class VillaGui : MonoBehaviour
 
          
 			{
-				int topLevel = GetUpgradeLevel("villaUpHouseBaseRoof");
-				VillaUpgradeElement garage = VillaUpgradeElement.AllUpgrades.FirstOrDefault(x=>x.name=="villaUpExtensionRoof");
-				garage.UpgradeLevel = topLevel;
+				int roofLevel = GetUpgradeLevel("villaUpHouseBaseRoof");
+				VillaUpgradeElement extensionRoof = VillaUpgradeElement.AllUpgrades.FirstOrDefault(x=>x.name=="villaUpExtensionRoof");
+				extensionRoof.UpgradeLevel = roofLevel;
 				// The extension roof is saved at the house roof's current level; the key is the
 				// lowercased name with the level appended.
 				data.AddUpgrade("villaUpExtensionRoof".ToLower() + GetUpgradeLevel("villaUpHouseBaseRoof").ToString());
@@ -856,9 +856,9 @@ public class VillaGui : MonoBehaviour
 
           
 			{
-				int topLevel = GetUpgradeLevel("villaUpHouseBaseRoof");
-				VillaUpgradeElement garage = VillaUpgradeElement.AllUpgrades.FirstOrDefault(x=>x.name=="villaUpGarageRoof");
-				garage.UpgradeLevel = topLevel;
+				int roofLevel = GetUpgradeLevel("villaUpHouseBaseRoof");
+				VillaUpgradeElement garageRoof = VillaUpgradeElement.AllUpgrades.FirstOrDefault(x=>x.name=="villaUpGarageRoof");
+				garageRoof.UpgradeLevel = roofLevel;
 				data.AddUpgrade("villaUpGarageRoof".ToLower() + GetUpgradeLevel("villaUpHouseBaseRoof").ToString());
 
 			}
@@ -869,9 +869,9 @@ public class VillaGui : MonoBehaviour
      
 				// Buying the base roof also records the upper house part at the current base
 				// level, so the two stay in step in the save.
-				int level2 = GetUpgradeLevel("villaUpHouseBase");
+				int baseLevel = GetUpgradeLevel("villaUpHouseBase");
 				VillaUpgradeElement topHouse = VillaUpgradeElement.AllUpgrades.FirstOrDefault(x=>x.name=="villaUpHouseBaseB");
-				topHouse.UpgradeLevel = level2;
+				topHouse.UpgradeLevel = baseLevel;
 				data.AddUpgrade("villaUpHouseBaseB".ToLower() + GetUpgradeLevel("villaUpHouseBase").ToString());
 
         }
