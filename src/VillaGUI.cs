@@ -326,10 +326,10 @@ public class VillaGui : MonoBehaviour
 		SocialManager.Instance.UnlockAchievement ("trophyRealMarried", 3);
 
 
-		FadeTo (m_OutroSplash.gameObject, 0.0f, 1.0f);
+		FadeTo (m_OutroSplash.gameObject, 0.0f, VILLA_OUTRO_FADE_TIME);
 
 		yield return new WaitForSeconds (0.1f);
-		FadeTo (m_Curtain.gameObject, 0.0f, 1.0f);
+		FadeTo (m_Curtain.gameObject, 0.0f, VILLA_OUTRO_FADE_TIME);
 		showGui (true	);
 	}
 
