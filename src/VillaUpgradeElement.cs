@@ -261,13 +261,11 @@ public class VillaUpgradeElement : MonoBehaviour
 
     UpgradeLevel = 0;
 
-    foreach (VillaSubupgradeElement t in m_Upgrades)
+    foreach (VillaSubupgradeElement upgrade in m_Upgrades)
     {
-      if (pData.HasUpgrade(t.name) )
+      if (pData.HasUpgrade(upgrade.name) )
       {
-        string name = t.name;
-
-        UpgradeLevel = Utils.ToInt(name.Substring(name.Length-1), 0);
+        UpgradeLevel = Utils.ToInt(upgrade.name.Substring(upgrade.name.Length-1), 0);
         break;
       }
     }
