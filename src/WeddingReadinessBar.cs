@@ -96,16 +96,16 @@ public class WeddingReadinessBar : MonoBehaviour
   {
     // Percentage is truncated, for example 2 of 3 shows 66; with a maximum of 0 the float division
     // gives NaN.
-    float perc = (float)m_WeddingReadiness / (float)m_MaxWeddingReadiness;
-    int percAmount = (int)(perc * 100);
+    float ratio = (float)m_WeddingReadiness / (float)m_MaxWeddingReadiness;
+    int percent = (int)(ratio * 100);
 
     if (m_VillaSummary != null)
     {
-      m_VillaSummary.Readiness = percAmount;
+      m_VillaSummary.Readiness = percent;
     }
     else if (m_Label != null)
     {
-      m_Label.text = Singleton<LangManager>.Instance.GetText("readiness").Replace("[READINESSAMOUNT]", percAmount.ToString());
+      m_Label.text = Singleton<LangManager>.Instance.GetText("readiness").Replace("[READINESSAMOUNT]", percent.ToString());
     }
   }
   #endregion
